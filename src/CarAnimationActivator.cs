@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CarAnimationActivator : MonoBehaviour {
+
+	public GameObject target;
+}

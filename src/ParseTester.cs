@@ -1,0 +1,351 @@
+using UnityEngine;
+using System.IO;
+using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+
+public class ParseTester : MonoBehaviour
+{
+	private string token;
+	private string coolDudeId;
+
+	public ParseTester ()
+	{
+	}
+
+	void Start () {
+		// The callback is added with += so it chains onto any callback already registered; a
+		// certificate is accepted only when the platform reports no policy errors at all.
+		ServicePointManager.ServerCertificateValidationCallback += (RemoteCertificateValidationCallback)delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+			return sslPolicyErrors == SslPolicyErrors.None;
+		};
+		// Only the two range queries run at startup; the other requests stay callable by hand and
+		// are not reached from here.
+		LessThen();
+		GreaterThen();
+	}
+
+
+	void GetOneUser(){
+		string url = "https://api.parse.com/1/classes/_User/";
+		// The whole "where=..." pair is escaped, so '=' becomes %3D and the server gets one bare
+		// key instead of a where parameter; the same applies to every EscapeURL call on a
+		// "key=value" string below.
+		string countAppend =  WWW.EscapeURL("where={\"username\":\"cooldude\"}");
+		string fullUrl = url + "?" + countAppend;
+
+		WebRequest webRequest = WebRequest.Create (fullUrl); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		// GetResponse throws WebException for 4xx and 5xx replies, so this status check only
+		// filters other non-OK success codes; failures end the Start call unless caught.
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+			return;
+
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+			JSONObject results = JSONObject.Parse(response);
+			JSONArray ja = results.GetArray("results");
+			
+			
+			// An empty results array means no user matched the name.
+			if(ja.Length > 0){
+				JSONObject tmp = JSONObject.Parse(ja[0].ToString());
+			}
+			else{
+				//No Highscore
+				return;
+			}
+		}
+	}
+
+	void GetSortLimit(){
+		// Example: "limit=1" escapes to "limit%3D1", so the limit and order shown here depend on
+		// how the server reads the escaped pair.
+		string limit = WWW.EscapeURL("limit=1");
+		string orderby = WWW.EscapeURL("order=-SCORE");
+		
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		
+		WebRequest webRequest = WebRequest.Create (url + "?" + limit + "&" + orderby); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	void CreateUser(){
+		string url = "https://api.parse.com/1/users";
+		WebRequest webRequest = WebRequest.Create (url); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "POST";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+
+		using  (var streamWriter = webRequest.GetRequestStream())
+		{
+			// The data field holds seven semicolon-separated zeros as the starting value for a new
+			// user.
+			string json = "{\"username\":\"cooldude\",\"password\":\"PASSWORD_PLACEHOLDER\",\"data\":\"0;0;0;0;0;0;0\"}";
+			using (var writer = new StreamWriter(streamWriter))
+			{
+				writer.Write(json);
+			}
+		}
+
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		// A new user is reported as 201 Created; any other status leaves the body unread.
+		if(httpResponse.StatusCode != HttpStatusCode.Created)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	/// <summary>
+	/// Returns false only on WebException; on success it stores the session token and objectId that
+	/// UpdateUser needs, so it must run first.
+	/// </summary>
+	bool LoginUser(){
+		string url = "https://api.parse.com/1/login";
+		string un =  WWW.EscapeURL("username=cooldude");
+		string pw =  WWW.EscapeURL("password=PASSWORD_PLACEHOLDER");
+		
+		// The credentials travel in the query string of a GET, not in a JSON body.
+		WebRequest webRequest = WebRequest.Create (url + "?" + un + "&" + pw); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		try{
+			HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+			using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+			{ 
+				string response = streamReader.ReadToEnd(); 
+				JSONObject results = JSONObject.Parse(response);
+				token = results.GetString("sessionToken");
+				coolDudeId = results.GetString("objectId");
+			}
+		}
+		catch( WebException){
+			return false;
+		}
+		
+		return true;
+	}
+
+	void CreateHightScore(){
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		WebRequest webRequest = WebRequest.Create (url); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "POST";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		using  (var streamWriter = webRequest.GetRequestStream())
+		{
+			string json = "{\"FB_ID\":\"myFB_ID\",\"SCORE\":0,\"data\":\"234234234324234\"}";
+			using (var writer = new StreamWriter(streamWriter))
+			{
+				writer.Write(json);
+			}
+		}
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.Created)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+
+	void UpdateUser(){
+		// coolDudeId is null until LoginUser succeeds, which would leave the URL ending in
+		// "users/".
+		string url = "https://api.parse.com/1/users/" + coolDudeId;
+		WebRequest webRequest = WebRequest.Create (url); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "PUT";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		// The session token authorizes changes to this user's own record.
+		webRequest.Headers["X-Parse-Session-Token"] = token;
+		
+		using  (var streamWriter = webRequest.GetRequestStream())
+		{
+			string json = "{\"data\":\"sadfasdfasdfasdf\"}";
+			using (var writer = new StreamWriter(streamWriter))
+			{
+				writer.Write(json);
+			}
+		}
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		// Only 201 Created leads to reading the body, so a 200 reply to this PUT is returned
+		// without being read.
+		if(httpResponse.StatusCode != HttpStatusCode.Created)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	
+	void UpdateHightScore(){
+		string url = "https://api.parse.com/1/classes/LeaderBoard/aS51QQOUGX";
+		WebRequest webRequest = WebRequest.Create (url); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "PUT";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		using  (var streamWriter = webRequest.GetRequestStream())
+		{
+			string json = "{\"SCORE\":696969}";
+			using (var writer = new StreamWriter(streamWriter))
+			{
+				writer.Write(json);
+			}
+		}
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		// Same 201-only check as UpdateUser, so a 200 reply is not read.
+		if(httpResponse.StatusCode != HttpStatusCode.Created)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	void ArrayTest(){
+		string limit = WWW.EscapeURL("limit=10");
+		string orderby = WWW.EscapeURL("order=-SCORE");
+		// Builds a comma-separated list of quoted IDs for $in, e.g. "myFB_ID","1000000000000001".
+		string inArray = string.Empty;
+		inArray += "\"myFB_ID\"";
+		inArray += "," + "\"1000000000000001\"";
+		string kicker2 = WWW.EscapeURL("where={\"FB_ID\":{\"$in\":[" + inArray + "]}}");
+		
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		
+		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+		   return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+		   string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	void GreaterThen(){
+		string limit = WWW.EscapeURL("limit=2");
+		string orderby = WWW.EscapeURL("order=SCORE");
+		string value = "150";
+		string id = "3545345";
+		// Scores at or above value, excluding the given FB_ID, ascending, two rows: the entries
+		// just above the threshold.
+		string kicker2 = WWW.EscapeURL("where={\"SCORE\":{\"$gte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		
+		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	void LessThen(){
+		string limit = WWW.EscapeURL("limit=2");
+		string orderby = WWW.EscapeURL("order=-SCORE");
+		string value = "150";
+		string id = "3545345";
+		// Mirror of GreaterThen: scores at or below value, descending, two rows, giving the
+		// entries just below the threshold.
+		string kicker2 = WWW.EscapeURL("where={\"SCORE\":{\"$lte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		
+		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+
+	void Count(){
+		// limit=0 with count=1 asks for only the match count and no rows.
+		string limit = WWW.EscapeURL("limit=0");
+		string orderby = WWW.EscapeURL("order=-SCORE");
+		string count = WWW.EscapeURL("count=1");
+		string value = "15";
+		string id = "\"1000000000000001\"";
+		string kicker = WWW.EscapeURL("where={\"SCORE\":{\"$gte\":" + value.ToString() + "}}");
+		string kicker2 = WWW.EscapeURL("where={\"FB_ID\":{\"$ne\":" + id.ToString() + "}}");
+		
+		string url = "https://api.parse.com/1/classes/LeaderBoard/";
+		
+		// Two separate where parameters are sent, so the server sees one of them rather than both
+		// conditions combined.
+		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + kicker + "&" + orderby + "&" + count + "&" + limit); 
+		webRequest.ContentType = "application/json";
+		webRequest.Method = "GET";
+		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
+		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
+		
+		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
+			return;
+		
+		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
+		{ 
+			string response = streamReader.ReadToEnd(); 
+		}
+	}
+}
