@@ -4,6 +4,9 @@ using Flurry;
 
 public class ComboMultiplierController : Singleton<ComboMultiplierController>
 {
+	// Combo units each action adds (AddComboAction adds its argument to comboMultiplier).
+	public enum ComboActionType { ZOMBIE_SHOOT = 1, ZOMBIE_MANHOLE = 1, OBSTACLE_SHOOT = 1, ZOMBIE_ROLL = 1 }
+	public static class Type { public const int SplashDamage = 1, ZombieKill = 1, ZombieManholeKill = 1, RollingZombieKill = 1; }
 	public GameObject [] debrisPiece;
 	public UITweener comboTween;
 	public UITweener comboBGTween;

@@ -75,7 +75,7 @@ public class PlayerControlerMG : MonoBehaviour {
 			MainGameManager.instance.miniGameCoins++;
 			
 			EventManager.UpdateEvent(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,1,true);
-			MissionManager.instance.UpdatingStageProgress(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,new ReachingStageValue.ReachingStageValueAttribute(Data.action.currentCoins),false);
+			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,new ReachingStageValue.ReachingStageValueAttribute(Data.action.currentCoins),false);
 
 			
 			SfxManager.action.PlaySound(24);
@@ -91,7 +91,7 @@ public class PlayerControlerMG : MonoBehaviour {
 			Data.action.AddCoins(Data.action.miniGameFinalReward[Data.action.powerUps[8].level], true);
 			
 			EventManager.UpdateEvent(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,Data.action.miniGameFinalReward[Data.action.powerUps[8].level],true);
-			MissionManager.instance.UpdatingStageProgress(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,new ReachingStageValue.ReachingStageValueAttribute(Data.action.currentCoins),false);
+			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player,ZombieRush.Action.Collect,Entity.Coin,new ReachingStageValue.ReachingStageValueAttribute(Data.action.currentCoins),false);
 			
 			MainGameManager.instance.isMinigameSuccess = true;
 			// Zeroing gravity and speed freezes the player in place; Rotatechar also stops turning

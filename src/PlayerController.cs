@@ -47,6 +47,7 @@ public class PlayerController : JalnovexBehavior
 
 	public float speed = 1;
 	public float nukeDelay = 30;
+	public float FOV_Max = 100; // run camera field of view (StartBoost goes above it and back to 100)
 	[HideInInspector]
 	public bool canJump = true;
 	private float swipeRatio = 30;

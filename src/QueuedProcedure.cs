@@ -1,5 +1,3 @@
-using com.ootii.Messages;
-using Holoville.HOTween;
 using UnityEngine;
 using System.Collections.Generic; 
 

@@ -1,5 +1,3 @@
-using com.ootii.Messages;
-using Holoville.HOTween;
 using UnityEngine;
 
 public class RandomProcedure : MonoBehaviour, IProcedure

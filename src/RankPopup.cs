@@ -77,7 +77,7 @@ public class RankPopup : MonoBehaviour {
 
                 // The count animation runs on GameManager so it keeps going after this popup is
                 // deactivated.
-                GameManager.action.StartCoroutine(GameManager.action.CountDownItems(rankUpRewards[i].rewardAmount, reward[i].amount));
+                GameManager.action.StartCoroutine(GameManager.CountDownItems(rankUpRewards[i].rewardAmount, reward[i].amount));
             }
         }
 

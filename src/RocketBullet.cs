@@ -3,7 +3,7 @@ using UnityEngine;
 using ZombieRush;
 using ZombieRush.Event;
 using ZombieRush.Mission;
-using ZombieRush.Mission.ReachingStageValue;
+using static ZombieRush.Mission.ReachingStageValue;
 
 public class RocketBullet : JalnovexBehavior 
 {
@@ -93,7 +93,7 @@ public class RocketBullet : JalnovexBehavior
 				if(!PlayerController.IS_IN_MINIGAME)
 				{
 					EventManager.UpdateEvent(Entity.Player, Action.Destroy, Entity.Obstacle, 1, true);
-					MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
+					ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
 				}
 			}
 			else if (hit.name == "Zombie")
@@ -273,7 +273,7 @@ public class RocketBullet : JalnovexBehavior
 			if(!PlayerController.IS_IN_MINIGAME)
 			{
 				EventManager.UpdateEvent(Entity.Player, Action.Destroy, Entity.Obstacle, 1, true);
-				MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
+				ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
 			}
 			
 			SplashDamage();
@@ -298,7 +298,7 @@ public class RocketBullet : JalnovexBehavior
 			if(!PlayerController.IS_IN_MINIGAME)
 			{
 				EventManager.UpdateEvent(Entity.Player, Action.Destroy, Entity.Obstacle, 1, true);
-				MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
+				ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValueAttribute(1));
 			}
 			
 			SplashDamage();

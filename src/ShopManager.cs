@@ -6,6 +6,8 @@ using UnityEngine;
 
 public class ShopManager : MonoBehaviour
 	{
+		public enum ShopMenus { powerUps, weapons, character, goodies } // currentMenu values
+		public enum PowerUpTypes { ammoBelt = 14, startBoost, nukeSmall, nukeBig } // Data.powerUps indexes
 		public static ShopManager action;
 		public Transform[] buttonsBottomNormal;
 		public Transform[] buttonsBottomInactive;

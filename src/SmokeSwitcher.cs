@@ -16,7 +16,7 @@ public class SmokeSwitcher : MonoBehaviour {
 	private void Init()
 	{
 	    // Enviroment
-        if (ProceruralTown.instance.sceneEnviroment == ProceruralTown.SceneEnviroment.Day)
+        if (ProceruralTown.instance.sceneEnviroment == Enviroment.day)
         {
             if(DaySmoke != null)
                 DaySmoke.SetActive(true);

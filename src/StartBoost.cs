@@ -536,7 +536,7 @@ public class StartBoostDestructor : MonoBehaviour
 			MainGameManager.instance.reviveExplosionPool.InstantiatePool(other.transform.position, Quaternion.identity, 4f);		
 			PlayerController.instance.SpawnDebris (other, 5);
 			EventManager.UpdateEvent(Entity.Player , Action.Destroy, Entity.Obstacle,1, true);
-			MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValue.ReachingStageValueAttribute(1), false);
+			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValue.ReachingStageValueAttribute(1), false);
             Singleton<ComboMultiplierController>.Instance.AddComboAction(2);
 
             
@@ -602,7 +602,7 @@ public class StartBoostDestructor : MonoBehaviour
 			PlayerController.instance.SpawnDebris (other, 5);
             Singleton<ComboMultiplierController>.Instance.AddComboAction(2);
 			EventManager.UpdateEvent(Entity.Player , Action.Destroy, Entity.Obstacle,1, true);
-			MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValue.ReachingStageValueAttribute(1), false);
+			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Destroy, Entity.Obstacle, new ReachingStageValue.ReachingStageValueAttribute(1), false);
 			MainGameManager.instance.megaExplosionPool.InstantiatePool (other.transform.position, Quaternion.identity, 4f);	
 			other.transform.parent.parent.gameObject.SetActive (false);
 			SfxManager.action.PlaySound (23);	

@@ -14,6 +14,8 @@ public class SfxManager : MonoBehaviour
 	public AudioClip[]		ambientClips;
 	public AudioSource		ambientSrc;
 	public AudioSource		rainSrc;
+	public int				rankUp = 119; // soundSrc index, see SoundIds.cs
+	public enum Sound { Mission_Finish = 118 } // soundSrc index, see SoundIds.cs
 
 	void Start () 
 	{
@@ -118,7 +120,7 @@ public class SfxManager : MonoBehaviour
 	/// musicBGM holds gameplay tracks 0-3 then menu tracks 4-7 in day, night, beach, forest order,
 	/// e.g. beach menu is 6; other environments use 0.
 	/// </summary>
-	public void PlayBGMByWorld(bool isGamePlay) 
+	public void PlayBGMByWorld(bool isGamePlay = false) 
 	{
 		if(Data.action.isMusic)
 		{

@@ -10,7 +10,7 @@ namespace ZombieRush {
 	/// the kill count drives completion.
 	/// </summary>
 	public class BeforeReachingTime : ReachingStageValue {
-		public override void Init (Mission.MissionProperty missionProperty, Entity sender, AssemblyCSharp.Action action, Entity receiver)
+		public override void Init (Mission.MissionProperty missionProperty, Entity sender, Action action, Entity receiver)
 		{
 			this.property = missionProperty;
 			 
@@ -19,7 +19,7 @@ namespace ZombieRush {
 			this.targetReceiver = receiver;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
 			// This looks only at the mission's target, not at the incoming event. For a boss-kill
 			// mission, every event marks the boss killed and returns false.
@@ -56,7 +56,7 @@ namespace ZombieRush {
 			return true;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
 		{
 			bool success = UpdateProgress (sender, action, receiver, attribute);
 			

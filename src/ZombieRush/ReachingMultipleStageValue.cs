@@ -9,7 +9,7 @@ namespace ZombieRush {
 		/// to be this nested StageProgress.
 		/// </summary>
 		public class ReachingMultipleStageValue : ReachingMultipleValue {		
-		public override void Init (Mission.MissionProperty missionProperty, Entity sender, AssemblyCSharp.Action action, Entity receiver)
+		public override void Init (Mission.MissionProperty missionProperty, Entity sender, Action action, Entity receiver)
 		{
 			this.property = missionProperty;
 			 
@@ -18,7 +18,7 @@ namespace ZombieRush {
 			this.targetReceiver = receiver;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{		
 			// Keyed on the mission's target, not the event. For a boss-kill boss-fight mission,
 			// every call sets bossKilled and returns false.
@@ -33,7 +33,7 @@ namespace ZombieRush {
 			return true;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
 		{
 			bool success = UpdateProgress (sender, action, receiver, attribute);
 			

@@ -11,7 +11,7 @@ namespace ZombieRush {
 	/// Completes once an event's attributes match the target under MissionData.Attribute.Equals.
 	/// </summary>
 	public class ReachingMultipleValue : Mission {
-		public override void Init (Mission.MissionProperty questProperty, Entity sender, AssemblyCSharp.Action action, Entity receiver)
+		public override void Init (Mission.MissionProperty questProperty, Entity sender, Action action, Entity receiver)
 		{
 			property = questProperty;
 			 
@@ -20,7 +20,7 @@ namespace ZombieRush {
 			targetReceiver = receiver;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
 			if(!targetSender.Equals(sender) || !targetAction.Equals(action) || !targetReceiver.Equals(receiver) 
 				|| !(attribute is ReachingMultipleAttribute) || !(property.progress is Progress)
@@ -31,7 +31,7 @@ namespace ZombieRush {
 			return true;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
 		{
 			bool success = UpdateProgress (sender, action, receiver, attribute);
 			

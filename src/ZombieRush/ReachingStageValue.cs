@@ -11,7 +11,7 @@ namespace ZombieRush {
 		/// and need the boss killed to complete.
 		/// </summary>
 		public class ReachingStageValue : ReachingValue {
-		public override void Init (Mission.MissionProperty missionProperty, Entity sender, AssemblyCSharp.Action action, Entity receiver)
+		public override void Init (Mission.MissionProperty missionProperty, Entity sender, Action action, Entity receiver)
 		{
 			this.property = missionProperty;
 			 
@@ -20,7 +20,7 @@ namespace ZombieRush {
 			this.targetReceiver = receiver;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
 			
 			if(targetSender.Equals(Entity.Player)  && targetAction.Equals(Action.Kill) && targetReceiver.Equals(Entity.Boss) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
@@ -46,7 +46,7 @@ namespace ZombieRush {
 			return true;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
 		{
 			bool success = UpdateProgress (sender, action, receiver, attribute);
 			

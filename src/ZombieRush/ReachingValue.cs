@@ -12,7 +12,7 @@ namespace ZombieRush {
 	/// </summary>
 	public class ReachingValue : Mission {
 
-		public override void Init (Mission.MissionProperty missionProperty, Entity sender, AssemblyCSharp.Action action, Entity receiver)
+		public override void Init (Mission.MissionProperty missionProperty, Entity sender, Action action, Entity receiver)
 		{
 			this.property = missionProperty;
 			 
@@ -21,7 +21,7 @@ namespace ZombieRush {
 			this.targetReceiver = receiver;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
 			if(!targetSender.Equals(sender) || !targetAction.Equals(action) || !targetReceiver.Equals(receiver) 
 				|| !(attribute is ReachingValueAttribute) || !(property.progress is Progress)
@@ -32,7 +32,7 @@ namespace ZombieRush {
 			return true;
 		}
 		
-		public override bool UpdateProgress (Entity sender, AssemblyCSharp.Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
+		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute, out bool isComplete)
 		{
 			bool success = UpdateProgress (sender, action, receiver, attribute);
 			

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Common base of the game's behaviours; adds nothing to MonoBehaviour.
+/// </summary>
+public class JalnovexBehavior : MonoBehaviour
+{
+}

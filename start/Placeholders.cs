@@ -1,0 +1,130 @@
+// The start program's share of the engine's scene loading: it fills the serialized fields of the
+// components it creates, as a scene file would. Values come from src/SceneValues.json, keyed by the
+// component's full type name and field name (a string for an asset field is its Resources path; a
+// number for an array of objects is that many blank placeholders); references to the game's own
+// components point at the live ones; the rest are blank placeholders.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using UnityEngine;
+
+public static class Placeholders
+{
+	static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+	static JsonElement? values;
+
+	static JsonElement Values
+	{
+		get
+		{
+			if (values == null)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, "SceneValues.json");
+				values = JsonDocument.Parse(File.Exists(path) ? File.ReadAllText(path) : "{}").RootElement;
+			}
+			return values.Value;
+		}
+	}
+
+	static IEnumerable<FieldInfo> SerializedFields(Type type)
+	{
+		for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly)
+					yield return f;
+	}
+
+	/// <summary>Applies the data file's values for this component's type, then fills what is still empty.</summary>
+	public static void Fill(Component c, Func<Type, Component> live)
+	{
+		if (Values.TryGetProperty(c.GetType().FullName, out JsonElement given))
+			foreach (JsonProperty p in given.EnumerateObject())
+			{
+				FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == p.Name);
+				if (f == null)
+					throw new InvalidOperationException(c.GetType().Name + " has no field " + p.Name);
+				f.SetValue(c, Read(p.Value, f.FieldType, c.transform, f.Name, live));
+			}
+		FillObject(c, c.GetType(), c.transform, live, 0);
+	}
+
+	static object Read(JsonElement v, Type type, Transform owner, string name, Func<Type, Component> live)
+	{
+		if (IsReference(type) && v.ValueKind == JsonValueKind.String)
+			return Resources.Load(v.GetString(), type);
+		if (type.IsArray && IsReference(type.GetElementType()) && v.ValueKind == JsonValueKind.Number)
+		{
+			Array a = Array.CreateInstance(type.GetElementType(), v.GetInt32());
+			for (int i = 0; i < a.Length; i++)
+				a.SetValue(Make(type.GetElementType(), owner, name + i, live), i);
+			return a;
+		}
+		object value = v.Deserialize(type, options);
+		FillValue(value, owner, live, 1);
+		return value;
+	}
+
+	static bool IsReference(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
+
+	static void FillValue(object value, Transform owner, Func<Type, Component> live, int depth)
+	{
+		if (value is IList list && !(value is string))
+		{
+			foreach (object item in list)
+				FillValue(item, owner, live, depth);
+		}
+		else if (value != null && !IsReference(value.GetType()) && value.GetType().IsClass && value.GetType().IsSerializable && depth < 4)
+			FillObject(value, value.GetType(), owner, live, depth);
+	}
+
+	static void FillObject(object target, Type type, Transform owner, Func<Type, Component> live, int depth)
+	{
+		foreach (FieldInfo f in SerializedFields(type))
+		{
+			object value = f.GetValue(target);
+			Type t = f.FieldType;
+			if (value == null || (value is UnityEngine.Object o && o == null))
+			{
+				if (IsReference(t))
+					value = Make(t, owner, f.Name, live);
+				else if (t.IsArray)
+					value = Array.CreateInstance(t.GetElementType(), 0);
+				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+					value = Activator.CreateInstance(t);
+				else if (t.IsClass && t != typeof(string) && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null && depth < 4)
+					value = Activator.CreateInstance(t);
+				else
+					continue;
+				f.SetValue(target, value);
+			}
+			FillValue(value, owner, live, depth + 1);
+		}
+	}
+
+	/// <summary>A live component of the game's own, or a blank placeholder named after the field.</summary>
+	static UnityEngine.Object Make(Type t, Transform owner, string name, Func<Type, Component> live)
+	{
+		if (t.Assembly == typeof(GameManager).Assembly)
+			return live(t);
+		if (t == typeof(GameObject) || t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = owner;
+			if (t == typeof(GameObject))
+				return go;
+			if (t == typeof(Transform))
+				return go.transform;
+			return t.IsAbstract ? null : go.AddComponent(t);
+		}
+		if (t.IsAbstract || t.GetConstructor(Type.EmptyTypes) == null)
+			return null;
+		UnityEngine.Object asset = (UnityEngine.Object)Activator.CreateInstance(t);
+		asset.name = name;
+		return asset;
+	}
+}
