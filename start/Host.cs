@@ -8,7 +8,7 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 
-public static class Host
+public static partial class Host
 {
 	/// <summary>The game's components of each scene, one object each (scenes 3 to 6 are the four worlds).</summary>
 	static readonly Type[][] scenes =
@@ -17,11 +17,25 @@ public static class Host
 		new[] { typeof(GameManager), typeof(SfxManager), typeof(ShopManager), typeof(ShopCharacter), typeof(ZombieRush.Mission.MissionManager), typeof(LevelSelection.LevelSelectionManager),
 			typeof(ZombieRush.Player.RewardManager), typeof(ZombieRush.Event.EventManager), typeof(IAP_Manager), typeof(PopUpManager), typeof(Translator), typeof(LeaderBoard),
 			typeof(LocationManager), typeof(RankPopup), typeof(RewardPopUp), typeof(RewardContent), typeof(NotificationManager), typeof(SlotMachineManager),
-			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader) },
+			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader), typeof(HintsManager) },
 		new[] { typeof(EnvironmentGamePlaySceneLoader) },
 	};
 	static readonly Type[] world = { typeof(ProceruralTown), typeof(LevelList), typeof(MainGameManager), typeof(ObstacleManager), typeof(PlayerController), typeof(WeaponManager),
 		typeof(CameraShake), typeof(FinalBossController), typeof(StartBoost), typeof(Tutorial), typeof(BossIntroduction), typeof(GameControlerMG1) };
+
+	/// <summary>Buttons that the scenes wire to a component's method in the inspector: name, component, method.</summary>
+	static readonly (string, Type, string)[] wired =
+	{
+		("FB_Login", typeof(ParseBackend), "OnFbLoginClicked"), ("Guest_Login", typeof(ParseBackend), "OnGuestLoginButton"),
+		("RetryInternet", typeof(ParseBackend), "RetryInternetConnection"), ("BackFromNoInternet", typeof(ParseBackend), "BackFromNoInternetPopupInPreloadScene"),
+		("LevelPlay", typeof(LevelSelection.LevelSelectionManager), "PlayButtonClick"), ("LevelExit", typeof(LevelSelection.LevelSelectionManager), "ExitButtonClick"),
+		("LevelSelected", typeof(LevelSelection.LevelSelectionManager), "SelectedLevelClick"),
+		("RewardSkip", typeof(RewardContent), "SkipAnime"), ("RewardContinue", typeof(RewardContent), "ShowResultScreen"),
+		("RankPopupClose", typeof(RankPopup), "HideRankPopup"), ("RewardPopUpClose", typeof(RewardPopUp), "ClosePopUp"),
+		("EventClose", typeof(ZombieRush.Event.EventContent), "Hide"), ("EventRewardClose", typeof(ZombieRush.UI.EventRewardPopup), "Hide"),
+		("EventTutorialIcon", typeof(ZombieRush.UI.EventTutorialContent), "OnEventIconClicked"), ("EventTutorialContinue", typeof(ZombieRush.UI.EventTutorialContent), "OnTapToContinue"),
+		("RankIcon", typeof(ZombieRush.UI.PlayerRankContent), "ToggleRankPopup"), ("StartBoostTutorialDone", typeof(StartBoost), "FinishStartBoostTutorial"),
+	};
 
 	static List<Component> created;
 
@@ -46,8 +60,22 @@ public static class Host
 		if (level == 1)
 			foreach (GuiButton.ButtonType b in Enum.GetValues(typeof(GuiButton.ButtonType)))
 				((GuiButton)Add(typeof(GuiButton), root.transform, b.ToString())).buttonType = b;
+		foreach (Component c in created.ToArray())
+			if (builders.TryGetValue(c.GetType(), out Action<Component> build))
+				build(c);
 		for (int i = 0; i < created.Count; i++)
 			Placeholders.Fill(created[i], t => Live(t, root.transform));
+		foreach (var (name, type, method) in wired)
+		{
+			MonoBehaviour target = (MonoBehaviour)created.FirstOrDefault(type.IsInstanceOfType);
+			if (target == null)
+				continue;
+			GameObject button = target is ParseBackend login && name.EndsWith("_Login") ? login.buttons[(int)Enum.Parse(typeof(LoginButtons), name)] : new GameObject();
+			button.name = name;
+			if (button.transform.parent == null)
+				button.transform.parent = target.transform;
+			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		}
 		if (level <= 1)
 			UnityEngine.Object.DontDestroyOnLoad(root);
 		root.SetActive(true);
@@ -58,6 +86,32 @@ public static class Host
 		Component c = created.FirstOrDefault(x => t.IsInstanceOfType(x)) ?? (Component)UnityEngine.Object.FindObjectOfType(t);
 		return c != null || t.IsAbstract ? c : Add(t, root, t.Name);
 	}
+
+	/// <summary>What a scene holds under a component besides its fields: built in code where it is a repeat.</summary>
+	static readonly Dictionary<Type, Action<Component>> builders = new Dictionary<Type, Action<Component>>
+	{
+		[typeof(LevelSelection.LevelSelectionManager)] = c =>
+		{
+			int number = 0;
+			for (int w = 0; w < Data.action.enviroments.Length; w++)
+			{
+				var section = (LevelSelection.LSWorldSection)Add(typeof(LevelSelection.LSWorldSection), c.transform, "World" + (w + 1));
+				section.worldOrder = w;
+				for (int i = 1; i <= Data.action.enviroments[w].numberOfLevels; i++)
+				{
+					var button = (LevelSelection.LSLevelButton)Add(typeof(LevelSelection.LSLevelButton), section.transform, "Level" + ++number);
+					button.levelNumber = i;
+					button.worldSection = section;
+					button.gameObject.AddComponent<BoxCollider>();
+				}
+			}
+		},
+		[typeof(WeaponManager)] = c =>
+		{
+			foreach (WeaponType type in new[] { WeaponType.shotgun, WeaponType.sniper, WeaponType.rocketLuncher, WeaponType.fourBarrels })
+				((BaseWeapon)Add(typeof(BaseWeapon), c.transform, type.ToString())).type = type;
+		},
+	};
 
 	static Component Add(Type t, Transform root, string name)
 	{

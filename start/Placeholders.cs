@@ -1,21 +1,34 @@
 // The start program's share of the engine's scene loading: it fills the serialized fields of the
 // components it creates, as a scene file would. Values come from src/SceneValues.json, keyed by the
 // component's full type name and field name (a string for an asset field is its Resources path; a
-// number for an array of objects is that many blank placeholders); references to the game's own
-// components point at the live ones; the rest are blank placeholders.
+// number for an array of objects is that many blank placeholders; "@Type" is the live component of
+// that type, or its object; "$active": false starts the object hidden); references to the game's
+// own components point at the live ones; the rest are blank placeholders.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
 public static class Placeholders
 {
-	static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+	// As the engine's serializer, values go into fields; constructors are not called.
+	static readonly JsonSerializerOptions options = new JsonSerializerOptions
+	{
+		IncludeFields = true,
+		Converters = { new JsonStringEnumConverter() },
+		TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { info =>
+		{
+			if (info.Kind == JsonTypeInfoKind.Object && info.Type.IsClass && info.Type.GetConstructor(Type.EmptyTypes) == null)
+				info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
+		} } },
+	};
 	static JsonElement? values;
 
 	static JsonElement Values
@@ -45,6 +58,11 @@ public static class Placeholders
 		if (Values.TryGetProperty(c.GetType().FullName, out JsonElement given))
 			foreach (JsonProperty p in given.EnumerateObject())
 			{
+				if (p.Name == "$active")
+				{
+					c.gameObject.SetActive(p.Value.GetBoolean());
+					continue;
+				}
 				FieldInfo f = SerializedFields(c.GetType()).FirstOrDefault(x => x.Name == p.Name);
 				if (f == null)
 					throw new InvalidOperationException(c.GetType().Name + " has no field " + p.Name);
@@ -56,7 +74,7 @@ public static class Placeholders
 	static object Read(JsonElement v, Type type, Transform owner, string name, Func<Type, Component> live)
 	{
 		if (IsReference(type) && v.ValueKind == JsonValueKind.String)
-			return Resources.Load(v.GetString(), type);
+			return v.GetString().StartsWith("@") ? Part(live(Type.GetType(v.GetString().Substring(1) + ", Game")), type) : Resources.Load(v.GetString(), type);
 		if (type.IsArray && IsReference(type.GetElementType()) && v.ValueKind == JsonValueKind.Number)
 		{
 			Array a = Array.CreateInstance(type.GetElementType(), v.GetInt32());
@@ -68,6 +86,9 @@ public static class Placeholders
 		FillValue(value, owner, live, 1);
 		return value;
 	}
+
+	/// <summary>The live component itself, its object or its transform, as the field needs.</summary>
+	static UnityEngine.Object Part(Component c, Type type) => type == typeof(GameObject) ? c.gameObject : type == typeof(Transform) ? c.transform : c;
 
 	static bool IsReference(Type t) => typeof(UnityEngine.Object).IsAssignableFrom(t);
 

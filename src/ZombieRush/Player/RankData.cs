@@ -38,7 +38,7 @@ namespace ZombieRush.Player{
 		public	static	int				killCount			{ 	get{ return KillCount; } private set{ KillCount = value; Save ();}}
 		
 		public RankData (){
-			killCount = DEFAULT_KILLCOUNT;
+			KillCount = DEFAULT_KILLCOUNT;
 			Init();
 			Load ();
 		}

@@ -216,7 +216,7 @@ namespace ZombieRush.Player
 		/// Applies each reward to player data, then saves both locally and to Parse; rewards must
 		/// be non-empty when showPopup is true.
 		/// </summary>
-		public static void AddReward(RewardSource source, Reward[] rewards, bool showPopup = false, bool updateGUI = true)
+		public static void AddReward(RewardSource source, Reward[] rewards, bool showPopup = false, bool updateGUI = false)
 		{
 			if (showPopup)
 			{
