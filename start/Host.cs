@@ -17,11 +17,12 @@ public static partial class Host
 		new[] { typeof(GameManager), typeof(SfxManager), typeof(ShopManager), typeof(ShopCharacter), typeof(ZombieRush.Mission.MissionManager), typeof(LevelSelection.LevelSelectionManager),
 			typeof(ZombieRush.Player.RewardManager), typeof(ZombieRush.Event.EventManager), typeof(IAP_Manager), typeof(PopUpManager), typeof(Translator), typeof(LeaderBoard),
 			typeof(LocationManager), typeof(RankPopup), typeof(RewardPopUp), typeof(RewardContent), typeof(NotificationManager), typeof(SlotMachineManager),
-			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader), typeof(HintsManager) },
+			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader), typeof(HintsManager), typeof(TakeScreenshot), typeof(ZombieRush.UI.PlayerRankContent), typeof(ZombieRush.UI.EventIcon), typeof(ZombieRush.Event.EventContent),
+			typeof(ZombieRush.UI.EventRewardPopup), typeof(ZombieRush.UI.EventTutorialContent) },
 		new[] { typeof(EnvironmentGamePlaySceneLoader) },
 	};
 	static readonly Type[] world = { typeof(ProceruralTown), typeof(LevelList), typeof(MainGameManager), typeof(ObstacleManager), typeof(PlayerController), typeof(WeaponManager),
-		typeof(CameraShake), typeof(FinalBossController), typeof(StartBoost), typeof(Tutorial), typeof(BossIntroduction), typeof(GameControlerMG1) };
+		typeof(FollowMotionPath), typeof(PathTweenGUI), typeof(FinalBossController), typeof(StartBoost), typeof(Tutorial), typeof(BossIntroduction), typeof(GameControlerMG1) };
 
 	/// <summary>Buttons that the scenes wire to a component's method in the inspector: name, component, method.</summary>
 	static readonly (string, Type, string)[] wired =
@@ -52,6 +53,7 @@ public static partial class Host
 	static void Load(int level)
 	{
 		created = new List<Component>();
+		Placeholders.Added = created.Add;
 		Type[] types = level < scenes.Length ? scenes[level] : world;
 		GameObject root = new GameObject("Scene" + level);
 		root.SetActive(false);
@@ -60,6 +62,8 @@ public static partial class Host
 		if (level == 1)
 			foreach (GuiButton.ButtonType b in Enum.GetValues(typeof(GuiButton.ButtonType)))
 				((GuiButton)Add(typeof(GuiButton), root.transform, b.ToString())).buttonType = b;
+		if (level >= scenes.Length)
+			BuildWorld(level);
 		foreach (Component c in created.ToArray())
 			if (builders.TryGetValue(c.GetType(), out Action<Component> build))
 				build(c);
@@ -76,9 +80,17 @@ public static partial class Host
 				button.transform.parent = target.transform;
 			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 		}
-		if (level <= 1)
-			UnityEngine.Object.DontDestroyOnLoad(root);
-		root.SetActive(true);
+		// As in a scene, its objects stand at the top of the hierarchy.
+		foreach (Transform top in root.transform.Cast<Transform>().ToArray())
+		{
+			bool active = top.gameObject.activeSelf;
+			top.gameObject.SetActive(false);
+			top.parent = null;
+			if (level <= 1)
+				UnityEngine.Object.DontDestroyOnLoad(top.gameObject);
+			top.gameObject.SetActive(active);
+		}
+		UnityEngine.Object.Destroy(root);
 	}
 
 	static Component Live(Type t, Transform root)
@@ -106,6 +118,7 @@ public static partial class Host
 				}
 			}
 		},
+		[typeof(ProceruralTown)] = BuildTown,
 		[typeof(WeaponManager)] = c =>
 		{
 			foreach (WeaponType type in new[] { WeaponType.shotgun, WeaponType.sniper, WeaponType.rocketLuncher, WeaponType.fourBarrels })

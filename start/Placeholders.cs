@@ -2,7 +2,7 @@
 // components it creates, as a scene file would. Values come from src/SceneValues.json, keyed by the
 // component's full type name and field name (a string for an asset field is its Resources path; a
 // number for an array of objects is that many blank placeholders; "@Type" is the live component of
-// that type, or its object; "$active": false starts the object hidden); references to the game's
+// that type, or its object; "+Animator,BoxCollider" a blank object with those components; "$active": false starts the object hidden); references to the game's
 // own components point at the live ones; the rest are blank placeholders.
 using System;
 using System.Collections;
@@ -30,6 +30,8 @@ public static class Placeholders
 		} } },
 	};
 	static JsonElement? values;
+	/// <summary>Told of each component of the game's own that a placeholder carries, so that it is filled too.</summary>
+	public static Action<Component> Added;
 
 	static JsonElement Values
 	{
@@ -74,7 +76,29 @@ public static class Placeholders
 	static object Read(JsonElement v, Type type, Transform owner, string name, Func<Type, Component> live)
 	{
 		if (IsReference(type) && v.ValueKind == JsonValueKind.String)
-			return v.GetString().StartsWith("@") ? Part(live(Type.GetType(v.GetString().Substring(1) + ", Game")), type) : Resources.Load(v.GetString(), type);
+		{
+			string text = v.GetString();
+			if (text.StartsWith("@"))
+				return Part(live(Type.GetType(text.Substring(1) + ", Game")), type);
+			if (!text.StartsWith("+"))
+				return Resources.Load(text, type);
+			GameObject go = ((Component)Make(typeof(Transform), owner, name, live)).gameObject;
+			foreach (string component in text.Substring(1).Split(',', StringSplitOptions.RemoveEmptyEntries))
+			{
+				Type game = Type.GetType(component + ", Game");
+				Component added = go.AddComponent(game ?? Type.GetType("UnityEngine." + component + ", UnityEngine") ?? Type.GetType(component + ", Plugins"));
+				if (game != null)
+					Added(added);
+			}
+			return type == typeof(GameObject) ? go : type == typeof(Transform) ? go.transform : go.GetComponent(type);
+		}
+		if (type.IsArray && IsReference(type.GetElementType()) && v.ValueKind == JsonValueKind.Array)
+		{
+			Array a = Array.CreateInstance(type.GetElementType(), v.GetArrayLength());
+			for (int i = 0; i < a.Length; i++)
+				a.SetValue(Read(v[i], type.GetElementType(), owner, name + i, live), i);
+			return a;
+		}
 		if (type.IsArray && IsReference(type.GetElementType()) && v.ValueKind == JsonValueKind.Number)
 		{
 			Array a = Array.CreateInstance(type.GetElementType(), v.GetInt32());
