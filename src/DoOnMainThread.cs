@@ -2,18 +2,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Runs actions queued by back-end callbacks (worker threads) on the main thread, each frame.
+/// Runs actions queued by back-end callbacks (worker threads) on the main thread, each frame; the
+/// queue takes them from any thread.
 /// </summary>
 public class DoOnMainThread : MonoBehaviour
 {
-	public static readonly Queue<System.Action> ExecuteOnMainThread = new Queue<System.Action>();
+	public static readonly System.Collections.Concurrent.ConcurrentQueue<System.Action> ExecuteOnMainThread = new System.Collections.Concurrent.ConcurrentQueue<System.Action>();
 
 	void Update()
 	{
-		lock (ExecuteOnMainThread)
-		{
-			while (ExecuteOnMainThread.Count > 0)
-				ExecuteOnMainThread.Dequeue().Invoke();
-		}
+		System.Action action;
+		while (ExecuteOnMainThread.TryDequeue(out action))
+			action();
 	}
 }

@@ -504,7 +504,6 @@ public class FinalBossController : MonoBehaviour
         _blood_03.Emit(6);
 
         EventManager.UpdateEvent(ZombieRush.Entity.Player, ZombieRush.Action.Hit, ZombieRush.Entity.Boss, dmg, true);
-        EventManager.UpdateEvent(ZombieRush.Entity.Player, ZombieRush.Action.Hit, ZombieRush.Entity.Boss, dmg, true);
 
         // The kill branch skips UpdateHPBar, so the bar keeps its last scale and colour until the
         // boss object is destroyed.

@@ -486,7 +486,7 @@ public class GameManager : MonoBehaviour
 		
 		yield return new WaitForSeconds(.5f);
 		
-		ParseBackend.instance.CheckURL("https://maintenance.example/maintenance.txt");
+		ParseBackend.instance.CheckURL(System.Environment.GetEnvironmentVariable("MAINTENANCE_URL") ?? "https://maintenance.example/maintenance.txt");
 	}
     public void UpdateGameGui_AmmoLabel() {
         ammoLabel.text = Data.action.ammo.ToString() + "/" + Data.action.ammoCap;
@@ -1030,8 +1030,9 @@ public class GameManager : MonoBehaviour
 			Adds.instance.ShowInterstitial((obj) => Adds.instance.FetchAds());
 		}
 
-     	// Kill totals come from the current map's boss data, which is indexed from 1.
-     	int zombiesKilled = BossManager.action.bossData[Data.action.currentMap-1].totalZombiesKilled;
+     	// The run's kills: only the map played has any (DataReset clears them each run); after a win
+     	// currentMap already names the next map.
+     	int zombiesKilled = 0; foreach (BossPaternData map in BossManager.action.bossData) zombiesKilled += map.totalZombiesKilled;
 		
     	lowAmmoUI.gameObject.SetActive(false);
 		
@@ -1696,7 +1697,7 @@ public class GameManager : MonoBehaviour
 	
 	public void SlotLateInvokeFinish()
 	{
-		this.currentMenu = CurrentMenu.slotmachine;
+		if (this.currentMenu == CurrentMenu.none) this.currentMenu = CurrentMenu.slotmachine;
 		this.slotmachine.isPlaying = false;
 		this.slotmachineBackButton.SetActive(true);
 	}

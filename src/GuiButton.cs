@@ -463,7 +463,7 @@ public class GuiButton : MonoBehaviour
                 // returning to the intro menu.
                 GameManager.action.isFromResultsScreen = true;
             }
-            // Tab chosen with the same index that openPowerUpsShop uses.
+            // Opens on the weapons tab; openPowerUpsShop opens the power-ups tab.
             ShopManager.action.MenuSelect(1);
             GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
             GameManager.action.UpdateGamePhase();
@@ -909,13 +909,13 @@ public class GuiButton : MonoBehaviour
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(1);
+                ShopManager.action.MenuSelect(0);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
             else if (ShopManager.action.currentMenu != 0)
             {
-                ShopManager.action.MenuSelect(1);
+                ShopManager.action.MenuSelect(0);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }

@@ -33,7 +33,7 @@ public class IAP_Button : MonoBehaviour
         }
         else
         {
-            GameManager.action.Processing(true);
+            GameManager.action.Processing(!Data.action.isOfflineMode);
             if (Data.action.isOfflineMode == false)
             {
                 Flurry.FlurryController.instance.LogEvent(FlurryEventType.GOODIES_TAP_BUYATTEMPT.ToString(), new System.Collections.Generic.Dictionary<string, string> { { "type", IAP_Manager.action.buyableItems[index].name } });

@@ -24,7 +24,7 @@ public class IAP_Manager : MonoBehaviour {
 	}
 	
 	IEnumerator GetListOfIAP() {
-		WWW w = new WWW("https://shop-data.example/shopitems.txt");
+		WWW w = new WWW(System.Environment.GetEnvironmentVariable("SHOP_ITEMS_URL") ?? "https://shop-data.example/shopitems.txt");
 		yield return w;
 		if (!string.IsNullOrEmpty(w.error)) {
 			StartCoroutine("GetListOfIAP");

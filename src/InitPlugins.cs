@@ -33,7 +33,13 @@ public class InitPlugins : MonoBehaviour
 	public GameObject canSharePopup;
 	public GameObject cantSharePopup;
 
-	public string nameFB;
+	/// <summary>
+	/// The signed-in player's Facebook name, from profile, which either login fills.
+	/// </summary>
+	public string nameFB
+	{
+		get { return profile != null && profile.ContainsKey("name") ? profile["name"] : string.Empty; }
+	}
 
 	/// <summary>
 	/// Cat pictures; GameManager picks one at random for each gameplay scene.
@@ -149,8 +155,8 @@ public class InitPlugins : MonoBehaviour
 		friends = Util.DeserializeJSONFriends(result.Text);
 		if (profile.ContainsKey("name"))
 		{
-			nameFB = profile["name"];
 			Data.action.fb_playerName = nameFB;
+			ParseBackend.instance.facebookName = nameFB;
 		}
 
 		// ParseBackend takes the saving screen down when the merged data is in.

@@ -342,7 +342,8 @@ public class LeaderBoard : MonoBehaviour {
     /// <summary>
     /// Rebuilds the global list as a window around the player. Slots 0 and 1 keep the top two with
     /// their rank numbers hidden. Slots 3 and 2 hold the two scores at or above the player's, with
-    /// the closest in 3. Slot 4 is the player, and slots 5 and 6 hold the two scores at or below.
+    /// the closest in 3. Slot 4 is the player with its rank, and slots 5 and 6 hold the two scores at or
+    /// below; the list ends where there are fewer.
     /// </summary>
     IEnumerator GetAlternativeGlobalRanking () {
 
@@ -353,7 +354,7 @@ public class LeaderBoard : MonoBehaviour {
             resultListGlobal[1].ranking = 0;
 
             // The count of strictly higher scores plus one gives the player's rank; 12 higher
-            // scores mean rank 13. playerRanking is then never read.
+            // scores mean rank 13.
             var query = ParseObject.GetQuery("LeaderBoard").WhereGreaterThan("SCORE", rankingScore);
             int playerRanking;
             query.CountAsync().ContinueWith(t =>
@@ -382,7 +383,7 @@ public class LeaderBoard : MonoBehaviour {
                     element2.score = rankingScore;
                     element2.name = InitPlugins.action.nameFB;
                     element2.FB_id = FB.UserId;
-                    element2.ranking = 0;
+                    element2.ranking = playerRanking;
                     resultListGlobal[4] = element2;
 
                     // updatedAt breaks ties between equal scores so the two neighbours below are
@@ -403,6 +404,7 @@ public class LeaderBoard : MonoBehaviour {
                             print(element3.ranking + " After " + element3.score + " " + element3.FB_id + " " + element3.name);
                             i++;
                         }
+                        resultListGlobal.RemoveRange(5 + i, 2 - i);
 
                         show_global = true;
                         show_friends = false;

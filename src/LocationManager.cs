@@ -10,7 +10,7 @@ public class LocationManager : MonoBehaviour {
 
 	void Start () {
 		action = this;
-		currentLocation = Data.action.currentMap;
+		currentLocation = Data.action.currentMap - 1;
 	}
 
 	/// <summary>
@@ -50,7 +50,7 @@ public class LocationManager : MonoBehaviour {
 				Data.action.SaveLocations();
 				
 				currentLocation = index;
-				Data.action.currentMap = index;
+				Data.action.currentMap = index + 1;
 				Data.action.SaveLocations();
 
 				UpdateLocations();
@@ -72,7 +72,7 @@ public class LocationManager : MonoBehaviour {
 		locations[index].background.depth = 44;
 
 		currentLocation = index;
-		Data.action.currentMap = index;
+		Data.action.currentMap = index + 1;
 		Data.action.SaveDataToPlayerPrefs();
 
 		UpdateLocations();

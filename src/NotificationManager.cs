@@ -186,7 +186,7 @@ public class NotificationManager : MonoBehaviour
 
     public static void ToggleTimebaseEventNotification(bool isEnable)
     {
-        isCompleteAllEventGoals = isEnable;
+        isCompleteAllEventGoals = !isEnable;
     }
 
     void SetupEventNotification()

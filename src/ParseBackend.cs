@@ -285,7 +285,7 @@ public class ParseBackend : Singleton<ParseBackend>
 	IEnumerator CheckInternet()
 	{
 		hasInternet = InternetStatus.Checking;
-		CheckURL("https://maintenance-check.example/maintenance.txt");
+		CheckURL(Environment.GetEnvironmentVariable("MAINTENANCE_URL") ?? "https://maintenance-check.example/maintenance.txt");
 
 		while(hasInternet == InternetStatus.Checking)
 		{

@@ -1518,10 +1518,10 @@ public class PlayerController : JalnovexBehavior
 	void OnMoveControll ()
 	{
 		if (activeInput) {
-			// Converts the swipe length from pixels to centimetres (pixels / dpi * 2.54) so the
-			// threshold feels the same on every screen. For example, at 320 dpi a 15 cm threshold
-			// needs about 1890 px of travel.
-			if (maxSwipeDistance <= Mathf.Abs (Vector2.Distance (firstTouchPosition, currentTouchPosition)) / Screen.dpi * 2.54f) {
+			// Converts the swipe length from pixels to millimetres (pixels / dpi * 25.4) so the
+			// threshold feels the same on every screen. For example, at 320 dpi a 15 mm threshold
+			// needs about 189 px of travel.
+			if (maxSwipeDistance <= Mathf.Abs (Vector2.Distance (firstTouchPosition, currentTouchPosition)) / Screen.dpi * 25.4f) {
 				
 				// The larger of the horizontal and vertical movement decides between a lane change
 				// and a jump or slide. A tie goes to the vertical branch.
@@ -1776,7 +1776,7 @@ public class PlayerController : JalnovexBehavior
 					TutorialTips.action.ShowTip(1);
 				}
 			}
-			else if (collider == "SwipeJumpT2")
+			if (Data.action.finishedTutorialLevel_3 == 0 && collider == "SwipeJumpT2")
 			{		
 				Tutorial.action.isMegaJump = false;
 				Tutorial.action.ShowTutorial (8);

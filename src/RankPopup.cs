@@ -94,7 +94,8 @@ public class RankPopup : MonoBehaviour {
         }
 
         // Rewards are granted each time the popup is enabled, so re-enabling it grants them again.
-        RewardManager.AddReward(RewardSource.Ranking, reward);
+        // Coins go to the run's coins, which the results screen adds to the total (as mission rewards).
+        RewardManager.AddReward(RewardSource.Ranking, reward, false, true);
         
         rankUpRewards[0].rewardIcon.transform.localPosition = reds;
         // The reward list stops scrolling while the popup is open.

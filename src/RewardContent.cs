@@ -183,6 +183,7 @@ public class RewardContent : MonoBehaviour {
 			StopCoroutine (couroutine);
 		}
 		couroutine = StartCoroutine (ShowRewardContent ());
+		if (!ZombieRush.Event.EventManager.IsHaveEvent ()) return;
 
 		// [09 Oct 2014] - show progress of event.
 		var currentEventData = Singleton<ZombieRush.Event.EventManager>.Instance.GetCurrentEventData ();

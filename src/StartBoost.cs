@@ -30,7 +30,7 @@ public sealed class StartBoost : MonoBehaviour
     private Animator uiAnimator;
 
 
-	private float startBoostDurationInSeconds = 10f;
+	private int startBoostDurationInSeconds = 10;
 
     /// <summary>
     /// Only the first StartBoost keeps the static instance; a later copy removes just this

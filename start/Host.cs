@@ -13,16 +13,17 @@ public static partial class Host
 	/// <summary>The game's components of each scene, one object each (scenes 3 to 6 are the four worlds).</summary>
 	static readonly Type[][] scenes =
 	{
-		new[] { typeof(Data), typeof(InitPlugins), typeof(DoOnMainThread), typeof(IgnoreTimeScale), typeof(SystemConnectionPopup), typeof(Adds), typeof(ParseBackend) },
+		new[] { typeof(Data), typeof(InitPlugins), typeof(DoOnMainThread), typeof(IgnoreTimeScale), typeof(SystemConnectionPopup), typeof(Adds), typeof(ParseBackend), typeof(ZombieRush.Event.EventManager) },
 		new[] { typeof(GameManager), typeof(SfxManager), typeof(ShopManager), typeof(ShopCharacter), typeof(ZombieRush.Mission.MissionManager), typeof(LevelSelection.LevelSelectionManager),
-			typeof(ZombieRush.Player.RewardManager), typeof(ZombieRush.Event.EventManager), typeof(IAP_Manager), typeof(PopUpManager), typeof(Translator), typeof(LeaderBoard),
+			typeof(ZombieRush.Player.RewardManager), typeof(IAP_Manager), typeof(PopUpManager), typeof(Translator), typeof(LeaderBoard),
 			typeof(LocationManager), typeof(RankPopup), typeof(RewardPopUp), typeof(RewardContent), typeof(NotificationManager), typeof(SlotMachineManager),
 			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader), typeof(HintsManager), typeof(TakeScreenshot), typeof(ZombieRush.UI.PlayerRankContent), typeof(ZombieRush.UI.EventIcon), typeof(ZombieRush.Event.EventContent),
-			typeof(ZombieRush.UI.EventRewardPopup), typeof(ZombieRush.UI.EventTutorialContent) },
+			typeof(ZombieRush.UI.EventRewardPopup), typeof(ZombieRush.UI.EventTutorialContent), typeof(UpperbarFixer) },
 		new[] { typeof(EnvironmentGamePlaySceneLoader) },
 	};
 	static readonly Type[] world = { typeof(ProceruralTown), typeof(LevelList), typeof(MainGameManager), typeof(ObstacleManager), typeof(PlayerController), typeof(WeaponManager),
-		typeof(FollowMotionPath), typeof(PathTweenGUI), typeof(FinalBossController), typeof(StartBoost), typeof(Tutorial), typeof(BossIntroduction), typeof(GameControlerMG1) };
+		typeof(FollowMotionPath), typeof(PathTweenGUI), typeof(StartBoost), typeof(Tutorial), typeof(BossIntroduction), typeof(GameControlerMG1),
+		typeof(PlayerControlerMG), typeof(MapSpawnMG1), typeof(CameraFollowMG), typeof(ShutterEvent) };
 
 	/// <summary>Buttons that the scenes wire to a component's method in the inspector: name, component, method.</summary>
 	static readonly (string, Type, string)[] wired =
@@ -44,10 +45,28 @@ public static partial class Host
 	public static void Boot()
 	{
 		Engine.Reset();
+		FreshStatics();
+		LocalServer.Start();
+		PluginsHost.Reset();
 		Engine.SceneLoader = Load;
 		Resources.Register("Prefabs/Parse/DevelopmentParseInitializer", new GameObject("ParseInitializer"));
 		Load(0);
 		Engine.Run(1f);
+	}
+
+	static Dictionary<System.Reflection.FieldInfo, object> statics;
+
+	/// <summary>A start of the app is a new process: the game's static fields go back to their first values.</summary>
+	static void FreshStatics()
+	{
+		var fields = typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+			.SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+			.Where(f => !f.IsLiteral && !f.IsInitOnly);
+		if (statics == null)
+			statics = fields.ToDictionary(f => f, f => f.GetValue(null));
+		else
+			foreach (var field in statics)
+				field.Key.SetValue(null, field.Value);
 	}
 
 	static void Load(int level)
@@ -74,7 +93,11 @@ public static partial class Host
 			MonoBehaviour target = (MonoBehaviour)created.FirstOrDefault(type.IsInstanceOfType);
 			if (target == null)
 				continue;
-			GameObject button = target is ParseBackend login && name.EndsWith("_Login") ? login.buttons[(int)Enum.Parse(typeof(LoginButtons), name)] : new GameObject();
+			GameObject button = target is ParseBackend login && name.EndsWith("_Login") ? login.buttons[(int)Enum.Parse(typeof(LoginButtons), name)]
+				: target is RewardContent reward && name == "RewardContinue" ? reward.tapToContinueCollider.gameObject : new GameObject();
+			// The reward screen takes its tap to continue once its collider is switched on at the end.
+			if (target is RewardContent && name == "RewardContinue")
+				button.GetComponent<Collider>().enabled = false;
 			button.name = name;
 			if (button.transform.parent == null)
 				button.transform.parent = target.transform;
@@ -105,6 +128,7 @@ public static partial class Host
 		[typeof(LevelSelection.LevelSelectionManager)] = c =>
 		{
 			int number = 0;
+			new GameObject("ScrollView").AddComponent<UIScrollView>().transform.parent = c.transform;
 			for (int w = 0; w < Data.action.enviroments.Length; w++)
 			{
 				var section = (LevelSelection.LSWorldSection)Add(typeof(LevelSelection.LSWorldSection), c.transform, "World" + (w + 1));
@@ -118,12 +142,53 @@ public static partial class Host
 				}
 			}
 		},
+		[typeof(RewardContent)] = c =>
+		{
+			// The reward screen's groups scroll in one view.
+			Transform view = new GameObject("ScrollView").AddComponent<UIScrollView>().transform;
+			view.parent = c.transform;
+			RewardContent r = (RewardContent)c;
+			Transform Group(string name) { Transform t = new GameObject(name).transform; t.parent = view; return t; }
+			r.groupEventProgress = Group("groupEventProgress");
+			r.groupRankProgress = Group("groupRankProgress");
+			r.groupItemsUnlock = Group("groupItemsUnlock");
+			r.groupStageUnlocked = Group("groupStageUnlocked");
+			// The counters count up from the number their labels show.
+			UILabel Counter(string name) { UILabel l = new GameObject(name).AddComponent<UILabel>(); l.transform.parent = c.transform; l.text = "0"; return l; }
+			r.stageItemLabel_1 = Counter("stageItemLabel_1");
+			r.stageItemLabel_3 = Counter("stageItemLabel_3");
+		},
+		[typeof(ZombieRush.UI.EventRewardPopup)] = c =>
+		{
+			// The popup's panel starts hidden; its component stays live to be found.
+			GameObject panel = new GameObject("EventRewardPanel");
+			panel.transform.parent = c.transform;
+			panel.SetActive(false);
+			((ZombieRush.UI.EventRewardPopup)c).popupTransform = panel.transform;
+		},
 		[typeof(ProceruralTown)] = BuildTown,
+		[typeof(ParseBackend)] = BuildLogin, [typeof(GameManager)] = BuildShare,
+		[typeof(ShopManager)] = BuildShop, [typeof(ShopCharacter)] = BuildShopCharacter,
 		[typeof(WeaponManager)] = c =>
 		{
 			foreach (WeaponType type in new[] { WeaponType.shotgun, WeaponType.sniper, WeaponType.rocketLuncher, WeaponType.fourBarrels })
-				((BaseWeapon)Add(typeof(BaseWeapon), c.transform, type.ToString())).type = type;
+			{
+				BaseWeapon weapon = (BaseWeapon)Add(typeof(BaseWeapon), c.transform, type.ToString());
+				weapon.type = type;
+				created.Add(weapon.gameObject.AddComponent<LaserCast>());	// its crosshairs
+			}
 		},
+		[typeof(Tutorial)] = c => c.gameObject.AddComponent<Animator>(),	// the hand's gestures
+		[typeof(LocationManager)] = BuildMenus,
+		[typeof(SlotMachineManager)] = BuildSlotMachine,
+		[typeof(PopUpManager)] = c => ((PopUpManager)c).timerGameObjects = Enumerable.Range(0, 5).Select(i =>
+		{
+			// A power-up timer slot: its background is a sprite that empties as the time runs out.
+			UISprite background = new GameObject("timerBackground" + i).AddComponent<UISprite>();
+			background.transform.parent = c.transform;
+			return new PopUpManager.TimerPopUpGameObjects { timerBackground = background.transform };
+		}).ToArray(),
+		[typeof(GameControlerMG1)] = BuildMiniGame,
 	};
 
 	static Component Add(Type t, Transform root, string name)
@@ -135,8 +200,9 @@ public static partial class Host
 		return c;
 	}
 
-	/// <summary>One step of a player: a tap on an object by name, swipe:left|right|up|down, wait:seconds,
-	/// hit:name (the player runs into an object of that name), key:Escape.</summary>
+	/// <summary>One step of a player: a tap on an object by name, tap (on the screen), swipe:left|right|up|down, wait:seconds,
+	/// hit:name (the player runs into an object of that name), put:name[:count] (they stand ahead), tilt:x (the phone tilted, x in g), key:Escape,
+	/// resume (the player leaves the app, e.g. for the browser, and comes back), drag:name:y (a scroll view dragged up by y).</summary>
 	public static void Do(string step)
 	{
 		string[] parts = step.Split(':');
@@ -144,7 +210,12 @@ public static partial class Host
 		{
 			case "wait":
 				Engine.Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+				Settle();
 				return;
+			case "resume":
+				Engine.SetPaused(true);
+				Engine.SetPaused(false);
+				break;
 			case "key":
 				KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1]);
 				Input.SetKey(key, true);
@@ -154,17 +225,54 @@ public static partial class Host
 			case "swipe":
 				Swipe(parts[1]);
 				break;
+			case "tap":
+				Swipe("");
+				break;
+			case "drag":
+				Drag(Find(parts[1]).GetComponent<UIScrollView>(), float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
+				break;
 			case "hit":
 				Hit(parts[1]);
 				break;
+			case "tilt":
+				Input.SetAcceleration(new Vector3(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture), 0, 0));
+				break;
+			case "put":
+				for (int i = parts.Length > 2 ? int.Parse(parts[2]) : 1; i > 0; i--)
+					Put(parts[1]);
+				return; // they stand there as the next step begins
 			default:
 				GameObject target = Find(step);
 				if (target == null)
 					throw new ArgumentException("nothing to tap named " + step);
+				if (target.GetComponent<Collider>() is Collider hit && !hit.enabled)
+					break; // as a touch, a disabled collider takes no tap
 				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				break;
 		}
 		Engine.Run(1f);
+		Settle();
+	}
+
+	static int backEndCalls;
+
+	/// <summary>The back end's replies come on worker threads in real time, while frames here run faster than
+	/// real time: after a step that called the back end, the worker threads are let finish, then a second
+	/// of frames runs for what the game does with the replies; again while that calls the back end (at
+	/// most 3 s of real time).</summary>
+	static void Settle()
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (clock.ElapsedMilliseconds < 3000 && (backEndCalls != PluginsHost.BackEndCalls || !DoOnMainThread.ExecuteOnMainThread.IsEmpty))
+		{
+			backEndCalls = PluginsHost.BackEndCalls;
+			for (int quiet = 0; quiet < 3 && clock.ElapsedMilliseconds < 3000; )
+			{
+				System.Threading.Thread.Sleep(1);
+				quiet = System.Threading.ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
+			}
+			Engine.Run(1f);
+		}
 	}
 
 	public static GameObject Find(string name)
@@ -189,18 +297,47 @@ public static partial class Host
 
 	static void Hit(string name)
 	{
-		GameObject thing = new GameObject(name);
-		Collider collider = thing.AddComponent<BoxCollider>();
-		PlayerController.instance.gameObject.SendMessage("OnTriggerEnter", collider, SendMessageOptions.DontRequireReceiver);
+		// What stands on the road under that name (the boss), else a new one: as the road's pickups
+		// (eyeball, ammo box), the child of its holder.
+		Collider collider = Find(name)?.GetComponent<Collider>();
+		GameObject thing = collider != null && collider.gameObject.activeInHierarchy ? collider.gameObject : new GameObject(name);
+		if (thing != collider?.gameObject)
+		{
+			thing.transform.parent = new GameObject(name + "Holder").transform;
+			collider = thing.AddComponent<BoxCollider>();
+		}
+		// In the mini game its own player meets what it meets by tag (Coin, Reward).
+		if (GameControlerMG1.action != null && GameControlerMG1.action.isInMiniGame)
+		{
+			thing.tag = name;
+			PlayerControlerMG.action.SendMessage("OnTriggerEnter", collider);
+			return;
+		}
+		// The player's colliders and those of what it carries (the boost vehicle) meet it.
+		PlayerController.instance.gameObject.BroadcastMessage("OnTriggerEnter", collider, SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>What a player would see: the current menu and the texts of the labels that show.</summary>
+	/// <summary>Places an object of that name with a BoxCollider 10 units ahead of the player, two levels
+	/// deep in a pattern as the road's zombies and obstacles are.</summary>
+	static void Put(string name)
+	{
+		Transform player = PlayerController.instance.transform;
+		GameObject pattern = new GameObject("Pattern"), group = new GameObject("Group"), thing = new GameObject(name);
+		group.transform.parent = pattern.transform;
+		thing.transform.parent = group.transform;
+		pattern.transform.position = player.position + player.forward * 10f;
+		thing.AddComponent<BoxCollider>();
+	}
+
+	/// <summary>What a player would see: the current menu and the texts of the labels that show (the
+	/// fixed captions that Translator fills are left out).</summary>
 	public static string Show()
 	{
 		StringBuilder s = new StringBuilder();
 		s.Append("== ").Append(GameManager.action != null ? GameManager.action.currentMenu.ToString() : "login").AppendLine(" ==");
+		var captions = Translator.action != null ? Translator.action.Phrases.Select(p => p.label).ToList() : new List<UILabel>();
 		foreach (UILabel label in (UILabel[])UnityEngine.Object.FindObjectsOfType(typeof(UILabel)))
-			if (!string.IsNullOrEmpty(label.text))
+			if (!string.IsNullOrEmpty(label.text) && !captions.Contains(label))
 				s.Append(label.name).Append(": ").AppendLine(label.text.Replace("\n", " "));
 		return s.ToString();
 	}

@@ -27,6 +27,16 @@ public static class Placeholders
 		{
 			if (info.Kind == JsonTypeInfoKind.Object && info.Type.IsClass && info.Type.GetConstructor(Type.EmptyTypes) == null)
 				info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(info.Type);
+			// The engine's serializer also fills private fields marked [SerializeField].
+			if (info.Kind == JsonTypeInfoKind.Object)
+				foreach (FieldInfo f in info.Type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+					if (f.IsDefined(typeof(SerializeField), false))
+					{
+						JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+						p.Get = f.GetValue;
+						p.Set = f.SetValue;
+						info.Properties.Add(p);
+					}
 		} } },
 	};
 	static JsonElement? values;
@@ -120,10 +130,15 @@ public static class Placeholders
 	{
 		if (value is IList list && !(value is string))
 		{
-			foreach (object item in list)
+			for (int i = 0; i < list.Count; i++)
+			{
+				object item = list[i];
 				FillValue(item, owner, live, depth);
+				if (item != null && item.GetType().IsValueType)
+					list[i] = item; // a struct element was filled in its boxed copy
+			}
 		}
-		else if (value != null && !IsReference(value.GetType()) && value.GetType().IsClass && value.GetType().IsSerializable && depth < 4)
+		else if (value != null && !IsReference(value.GetType()) && (value.GetType().IsClass || !value.GetType().IsPrimitive && !value.GetType().IsEnum) && value.GetType().IsSerializable && depth < 4)
 			FillObject(value, value.GetType(), owner, live, depth);
 	}
 
@@ -148,6 +163,8 @@ public static class Placeholders
 				f.SetValue(target, value);
 			}
 			FillValue(value, owner, live, depth + 1);
+			if (t.IsValueType)
+				f.SetValue(target, value);
 		}
 	}
 

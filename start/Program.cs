@@ -2,7 +2,9 @@
 // names the other login button), then does each step given on the command line and prints the screen.
 //   dotnet run --project start -- [FB_Login|Guest_Login] [step ...]
 // Steps: a tap on an object by name (a GuiButton is named after its ButtonType, e.g. tapToPlay),
-// swipe:left|right|up|down, wait:seconds, hit:name (a collision of the player), key:Escape.
+// tap (on the screen), swipe:left|right|up|down, wait:seconds, hit:name (a collision of the player),
+// put:name[:count] (objects of that name stand 10 units ahead of the player), tilt:x (the phone tilted sideways,
+// in g), key:Escape, resume (the player leaves the app and comes back).
 // PlayerPrefs and the back end's rows persist in run/ unless PLAYERPREFS_FILE / PARSE_DATA_FILE say otherwise.
 using System;
 using System.IO;

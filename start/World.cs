@@ -10,17 +10,98 @@ public static partial class Host
 
 	static void BuildWorld(int level)
 	{
+		// The camera sits two levels deep: the game places its grandparent.
+		GameObject holder = new GameObject("CameraHolder");
+		holder.transform.parent = created[0].transform.parent;
 		GameObject rig = new GameObject("CameraRig");
-		rig.transform.parent = created[0].transform.parent;
+		rig.transform.parent = holder.transform;
+		rig.AddComponent<Animation>();
 		GameObject camera = new GameObject("Main Camera");
 		camera.tag = "MainCamera";
 		camera.transform.parent = rig.transform;
 		camera.AddComponent<Camera>();
+		camera.AddComponent<Animation>(); // the stage end stops the camera's animation
 		created.Add(camera.AddComponent<CameraShake>());
 		foreach (string pattern in Enum.GetNames(typeof(BossPaternData.bossPatternType)))
 			foreach (string folder in new[] { "City", "Beach", "Forest" })
 				if (Resources.Load("Patterns/BossObstacle/" + folder + "/" + pattern, typeof(GameObject)) == null)
 					Resources.Register("Patterns/BossObstacle/" + folder + "/" + pattern, new GameObject(pattern));
+		// ObstacleManager.bossPrefab: a holder that runs along the road once the player meets it, its
+		// child "Boss" the controller, which the bullets hit; the health bar two levels under it.
+		GameObject boss = new GameObject("BOSS_TEST");
+		Resources.Register("Prefabs/Boss", boss);
+		boss.AddComponent<SphereCollider>();
+		created.Add(boss.AddComponent<FollowPathBoss>());
+		GameObject bossChild = new GameObject("Boss");
+		bossChild.transform.parent = boss.transform;
+		FinalBossController controller = bossChild.AddComponent<FinalBossController>();
+		created.Add(controller);
+		CapsuleCollider body = bossChild.AddComponent<CapsuleCollider>();
+		body.height = 6;
+		body.radius = 2;
+		controller.hp_bar = new GameObject("hp_bar").transform;
+		controller.hp_bar.parent = new GameObject("HpBarPivot").transform;
+		controller.hp_bar.parent.parent = new GameObject("HpBarHolder").transform;
+		controller.hp_bar.parent.parent.parent = bossChild.transform;
+		ObstacleManager obstacles = (ObstacleManager)created.Find(c => c is ObstacleManager);
+		obstacles.bossPrefab = boss;
+		// The ground under the road, on the Default layer that the player's ground check looks for (the
+		// player stands on a layer of its own).
+		GameObject ground = new GameObject("groundCollider");
+		ground.transform.parent = holder.transform.parent;
+		BoxCollider floor = ground.AddComponent<BoxCollider>();
+		floor.center = new Vector3(0, -0.5f, 0);
+		floor.size = new Vector3(100000, 1, 100000);
+		((PlayerController)created.Find(c => c is PlayerController)).maska = 1;
+		// The player rides the road object; its weapons and the boost (with its vehicles) ride with it.
+		Transform player = created.Find(c => c is PlayerController).transform;
+		player.parent = created.Find(c => c is FollowMotionPath).transform;
+		player.gameObject.AddComponent<Rigidbody>();
+		player.gameObject.AddComponent<CapsuleCollider>();
+		player.gameObject.layer = 8;
+		created.Find(c => c is WeaponManager).transform.parent = player;
+		created.Find(c => c is StartBoost).transform.parent = player;
+		// The obstacle spawner rides along too and meets the road's slots within 100 units.
+		Contacts spawner = obstacles.gameObject.AddComponent<Contacts>();
+		spawner.transform.parent = player.parent;
+		spawner.radius = 100;
+		spawner.names = new[] { "slot" };
+		// Its tutorial obstacles (the road's first slots on the first map): blank patterns.
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject pattern = new GameObject("TutorialPattern" + i);
+			pattern.transform.parent = obstacles.transform;
+			obstacles._pool_tutObstacles.Add(pattern);
+		}
+		// MainGameManager's pools of effects, shells and bullets: a few hidden objects each.
+		MainGameManager game = (MainGameManager)created.Find(c => c is MainGameManager);
+		foreach (var field in typeof(MainGameManager).GetFields())
+			if (field.FieldType == typeof(PoolSpawnManager))
+			{
+				PoolSpawnManager pool = (PoolSpawnManager)Add(typeof(PoolSpawnManager), game.transform, field.Name);
+				pool.prefab = new System.Collections.Generic.List<GameObject>();
+				for (int i = 0; i < 4; i++)
+				{
+					GameObject thing = new GameObject(field.Name + i);
+					thing.transform.parent = pool.transform;
+					thing.SetActive(false);
+					if (field.Name.StartsWith("bullet"))
+					{
+						created.Add(field.Name == "bulletRocketPool" ? thing.AddComponent<RocketBullet>() : thing.AddComponent<BaseBullet>());
+						Contacts hits = thing.AddComponent<Contacts>();
+						hits.radius = 1.5f;
+						hits.names = new[] { "Zombie", "ZombieManhole", "BarellObject", "Boss", "ZombieRoll", "obstacle" };
+					}
+					else
+					{
+						thing.AddComponent<Rigidbody>();
+						thing.AddComponent<ParticleEmitter>();
+						thing.AddComponent<Animator>();
+					}
+					pool.prefab.Add(thing);
+				}
+				field.SetValue(game, pool);
+			}
 	}
 
 	static void BuildTown(Component c)
@@ -41,7 +122,9 @@ public static partial class Host
 					part.motionPath = part.gameObject.AddComponent<MotionPath>();
 					part.motionPath.controlPoints = new[] { new Vector3(0, 0, 72), new Vector3(0, 0, 0), new Vector3(0, 0, -72) };
 					part.slot = (ObstacleSlot)Add(typeof(ObstacleSlot), part.transform, "slot");
-					part.slot.slotType = 1;
+					// The stand-in road has no patterns of its own: its slots take only the boss round's.
+					part.slot.slotType = 0;
+					part.slot.gameObject.AddComponent<BoxCollider>();
 					part.transform.position = Vector3.one * 1000f;
 					pieces[i] = part.gameObject;
 				}

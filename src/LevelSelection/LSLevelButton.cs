@@ -96,9 +96,7 @@ namespace LevelSelection
 			LevelSelectionManager.Instance.ToggleMissionComplete (missionManagerInstannce.IsCompleteStage (selectedLevelMission.GetMissionID ()));
 
             LevelSelectionManager.Instance.SetupMissionObjective(selectedLevelMission);
-			// The reward uses this button's per-world levelNumber, while the manager saves a
-			// global index.
-			LevelSelectionManager.Instance.SetMissionReward (ZombieRush.Player.RewardManager.Instance.GetReward (ZombieRush.Player.RewardSource.Mission, levelNumber));
+			LevelSelectionManager.Instance.SetMissionReward (ZombieRush.Player.RewardManager.Instance.GetReward (ZombieRush.Player.RewardSource.Mission, Data.action.currentMap));
 		}
 	}
 }

@@ -180,6 +180,8 @@ namespace UnityEngine
 		int m_Mask;
 
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+		// The host sets masks as a scene file would.
+		public static implicit operator LayerMask(int bits) { return new LayerMask { m_Mask = bits }; }
 
 		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 

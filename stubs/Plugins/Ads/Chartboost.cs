@@ -43,6 +43,13 @@ namespace ChartboostSDK
 		public static event Action<CBLocation> didClickRewardedVideo;
 		public static event Action<CBLocation, int> didCompleteRewardedVideo;
 
+		// Host interface: a fresh start of the app has no listeners left from the last one.
+		internal static void Reset()
+		{
+			didCloseInterstitial = didClickInterstitial = didCloseRewardedVideo = didClickRewardedVideo = null;
+			didCompleteRewardedVideo = null;
+		}
+
 		public static void setAutoCacheAds(bool autoCacheAds)
 		{
 			autoCache = autoCacheAds;

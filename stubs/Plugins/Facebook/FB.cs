@@ -4,8 +4,10 @@
 // and FB_USER_NAME the name (the id when unset); FB_FRIENDS lists friends as "id:name,id:name".
 // Init completes; Login signs that user in, or fails as a cancelled login (FBResult.Error set) when
 // FB_USER_ID is unset; Logout signs out (UserId is then ""). API answers "me?..." with the profile
-// {id, name, friends:{data:[{id, name}]}}, "/me/likes/<page>" with {"data":[]} (no likes), and logs
-// and accepts a "me/photos" POST (with its form); other queries fail. As with the real SDK, every
+// {id, name, friends:{data:[{id, name}]}}, "/me/likes/<page>" with {"data":[]} unless FB_LIKES (page ids,
+// comma-separated) names the page, then with the page in data and a "paging" object, and logs
+// and accepts a "me/photos" POST (with its form); other queries fail, and so does every query while
+// there is no connection (INTERNET_REACHABLE is "0"). As with the real SDK, every
 // callback arrives a frame later on the main thread.
 using System;
 using System.Collections.Generic;
@@ -78,6 +80,12 @@ public static class FB
 			PluginCallbacks.Post(() => callback(result));
 	}
 
+	/// <summary>Host interface: signed out, as at a fresh start of the app.</summary>
+	internal static void Reset()
+	{
+		userId = "";
+	}
+
 	public static void Logout()
 	{
 		Debug.Log("[FB] Logout");
@@ -90,10 +98,13 @@ public static class FB
 		FBResult result;
 		if (!IsLoggedIn)
 			result = new FBResult("", "Not logged in");
+		else if (Environment.GetEnvironmentVariable("INTERNET_REACHABLE") == "0")
+			result = new FBResult("", "No connection");
 		else if (method == Facebook.HttpMethod.GET && (path == "me" || path.StartsWith("me?")))
 			result = new FBResult(ProfileJson());
 		else if (method == Facebook.HttpMethod.GET && path.StartsWith("me/likes/"))
-			result = new FBResult("{\"data\":[]}");
+			result = new FBResult(Array.IndexOf((Environment.GetEnvironmentVariable("FB_LIKES") ?? "").Split(','), path.Substring(9)) < 0 ? "{\"data\":[]}"
+				: "{\"data\":[{\"id\":\"" + path.Substring(9) + "\"}],\"paging\":{\"cursors\":{}}}");
 		else if (method == Facebook.HttpMethod.POST && path.StartsWith("me/photos"))
 		{
 			Debug.Log("[FB] Photo posted");

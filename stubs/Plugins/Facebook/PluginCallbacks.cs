@@ -21,6 +21,12 @@ internal class PluginCallbacks : MonoBehaviour
 		}
 	}
 
+	/// <summary>Host interface: drops the callbacks not yet delivered.</summary>
+	internal static void Reset()
+	{
+		pending.Clear();
+	}
+
 	void Update()
 	{
 		for (int n = pending.Count; n > 0 && pending.Count > 0; n--)

@@ -7,7 +7,8 @@
 // it the CurrentUser; LogInAsync(username, password) fails on a wrong password and otherwise makes the
 // stored user the CurrentUser. Each call does its work at once and returns a Task that completes on
 // a worker thread (Task.Run), so continuations run off the main thread as with the real SDK; a
-// failure gives a faulted task.
+// failure gives a faulted task. With no connection (environment variable INTERNET_REACHABLE is "0")
+// every call fails.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -89,7 +90,13 @@ namespace Parse
 		{
 			T result = default(T);
 			ExceptionDispatchInfo error = null;
-			try { result = work(); }
+			System.Threading.Interlocked.Increment(ref PluginsHost.calls);
+			try
+			{
+				if (Environment.GetEnvironmentVariable("INTERNET_REACHABLE") == "0")
+					throw new InvalidOperationException("The Internet connection appears to be offline.");
+				result = work();
+			}
 			catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
 			return Task.Run(() =>
 			{

@@ -207,6 +207,13 @@ namespace Parse
 			return rows;
 		}
 
+		/// <summary>Host interface: forgets the rows in memory; the next call reads PARSE_DATA_FILE again (if set).</summary>
+		internal static void Reset()
+		{
+			lock (gate)
+				classes = null;
+		}
+
 		static string DataFile
 		{
 			get { return Environment.GetEnvironmentVariable("PARSE_DATA_FILE"); }

@@ -1,0 +1,25 @@
+// Part of the plug-in stand-ins: their HOST INTERFACE (not plug-in API), for the start program and the tests.
+// Really does: PluginsHost.Reset(), called at each boot, puts the stand-ins' own state back as at a fresh start
+// of the app: the Facebook stand-in signed out with no callbacks waiting, Chartboost with no listeners, and the
+// Parse stand-in's rows read
+// again from PARSE_DATA_FILE (none when it is not set). BackEndCalls counts the Parse stand-in's calls, whose
+// answers come on worker threads, so that the host can let them land before it goes on.
+using System.Threading;
+
+public static class PluginsHost
+{
+	internal static int calls;
+
+	public static int BackEndCalls
+	{
+		get { return Volatile.Read(ref calls); }
+	}
+
+	public static void Reset()
+	{
+		FB.Reset();
+		PluginCallbacks.Reset();
+		Parse.ParseServer.Reset();
+		ChartboostSDK.Chartboost.Reset();
+	}
+}
