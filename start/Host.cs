@@ -327,6 +327,8 @@ public static partial class Host
 		thing.transform.parent = group.transform;
 		pattern.transform.position = player.position + player.forward * 10f;
 		thing.AddComponent<BoxCollider>();
+		if (name == "Zombie")
+			Placeholders.Fill(thing.AddComponent<BaseZombie>(), t => (Component)UnityEngine.Object.FindObjectOfType(t));
 	}
 
 	/// <summary>What a player would see: the current menu and the texts of the labels that show (the

@@ -282,6 +282,7 @@ public class RunTests
 		Host.Do("put:Zombie:3");
 		Host.Do("NukeIcon");
 		Host.Do("hit:obstacle");
+		int score = Data.action.currentScore;
 		Host.Do("wait:6");
 		// A death without a revive: the reward screen of a defeat, the map's kills cleared.
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
@@ -296,8 +297,9 @@ public class RunTests
 		Assert.Equal(550, Data.action.totalCoins);
 		Assert.Equal(550, PlayerPrefs.GetInt("Data_totalCoins"));
 		// Rank 1 multiplies by 1.1.
-		Assert.Equal("550", Gm.scoreLabelFinal.text);
-		Assert.Equal(550, Data.action.maxScore);
+		int best = Data.action.maxScore;
+		Assert.Equal((int)(score * 1.1f), best);
+		Assert.Equal(best.ToString("N0"), Gm.scoreLabelFinal.text);
 
 		Host.Do("playAgain");
 		Host.Do("wait:3");
@@ -308,8 +310,8 @@ public class RunTests
 		Host.Do("RewardContinue");
 		Host.Do("wait:5");
 		Assert.Equal("0", Gm.scoreLabelFinal.text);
-		Assert.Equal(550, Data.action.maxScore);
-		Assert.Equal(550, PlayerPrefs.GetInt("Data_maxScore"));
+		Assert.Equal(best, Data.action.maxScore);
+		Assert.Equal(best, PlayerPrefs.GetInt("Data_maxScore"));
 	}
 
 	[Fact]
