@@ -37,7 +37,7 @@ public class MenuTests
 	}
 
 	/// <summary>What the engine logs while the steps run.</summary>
-	static string Log(params string[] steps)
+	internal static string Log(params string[] steps)
 	{
 		TextWriter error = System.Console.Error;
 		StringWriter log = new StringWriter();

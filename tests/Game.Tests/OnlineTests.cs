@@ -184,16 +184,6 @@ public class OnlineTests : IDisposable
 		Assert.Equal("1,2,3,,,,", Cards(p => p.rank));
 	}
 
-	static string Log(params string[] steps)
-	{
-		TextWriter error = System.Console.Error;
-		StringWriter log = new StringWriter();
-		System.Console.SetError(log);
-		try { foreach (string step in steps) Host.Do(step); }
-		finally { System.Console.SetError(error); }
-		return log.ToString();
-	}
-
 	[Fact]
 	public void ARunPostsANewBestOnlyAndItsResultsShareTheFramedPicture()
 	{
@@ -208,7 +198,7 @@ public class OnlineTests : IDisposable
 		Host.Do("FBshare");
 		Assert.True(Shown(GameManager.action.shareTextWindow.gameObject));
 		GameManager.action.inputTextShare.value = "Beat this";
-		Assert.Contains("[FB] Photo posted", Log("FBShareUpload"));
+		Assert.Contains("[FB] Photo posted", MenuTests.Log("FBShareUpload"));
 		Assert.Equal("Beat this", InitPlugins.action.shareText_adress);
 		Assert.False(Shown(GameManager.action.shareTextWindow.gameObject));
 		Assert.True(Shown(InitPlugins.action.canSharePopup) && !Shown(InitPlugins.action.cantSharePopup));
