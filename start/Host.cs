@@ -93,14 +93,18 @@ public static partial class Host
 			MonoBehaviour target = (MonoBehaviour)created.FirstOrDefault(type.IsInstanceOfType);
 			if (target == null)
 				continue;
-			GameObject button = target is ParseBackend login && name.EndsWith("_Login") ? login.buttons[(int)Enum.Parse(typeof(LoginButtons), name)]
-				: target is RewardContent reward && name == "RewardContinue" ? reward.tapToContinueCollider.gameObject : new GameObject();
-			// The reward screen takes its tap to continue once its collider is switched on at the end.
-			if (target is RewardContent && name == "RewardContinue")
+			GameObject button;
+			if (target is ParseBackend login && name.EndsWith("_Login"))
+				button = login.buttons[(int)Enum.Parse(typeof(LoginButtons), name)];
+			else if (target is RewardContent reward && name == "RewardContinue")
+			{
+				// The reward screen takes its tap to continue once its collider is switched on at the end.
+				button = reward.tapToContinueCollider.gameObject;
 				button.GetComponent<Collider>().enabled = false;
+			}
+			else
+				button = Child(name, target.transform).gameObject;
 			button.name = name;
-			if (button.transform.parent == null)
-				button.transform.parent = target.transform;
 			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 		}
 		// As in a scene, its objects stand at the top of the hierarchy.
@@ -128,7 +132,7 @@ public static partial class Host
 		[typeof(LevelSelection.LevelSelectionManager)] = c =>
 		{
 			int number = 0;
-			new GameObject("ScrollView").AddComponent<UIScrollView>().transform.parent = c.transform;
+			Child("ScrollView", c.transform).gameObject.AddComponent<UIScrollView>();
 			for (int w = 0; w < Data.action.enviroments.Length; w++)
 			{
 				var section = (LevelSelection.LSWorldSection)Add(typeof(LevelSelection.LSWorldSection), c.transform, "World" + (w + 1));
@@ -145,26 +149,22 @@ public static partial class Host
 		[typeof(RewardContent)] = c =>
 		{
 			// The reward screen's groups scroll in one view.
-			Transform view = new GameObject("ScrollView").AddComponent<UIScrollView>().transform;
-			view.parent = c.transform;
+			Transform view = Child("ScrollView", c.transform);
+			view.gameObject.AddComponent<UIScrollView>();
 			RewardContent r = (RewardContent)c;
-			Transform Group(string name) { Transform t = new GameObject(name).transform; t.parent = view; return t; }
-			r.groupEventProgress = Group("groupEventProgress");
-			r.groupRankProgress = Group("groupRankProgress");
-			r.groupItemsUnlock = Group("groupItemsUnlock");
-			r.groupStageUnlocked = Group("groupStageUnlocked");
+			r.groupEventProgress = Child("groupEventProgress", view);
+			r.groupRankProgress = Child("groupRankProgress", view);
+			r.groupItemsUnlock = Child("groupItemsUnlock", view);
+			r.groupStageUnlocked = Child("groupStageUnlocked", view);
 			// The counters count up from the number their labels show.
-			UILabel Counter(string name) { UILabel l = new GameObject(name).AddComponent<UILabel>(); l.transform.parent = c.transform; l.text = "0"; return l; }
+			UILabel Counter(string name) { UILabel l = Child(name, c.transform).gameObject.AddComponent<UILabel>(); l.text = "0"; return l; }
 			r.stageItemLabel_1 = Counter("stageItemLabel_1");
 			r.stageItemLabel_3 = Counter("stageItemLabel_3");
 		},
 		[typeof(ZombieRush.UI.EventRewardPopup)] = c =>
 		{
 			// The popup's panel starts hidden; its component stays live to be found.
-			GameObject panel = new GameObject("EventRewardPanel");
-			panel.transform.parent = c.transform;
-			panel.SetActive(false);
-			((ZombieRush.UI.EventRewardPopup)c).popupTransform = panel.transform;
+			((ZombieRush.UI.EventRewardPopup)c).popupTransform = Hidden("EventRewardPanel", c.transform);
 		},
 		[typeof(ProceruralTown)] = BuildTown,
 		[typeof(ParseBackend)] = BuildLogin, [typeof(GameManager)] = BuildShare,
@@ -184,18 +184,16 @@ public static partial class Host
 		[typeof(PopUpManager)] = c => ((PopUpManager)c).timerGameObjects = Enumerable.Range(0, 5).Select(i =>
 		{
 			// A power-up timer slot: its background is a sprite that empties as the time runs out.
-			UISprite background = new GameObject("timerBackground" + i).AddComponent<UISprite>();
-			background.transform.parent = c.transform;
-			return new PopUpManager.TimerPopUpGameObjects { timerBackground = background.transform };
+			Transform background = Child("timerBackground" + i, c.transform);
+			background.gameObject.AddComponent<UISprite>();
+			return new PopUpManager.TimerPopUpGameObjects { timerBackground = background };
 		}).ToArray(),
 		[typeof(GameControlerMG1)] = BuildMiniGame,
 	};
 
 	static Component Add(Type t, Transform root, string name)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = root;
-		Component c = go.AddComponent(t);
+		Component c = Child(name, root).gameObject.AddComponent(t);
 		created.Add(c);
 		return c;
 	}
@@ -322,9 +320,7 @@ public static partial class Host
 	static void Put(string name)
 	{
 		Transform player = PlayerController.instance.transform;
-		GameObject pattern = new GameObject("Pattern"), group = new GameObject("Group"), thing = new GameObject(name);
-		group.transform.parent = pattern.transform;
-		thing.transform.parent = group.transform;
+		GameObject pattern = new GameObject("Pattern"), thing = Child(name, Child("Group", pattern.transform)).gameObject;
 		pattern.transform.position = player.position + player.forward * 10f;
 		thing.AddComponent<BoxCollider>();
 		if (name == "Zombie")

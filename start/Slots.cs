@@ -16,21 +16,13 @@ public static partial class Host
 			reels[r] = (SlotMachinePatternList)Add(typeof(SlotMachinePatternList), c.transform, "Reel" + (r + 1));
 			reels[r].patterns = new[] { "AmmoClip", "AmmoClips", "5Energy", "Boost", "1000Coins", "3000Coins", "Nuke" }.Select((id, i) =>
 			{
-				GameObject pattern = new GameObject(id);
-				pattern.transform.parent = reels[r].transform;
-				pattern.transform.localPosition = Vector3.down * reels[r].patternHeight * i;
-				return pattern;
+				Transform pattern = Child(id, reels[r].transform);
+				pattern.localPosition = Vector3.down * reels[r].patternHeight * i;
+				return pattern.gameObject;
 			}).ToArray();
 		}
 		(slot.slotList1, slot.slotList2, slot.slotList3) = (reels[0], reels[1], reels[2]);
 		GameManager gm = created.OfType<GameManager>().First();
-		UILabel Badge(string name, Transform screen)
-		{
-			GameObject badge = new GameObject(name + "Badge"), label = new GameObject(name);
-			badge.transform.parent = screen;
-			label.transform.parent = badge.transform;
-			return label.AddComponent<UILabel>();
-		}
 		gm.eyeCounterLabelIntro = Badge("eyeCounterLabelIntro", gm.transform);
 		gm.eyecounterLabelResults = Badge("eyecounterLabelResults", created.OfType<RewardContent>().First().transform);
 	}
@@ -51,11 +43,10 @@ public static partial class Host
 			Resources.Register("Prefabs/MiniGame/" + pattern.name, pattern);
 			return pattern;
 		}).ToArray();
-		GameObject eyeball = new GameObject("EyeBallHolder"), eye = new GameObject("EyeBall"), model = new GameObject("Model");
-		eye.transform.parent = eyeball.transform;
-		model.transform.parent = eye.transform;
+		GameObject eyeball = new GameObject("EyeBallHolder");
+		GameObject eye = Child("EyeBall", eyeball.transform).gameObject;
 		eye.AddComponent<BoxCollider>();
-		eye.AddComponent<EyeBall>().eyeModel = model.transform;
+		eye.AddComponent<EyeBall>().eyeModel = Child("Model", eye.transform);
 		Resources.Register("Prefabs/EyeBall", eyeball);
 		created.OfType<MainGameManager>().First().eyeballObject = eyeball;
 	}

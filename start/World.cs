@@ -11,14 +11,11 @@ public static partial class Host
 	static void BuildWorld(int level)
 	{
 		// The camera sits two levels deep: the game places its grandparent.
-		GameObject holder = new GameObject("CameraHolder");
-		holder.transform.parent = created[0].transform.parent;
-		GameObject rig = new GameObject("CameraRig");
-		rig.transform.parent = holder.transform;
+		GameObject holder = Child("CameraHolder", created[0].transform.parent).gameObject;
+		GameObject rig = Child("CameraRig", holder.transform).gameObject;
 		rig.AddComponent<Animation>();
-		GameObject camera = new GameObject("Main Camera");
+		GameObject camera = Child("Main Camera", rig.transform).gameObject;
 		camera.tag = "MainCamera";
-		camera.transform.parent = rig.transform;
 		camera.AddComponent<Camera>();
 		camera.AddComponent<Animation>(); // the stage end stops the camera's animation
 		created.Add(camera.AddComponent<CameraShake>());
@@ -32,23 +29,18 @@ public static partial class Host
 		Resources.Register("Prefabs/Boss", boss);
 		boss.AddComponent<SphereCollider>();
 		created.Add(boss.AddComponent<FollowPathBoss>());
-		GameObject bossChild = new GameObject("Boss");
-		bossChild.transform.parent = boss.transform;
+		GameObject bossChild = Child("Boss", boss.transform).gameObject;
 		FinalBossController controller = bossChild.AddComponent<FinalBossController>();
 		created.Add(controller);
 		CapsuleCollider body = bossChild.AddComponent<CapsuleCollider>();
 		body.height = 6;
 		body.radius = 2;
-		controller.hp_bar = new GameObject("hp_bar").transform;
-		controller.hp_bar.parent = new GameObject("HpBarPivot").transform;
-		controller.hp_bar.parent.parent = new GameObject("HpBarHolder").transform;
-		controller.hp_bar.parent.parent.parent = bossChild.transform;
+		controller.hp_bar = Child("hp_bar", Child("HpBarPivot", Child("HpBarHolder", bossChild.transform)));
 		ObstacleManager obstacles = (ObstacleManager)created.Find(c => c is ObstacleManager);
 		obstacles.bossPrefab = boss;
 		// The ground under the road, on the Default layer that the player's ground check looks for (the
 		// player stands on a layer of its own).
-		GameObject ground = new GameObject("groundCollider");
-		ground.transform.parent = holder.transform.parent;
+		GameObject ground = Child("groundCollider", holder.transform.parent).gameObject;
 		BoxCollider floor = ground.AddComponent<BoxCollider>();
 		floor.center = new Vector3(0, -0.5f, 0);
 		floor.size = new Vector3(100000, 1, 100000);
@@ -69,9 +61,7 @@ public static partial class Host
 		// Its tutorial obstacles (the road's first slots on the first map): blank patterns.
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject pattern = new GameObject("TutorialPattern" + i);
-			pattern.transform.parent = obstacles.transform;
-			obstacles._pool_tutObstacles.Add(pattern);
+			obstacles._pool_tutObstacles.Add(Child("TutorialPattern" + i, obstacles.transform).gameObject);
 		}
 		// MainGameManager's pools of effects, shells and bullets: a few hidden objects each.
 		MainGameManager game = (MainGameManager)created.Find(c => c is MainGameManager);
@@ -82,9 +72,7 @@ public static partial class Host
 				pool.prefab = new System.Collections.Generic.List<GameObject>();
 				for (int i = 0; i < 4; i++)
 				{
-					GameObject thing = new GameObject(field.Name + i);
-					thing.transform.parent = pool.transform;
-					thing.SetActive(false);
+					GameObject thing = Hidden(field.Name + i, pool.transform).gameObject;
 					if (field.Name.StartsWith("bullet"))
 					{
 						created.Add(field.Name == "bulletRocketPool" ? thing.AddComponent<RocketBullet>() : thing.AddComponent<BaseBullet>());
