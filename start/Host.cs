@@ -254,20 +254,20 @@ public static partial class Host
 
 	static int backEndCalls;
 
-	/// <summary>The back end's replies come on worker threads in real time, while frames here run faster than
-	/// real time: after a step that called the back end, the worker threads are let finish, then a second
-	/// of frames runs for what the game does with the replies; again while that calls the back end (at
-	/// most 3 s of real time).</summary>
+	/// <summary>The back end's replies and downloads come on worker threads in real time, while frames here run
+	/// faster than real time: after a step that called the back end or left a download in flight, the worker
+	/// threads are let finish, then a second of frames runs for what the game does with the replies; again
+	/// while that calls the back end or downloads (at most 3 s of real time).</summary>
 	static void Settle()
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (clock.ElapsedMilliseconds < 3000 && (backEndCalls != PluginsHost.BackEndCalls || !DoOnMainThread.ExecuteOnMainThread.IsEmpty))
+		while (clock.ElapsedMilliseconds < 3000 && (backEndCalls != PluginsHost.BackEndCalls || Engine.Downloads > 0 || !DoOnMainThread.ExecuteOnMainThread.IsEmpty))
 		{
 			backEndCalls = PluginsHost.BackEndCalls;
 			for (int quiet = 0; quiet < 3 && clock.ElapsedMilliseconds < 3000; )
 			{
 				System.Threading.Thread.Sleep(1);
-				quiet = System.Threading.ThreadPool.PendingWorkItemCount == 0 ? quiet + 1 : 0;
+				quiet = System.Threading.ThreadPool.PendingWorkItemCount == 0 && Engine.Downloads == 0 ? quiet + 1 : 0;
 			}
 			Engine.Run(1f);
 		}

@@ -2,6 +2,7 @@
 // Unity runs the player loop itself; here the start program and the tests drive it:
 //   Engine.SceneLoader = level => { ...create scene objects... };  // called when a level load happens
 //   Engine.Frame(dt);  Engine.Run(seconds, dt);  Engine.Reset();  Engine.QuitRequested;
+//   Engine.Downloads  counts WWW requests in flight.
 //   Engine.SetPaused(bool)  sends OnApplicationPause(bool), as when the app goes to/comes from background.
 // Really does: keeps the live objects, sends the MonoBehaviour messages by reflection (any access level,
 // base classes too) in the engine's order, steps coroutines and invokes, destroys at the end of the frame,
@@ -20,6 +21,10 @@ namespace UnityEngine
 		public static Action<int> SceneLoader;
 
 		public static bool QuitRequested { get; internal set; }
+
+		/// <summary>WWW requests in flight (their answers come on worker threads).</summary>
+		public static int Downloads { get { return System.Threading.Volatile.Read(ref downloads); } }
+		internal static int downloads;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();

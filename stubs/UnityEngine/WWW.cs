@@ -21,6 +21,7 @@ namespace UnityEngine
 		public WWW(string url) : this(url, null) { }
 		public WWW(string url, byte[] postData)
 		{
+			System.Threading.Interlocked.Increment(ref Engine.downloads);
 			Task.Run(async () =>
 			{
 				try
@@ -35,6 +36,7 @@ namespace UnityEngine
 				}
 				catch (Exception e) { err = e.Message; }
 				done = true;
+				System.Threading.Interlocked.Decrement(ref Engine.downloads);
 			});
 		}
 
