@@ -267,7 +267,7 @@ public static partial class Host
 			for (int quiet = 0; quiet < 3 && clock.ElapsedMilliseconds < 3000; )
 			{
 				System.Threading.Thread.Sleep(1);
-				quiet = System.Threading.ThreadPool.PendingWorkItemCount == 0 && Engine.Downloads == 0 ? quiet + 1 : 0;
+				quiet = System.Threading.ThreadPool.PendingWorkItemCount == 0 && Engine.Downloads == 0 && PluginsHost.BackEndCallsInFlight == 0 ? quiet + 1 : 0;
 			}
 			Engine.Run(1f);
 		}

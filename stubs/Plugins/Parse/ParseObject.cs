@@ -91,6 +91,7 @@ namespace Parse
 			T result = default(T);
 			ExceptionDispatchInfo error = null;
 			System.Threading.Interlocked.Increment(ref PluginsHost.calls);
+			System.Threading.Interlocked.Increment(ref PluginsHost.inFlight);
 			try
 			{
 				if (Environment.GetEnvironmentVariable("INTERNET_REACHABLE") == "0")
@@ -98,12 +99,15 @@ namespace Parse
 				result = work();
 			}
 			catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); }
-			return Task.Run(() =>
+			Task<T> task = Task.Run(() =>
 			{
 				if (error != null)
 					error.Throw();
 				return result;
 			});
+			// Runs once the task's other continuations are queued (synchronous ones run last).
+			task.ContinueWith(t => System.Threading.Interlocked.Decrement(ref PluginsHost.inFlight), TaskContinuationOptions.ExecuteSynchronously);
+			return task;
 		}
 	}
 
