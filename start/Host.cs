@@ -14,7 +14,7 @@ public static partial class Host
 	static readonly Type[][] scenes =
 	{
 		new[] { typeof(Data), typeof(InitPlugins), typeof(DoOnMainThread), typeof(IgnoreTimeScale), typeof(SystemConnectionPopup), typeof(Adds), typeof(ParseBackend), typeof(ZombieRush.Event.EventManager) },
-		new[] { typeof(GameManager), typeof(SfxManager), typeof(ShopManager), typeof(ShopCharacter), typeof(ZombieRush.Mission.MissionManager), typeof(LevelSelection.LevelSelectionManager),
+		new[] { typeof(GameManager), typeof(SfxManager), typeof(ShopManager), typeof(ShopCharacter), typeof(ZombieRush.Mission.MissionManager), typeof(MissionManager), typeof(LevelSelection.LevelSelectionManager),
 			typeof(ZombieRush.Player.RewardManager), typeof(IAP_Manager), typeof(PopUpManager), typeof(Translator), typeof(LeaderBoard),
 			typeof(LocationManager), typeof(RankPopup), typeof(RewardPopUp), typeof(RewardContent), typeof(NotificationManager), typeof(SlotMachineManager),
 			typeof(MiniGameInitScreen), typeof(TutorialTips), typeof(ComboMultiplierController), typeof(BossManager), typeof(AssetBundlesLoader), typeof(HintsManager), typeof(TakeScreenshot), typeof(ZombieRush.UI.PlayerRankContent), typeof(ZombieRush.UI.EventIcon), typeof(ZombieRush.Event.EventContent),
@@ -131,19 +131,15 @@ public static partial class Host
 	{
 		[typeof(LevelSelection.LevelSelectionManager)] = c =>
 		{
+			// The worlds scroll in one view; a world and a level take their numbers from their places.
 			int number = 0;
-			Child("ScrollView", c.transform).gameObject.AddComponent<UIScrollView>();
+			Transform view = Child("ScrollView", c.transform);
+			view.gameObject.AddComponent<UIScrollView>();
 			for (int w = 0; w < Data.action.enviroments.Length; w++)
 			{
-				var section = (LevelSelection.LSWorldSection)Add(typeof(LevelSelection.LSWorldSection), c.transform, "World" + (w + 1));
-				section.worldOrder = w;
+				Component section = Add(typeof(LevelSelection.LSWorldSection), view, "World" + (w + 1));
 				for (int i = 1; i <= Data.action.enviroments[w].numberOfLevels; i++)
-				{
-					var button = (LevelSelection.LSLevelButton)Add(typeof(LevelSelection.LSLevelButton), section.transform, "Level" + ++number);
-					button.levelNumber = i;
-					button.worldSection = section;
-					button.gameObject.AddComponent<BoxCollider>();
-				}
+					Add(typeof(LevelSelection.LSLevelButton), section.transform, "Level" + ++number).gameObject.AddComponent<BoxCollider>();
 			}
 		},
 		[typeof(RewardContent)] = c =>
@@ -166,6 +162,9 @@ public static partial class Host
 			// The popup's panel starts hidden; its component stays live to be found.
 			((ZombieRush.UI.EventRewardPopup)c).popupTransform = Hidden("EventRewardPanel", c.transform);
 		},
+		// The pickups that the road spawns, by the names that the player meets them by.
+		[typeof(Data)] = c => ((Data)c).randomPowerups = new[] { "RocketLuncher", "Magnet", "MiniGameStarter", "4 Barrel Shotgun", "Sniper", "MultiplierPickup", "CrazyRidePickUp" }
+			.Select(name => Prefab(name)).ToArray(),
 		[typeof(ProceruralTown)] = BuildTown,
 		[typeof(ParseBackend)] = BuildLogin, [typeof(GameManager)] = BuildShare,
 		[typeof(ShopManager)] = BuildShop, [typeof(ShopCharacter)] = BuildShopCharacter,

@@ -1,7 +1,7 @@
 // The start program's menus (scene 1) and tutorials: what they hold besides the fields of their
 // components, each popup a hidden object as the scene holds it, shown when the game shows it:
 // SettingsMenu, SettingsLangMenu, CreditsMenu, ExitMenu, BigPopUp (with PopUpManager's label),
-// SavingScreen and SlotMachinePrizePopup (while either shows, the Back key goes to it), the start
+// MissionsMenu (with the legacy missions panel, whose values are in SceneValues.json), SavingScreen and SlotMachinePrizePopup (while either shows, the Back key goes to it), the start
 // boost's tutorial, the first run's tips Tip0 to Tip5, and the event tutorial's steps
 // EventTutorialStep0 to 2 with its EventScrollView (a drag step scrolls it). The legacy location
 // menu, LocationsMenu, holds one location per world (the first owned, the others priced 3 tokens
@@ -32,6 +32,9 @@ public static partial class Host
 		game.exitMenuGuis = new[] { Hidden("ExitMenu", game.transform) };
 		game.bigPopUpGuis = new[] { Hidden("BigPopUp", game.transform) };
 		created.OfType<PopUpManager>().First().bigPopUpLabel = Child("bigPopUpLabel", game.bigPopUpGuis[0]).gameObject.AddComponent<UILabel>();
+		// The missions menu holds the missions panel (the root MissionManager with its cards).
+		game.missionsGUis = new[] { Hidden("MissionsMenu", game.transform) };
+		created.OfType<MissionManager>().First().transform.parent = game.missionsGUis[0];
 		game.savingScreen = Hidden("SavingScreen", game.transform);
 		game.slotmachinePopupUI = Hidden("SlotMachinePrizePopup", game.transform).gameObject;
 		game.startBoostTutorialGui = Hidden("StartBoostTutorial", game.transform);

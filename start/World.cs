@@ -1,7 +1,12 @@
 // The start program's gameplay scenes (3 to 6, one per world): what they hold besides the fields of
-// their components. The road pieces are blank placeholders with a straight 144-unit path each,
-// parked at (1000, 1000, 1000) where the town takes free pieces from.
+// their components. The road pieces are blank placeholders with a straight 144-unit path each, an
+// obstacle slot and two coin slots, parked at (1000, 1000, 1000) where the town takes free pieces from;
+// the obstacle patterns (zombies, an obstacle, pickup slots) and the prefabs that the spawns copy
+// (coins, rows of coins, the ammo box; Host.cs adds the pickups of Data.randomPowerups) are blank too.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Host
@@ -57,11 +62,26 @@ public static partial class Host
 		Contacts spawner = obstacles.gameObject.AddComponent<Contacts>();
 		spawner.transform.parent = player.parent;
 		spawner.radius = 100;
-		spawner.names = new[] { "slot" };
+		spawner.names = new[] { "slot", "CoinL", "CoinR" }.Concat(pickupSlots).ToArray();
+		// The road's obstacle patterns stand apart from the spawner, parked at x = -3000 where the
+		// spawner takes free ones from; each pattern serves every straight pool and the curve pool.
+		Transform patterns = new GameObject("Patterns").transform;
+		typeof(ObstacleManager).GetField("patternRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(obstacles, patterns);
+		GameObject[] road = Enumerable.Range(0, PatternsPerPool).Select(i => Pattern("Pattern" + i, patterns)).ToArray();
+		foreach (var pool in typeof(ObstacleManager).GetFields())
+			if (pool.Name.StartsWith("_pool_straight_") || pool.Name == "_pool_curve_easy")
+				((List<GameObject>)pool.GetValue(obstacles)).AddRange(road);
+		// What the spawns copy: the zombies' coin, the big coin, the ammo box (the pickup is its
+		// child) and the rows of coins of the coin slots.
+		Prefab("Coin");
+		obstacles._coinBig = Prefab("CoinBig");
+		obstacles.ammoBox = Prefab("AmmoBoxHolder", "AmmoBox");
+		obstacles.CoinsL = new[] { Prefab("CoinsL", "Coin", 5) };
+		obstacles.CoinsR = new[] { Prefab("CoinsR", "Coin", 5) };
 		// Its tutorial obstacles (the road's first slots on the first map): blank patterns.
 		for (int i = 0; i < 3; i++)
 		{
-			obstacles._pool_tutObstacles.Add(Child("TutorialPattern" + i, obstacles.transform).gameObject);
+			obstacles._pool_tutObstacles.Add(Child("TutorialPattern" + i, patterns).gameObject);
 		}
 		// MainGameManager's pools of effects, shells and bullets: a few hidden objects each.
 		MainGameManager game = (MainGameManager)created.Find(c => c is MainGameManager);
@@ -110,14 +130,69 @@ public static partial class Host
 					part.motionPath = part.gameObject.AddComponent<MotionPath>();
 					part.motionPath.controlPoints = new[] { new Vector3(0, 0, 72), new Vector3(0, 0, 0), new Vector3(0, 0, -72) };
 					part.slot = (ObstacleSlot)Add(typeof(ObstacleSlot), part.transform, "slot");
-					// The stand-in road has no patterns of its own: its slots take only the boss round's.
-					part.slot.slotType = 0;
+					// A straight piece's slot takes the straight patterns; a corner's none (but the boss round's).
+					part.slot.slotType = pool.Name.StartsWith("turn") ? 0 : 1;
 					part.slot.gameObject.AddComponent<BoxCollider>();
+					// The coin slots beside the road.
+					foreach (var (name, x) in new[] { ("CoinL", -3f), ("CoinR", 3f) })
+					{
+						Component coins = Add(typeof(ObstacleSlot), part.transform, name);
+						coins.transform.localPosition = new Vector3(x, 0, 36);
+						coins.gameObject.AddComponent<BoxCollider>();
+					}
 					part.transform.position = Vector3.one * 1000f;
 					pieces[i] = part.gameObject;
 				}
 				pool.SetValue(town, pieces);
 			}
+	}
+
+	const int PatternsPerPool = 5;
+	/// <summary>The slots of a pattern where ObstacleManager may spawn a pickup.</summary>
+	static readonly string[] pickupSlots = { "RandomMiniGame", "AmmoBoxSlot", "RandomMagnet", "RandomRocket", "RandomBigCoin", "RandomMultiplierPickUp" };
+
+	/// <summary>An obstacle pattern: two zombies and an obstacle ahead in the lanes, and the pickup slots.</summary>
+	static GameObject Pattern(string name, Transform parent)
+	{
+		Transform pattern = Child(name, parent);
+		Transform zombies = Child("Zombies", pattern), obstacle = Child("obstacle", Child("Obstacle", pattern));
+		obstacle.localPosition = new Vector3(0, 0, 30);
+		obstacle.gameObject.AddComponent<BoxCollider>();
+		pattern.gameObject.AddComponent<ObstacleRestarter>().zombies = new[] { -3f, 3f }.Select(x =>
+		{
+			Component zombie = Add(typeof(BaseZombie), zombies, "Zombie");
+			zombie.transform.localPosition = new Vector3(x, 0, 20);
+			zombie.gameObject.AddComponent<BoxCollider>();
+			return zombie.gameObject;
+		}).ToArray();
+		for (int i = 0; i < pickupSlots.Length; i++)
+		{
+			Transform slot = Child(pickupSlots[i], pattern);
+			slot.localPosition = new Vector3(i % 3 * 3 - 3, 0, -10 - 5 * i);
+			slot.gameObject.AddComponent<BoxCollider>();
+		}
+		pattern.position = Vector3.one * -3000f;
+		return pattern.gameObject;
+	}
+
+	/// <summary>A prefab of the scenes (an asset, not in the scene) made once per start: an object with a
+	/// collider, or a holder of `count` such objects named `child`, 4 units apart along the road.</summary>
+	static GameObject Prefab(string name, string child = null, int count = 1)
+	{
+		GameObject prefab = (GameObject)Resources.Load("Prefabs/" + name, typeof(GameObject));
+		if (prefab != null)
+			return prefab;
+		prefab = new GameObject(name);
+		if (child == null)
+			prefab.AddComponent<BoxCollider>();
+		for (int i = 0; child != null && i < count; i++)
+		{
+			Transform thing = Child(child, prefab.transform);
+			thing.localPosition = new Vector3(0, 0, 4 * i);
+			thing.gameObject.AddComponent<BoxCollider>();
+		}
+		Resources.Register("Prefabs/" + name, prefab);
+		return prefab;
 	}
 
 	static Component Add(Type t, GameObject on)

@@ -1,6 +1,7 @@
 using Xunit;
 
 // The rules of the game's state that the jobs rest on, on the Data of a started game.
+[NoExceptionLogged]
 public class DataTests
 {
 	static Data Start()

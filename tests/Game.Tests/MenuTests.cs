@@ -3,6 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
+[NoExceptionLogged]
 public class MenuTests
 {
 	static GameManager Gm { get { return GameManager.action; } }
@@ -134,6 +135,19 @@ public class MenuTests
 		Host.Do("key:Escape");
 		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
 		Assert.False(Shows("SettingsMenu"));
+	}
+
+	[Fact]
+	public void TheMissionsMenuShowsTheMissionCardsAndClosesHome()
+	{
+		Home();
+		Host.Do("openMissions");
+		Assert.Equal(GameManager.CurrentMenu.missions, Gm.currentMenu);
+		Assert.Contains("Mtitle: KILL 100 ZOMBIES", Host.Show());
+		Host.Do("claimAllRewards");
+		Host.Do("closeMissions");
+		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
+		Assert.False(Shows("MissionsMenu"));
 	}
 
 	[Fact]
@@ -340,6 +354,9 @@ public class MenuTests
 		Assert.Contains("bigPopUpLabel: LOREM IPSUM", Host.Show());
 		Host.Do("closeBigPopUp");
 		Assert.False(Shows("BigPopUp"));
+		Host.Do("playOffline");
+		Assert.False(Gm.isOnline);
+		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
 
 		Assert.False(Engine.QuitRequested);
 		Assert.Contains("Application.OpenURL market://", Log("ForceUpdate"));

@@ -8,6 +8,7 @@ using Xunit;
 
 // The online jobs: logins, cloud saves, rankings and Facebook, with the back-end and sign-in stand-ins
 // set up through their settings, which each test puts back at its end.
+[NoExceptionLogged]
 public class OnlineTests : IDisposable
 {
 	static readonly string[] settings = { "FB_USER_ID", "FB_USER_NAME", "FB_FRIENDS", "FB_LIKES", "INTERNET_REACHABLE", "PARSE_DATA_FILE", "PLAYERPREFS_FILE" };

@@ -11,6 +11,7 @@ using Entity = ZombieRush.Entity;
 using Missions = ZombieRush.Mission.MissionManager;
 
 // Progress: level selection, stage missions, events, rank and rewards, day-1 rewards and notifications.
+[NoExceptionLogged]
 public class ProgressTests
 {
 	static string Label(string name) => Host.Find(name).GetComponent<UILabel>().text;
@@ -64,14 +65,14 @@ public class ProgressTests
 		Assert.Equal("KILL 15 ZOMBIES", Label("missionObjective"));
 		Host.Do("Level3");	// locked: the tap does nothing
 		Assert.Equal(1, Data.action.currentMap);
-		Host.Do("Level2");
+		Assert.Contains("LEVELSELECTION_TAP_CITYDAY", MenuTests.Log("Level2"));
 		Assert.Equal(2, Data.action.currentMap);
 		Assert.Equal("COLLECT 100 COINS", Label("missionObjective"));
 		Assert.Equal("140", Label("rewardAmount"));
 		Host.Do("LevelExit");
 		Data.action.highestLevel = 12;
 		Host.Do("openLevelSelector");
-		Host.Do("Level12");	// world 2, level 2
+		Assert.Contains("LEVELSELECTION_TAP_CITYNIGHT", MenuTests.Log("Level12"));	// world 2, level 2
 		Assert.Equal((12, "COLLECT 150 COINS", "340"), (Data.action.currentMap, Label("missionObjective"), Label("rewardAmount")));
 		Do("Level2", "LevelPlay");
 		Assert.Equal(GameManager.CurrentMenu.play, GameManager.action.currentMenu);

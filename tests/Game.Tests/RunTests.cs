@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 
+[NoExceptionLogged]
 public class RunTests
 {
 	static GameManager Gm => GameManager.action;
@@ -105,7 +106,8 @@ public class RunTests
 		float delay = PlayerController.instance.nukeDelay;
 		Host.Do("put:Zombie:3");
 		Host.Do("put:obstacle");
-		GameObject obstacle = Host.Find("obstacle");
+		Transform player = PlayerController.instance.transform;
+		GameObject obstacle = System.Linq.Enumerable.First(Physics.OverlapSphere(player.position + player.forward * 10f, 1f), c => c.name == "obstacle").gameObject;
 		Host.Do("NukeIcon");
 		Assert.Equal(0, Data.action.superWeaponAmount);
 		Assert.Equal(3, BossManager.action.bossData[0].zombiesKilled);
@@ -170,6 +172,17 @@ public class RunTests
 		Assert.True(StartBoost.isActivated);
 		Host.Do("wait:2");
 		Assert.False(StartBoost.isActivated);
+	}
+
+	[Fact]
+	public void TheRoadAheadFillsWithPatternsOfZombiesAndRowsOfCoinsThatARunMeets()
+	{
+		Run();
+		Host.Do("wait:25");
+		Assert.Contains(Physics.OverlapSphere(PlayerController.instance.transform.position, 120), c => c.name == "Zombie");
+		Assert.True(Host.Find("CoinsL(Clone)") || Host.Find("CoinsR(Clone)"));
+		Host.Do("NukeIcon");
+		Assert.True(BossManager.action.bossData[0].zombiesKilled > 0);
 	}
 
 	[Fact]

@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // The shop's jobs driven by taps, as a guest (offline) unless a test says otherwise.
+[NoExceptionLogged]
 public class ShopTests
 {
 	static void Start(int coins)

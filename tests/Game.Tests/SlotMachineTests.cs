@@ -3,6 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
+[NoExceptionLogged]
 public class SlotMachineTests
 {
 	static GameManager Gm => GameManager.action;

@@ -4,6 +4,7 @@ using Xunit;
 // The game's objects are statics of one engine: the tests take turns.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+[NoExceptionLogged]
 public class StartTests
 {
 	[Fact]
