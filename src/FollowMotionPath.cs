@@ -1,82 +1,95 @@
 using System.Collections;
-using UnityEngine;
-
+using UnityEngine; 
+using ZombieRush;
 /// <summary>
-/// Moves the player rig along the road by normalized distance uv in [0,1] of the current path,
-/// as FollowMotionPathV2 does: when a path ends it takes ProceruralTown's next path and asks for a
-/// new city part. The rig stands at uv until go is set (PathTweenGUI.StartGame), and nothing
-/// moves while paused. The distance run is reported to the mission and event systems.
+/// Moves along the current path by normalized distance uv in [0,1]; when a path ends it takes
+/// ProceruralTown's next path and asks for a new city part.
+/// The rig stands until go and while paused; each second its metres go to missions and events.
 /// </summary>
 public class FollowMotionPath : MonoBehaviour
 {
-	public static FollowMotionPath instance;
+    public static FollowMotionPath instance;
 
-	/// <summary>
-	/// Null makes the next physics step take ProceruralTown's next path.
-	/// </summary>
-	public MotionPath motionPath = null;
-	public float startPosition = 0;
-	/// <summary>
-	/// Units per second along the road. ObstacleManager ramps it during a run; 20 is the tutorial
-	/// speed, which the first tutorial level keeps.
-	/// </summary>
-	public float speed = 20f;
-	public float uv = 0;
+    public MotionPath   motionPath = null;
+    public float        startPosition = 0;
+    // The tutorial's speed.
+    public float        speed = 20f;
+    public bool         loop    = false;
+     
+     
+	public float        uv = 0;
 	public bool go;
 	public bool isPaused;
-
-	private float pathLenght;
-	private float travelDistance;
-	private int reportedDistance;
+	 float pathLenght;
+	float travelDistance;
+	int reportedDistance;
 
 	void Awake()
 	{
-		instance = this;
-		uv = startPosition;
+	    instance = this;
 	}
 
-	void FixedUpdate()
+	void Start()
 	{
-		if (isPaused)
+	    uv = startPosition;
+	} 
+
+	void FixedUpdate () {
+        if(isPaused)
+        {
+            return;
+        }
+        if (motionPath != null)
 		{
-			return;
-		}
-		if (motionPath == null)
-		{
-			if (!ProceruralTown.instance.nextPath)
+			// -- Update the offset along the normalized distance of the path ...
+			if (go)
 			{
-				return;
+				uv += ( speed/pathLenght ) * Time.fixedDeltaTime;
+				travelDistance += speed * Time.fixedDeltaTime;
 			}
-			GetNewPath();
-		}
-
-		if (go)
-		{
-			uv += (speed / pathLenght) * Time.fixedDeltaTime;
-			travelDistance += speed * Time.fixedDeltaTime;
-			if (uv >= 1f)
+		    if (loop)
+		    {
+		        // A negative uv wraps to the end, so negative speed loops backwards.
+		        uv = (uv < 0) ? 1 + (uv) : uv;
+		        uv %= 1f;     
+		    }
+			else
 			{
-				// Clearing the path makes the next step take the next one from its start.
-				motionPath = null;
-				uv = 0;
-				return;
+				// -- Remember, this is normalized distance; hence it might not be a linear
+				// 	  value of length compared to what the time.delta would do.
+				if(uv >= 1f)
+				{
+					// Clearing the path lets the check below take the next one.
+					motionPath = null;
+					uv = 0;
+					return;
+				}
 			}
+			
+			// -- Update the position and rotation ...
+			Vector3 position = motionPath.PointOnNormalizedPath(uv);
+			Vector3 normal 	 = motionPath.NormalOnNormalizedPath(uv);
+			
+			transform.position = position;
+			// Negative speed runs backwards, so facing flips to match.
+			transform.forward  = speed < 0 ? -normal : normal;
+		}
+		if(motionPath == null && ProceruralTown.instance.nextPath)
+		{
+			
+		    GetNewPath();
 		}
 
-		Vector3 position = motionPath.PointOnNormalizedPath(uv);
-		Vector3 normal = motionPath.NormalOnNormalizedPath(uv);
-
-		transform.position = position;
-		// Negative speed runs backwards, so facing flips to match.
-		transform.forward = speed < 0 ? -normal : normal;
 	}
 
-	private void GetNewPath()
-	{
-		motionPath = ProceruralTown.instance.nextPath;
-		pathLenght = motionPath.length;
-		ProceruralTown.instance.CreateNewCityPart();
-	}
+    private void GetNewPath()
+    {
+        motionPath = ProceruralTown.instance.nextPath;
+        // Cached here; pathLenght stays 0 until the first path is taken.
+        pathLenght = motionPath.length;
+        uv = 0;
+        ProceruralTown.instance.CreateNewCityPart();
+    }
 
 	public void PauseGame()
 	{
@@ -94,37 +107,25 @@ public class FollowMotionPath : MonoBehaviour
 		reportedDistance = 0;
 	}
 
-	/// <summary>
-	/// Reports the metres run so far once a second, like the playtime report of GameManager: the
-	/// run's total to the stage mission, the metres added to the event. Paused seconds and the mini
-	/// game do not count. Restarted by name, so only one report runs.
-	/// </summary>
 	public void StartUpdateMission()
 	{
 		StopCoroutine("UpdateMission");
 		StartCoroutine("UpdateMission");
 	}
 
-	private IEnumerator UpdateMission()
+	IEnumerator UpdateMission()
 	{
 		while (true)
 		{
 			yield return new WaitForSeconds(1f);
-
-			if (isPaused || PlayerController.IS_IN_MINIGAME)
-			{
-				continue;
-			}
-
 			int meters = (int)travelDistance;
-			if (meters <= reportedDistance)
+			if (isPaused || PlayerController.IS_IN_MINIGAME || meters <= reportedDistance)
 			{
 				continue;
 			}
-
-			ZombieRush.Event.EventManager.UpdateEvent(ZombieRush.Entity.Player, ZombieRush.Action.Reach, ZombieRush.Entity.Distance, meters - reportedDistance, true);
+			ZombieRush.Event.EventManager.UpdateEvent(Entity.Player, Action.Reach, Entity.Distance, meters - reportedDistance, true);
 			reportedDistance = meters;
-			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(ZombieRush.Entity.Player, ZombieRush.Action.Reach, ZombieRush.Entity.Distance, new ZombieRush.Mission.ReachingStageValue.ReachingStageValueAttribute(meters));
+			ZombieRush.Mission.MissionManager.instance.UpdatingStageProgress(Entity.Player, Action.Reach, Entity.Distance, new ZombieRush.Mission.ReachingStageValue.ReachingStageValueAttribute(meters));
 		}
 	}
 }

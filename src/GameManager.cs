@@ -1032,7 +1032,11 @@ public class GameManager : MonoBehaviour
 
      	// The run's kills: only the map played has any (DataReset clears them each run); after a win
      	// currentMap already names the next map.
-     	int zombiesKilled = 0; foreach (BossPaternData map in BossManager.action.bossData) zombiesKilled += map.totalZombiesKilled;
+     	int zombiesKilled = 0;
+     	foreach(BossPaternData map in BossManager.action.bossData)
+     	{
+     		zombiesKilled += map.totalZombiesKilled;
+     	}
 		
     	lowAmmoUI.gameObject.SetActive(false);
 		

@@ -257,7 +257,6 @@ public sealed class StartBoost : MonoBehaviour
 			// FinishStartBoostTutorial.
 			if (Data.action.isShowedStartBoostTutorial) {
 				StopCoroutine ("DisableStartBoostDelayed");
-				// The float duration is passed by name to a coroutine that takes an int.
 				StartCoroutine ("DisableStartBoostDelayed", 
 				                startBoostDurationInSeconds);
 			} else {
