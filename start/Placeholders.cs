@@ -168,7 +168,7 @@ public static class Placeholders
 		}
 	}
 
-	/// <summary>A live component of the game's own, or a blank placeholder named after the field.</summary>
+	/// <summary>A live component of the game's own, or a blank placeholder named after the field (on its owner's layer).</summary>
 	static UnityEngine.Object Make(Type t, Transform owner, string name, Func<Type, Component> live)
 	{
 		if (t.Assembly == typeof(GameManager).Assembly)
@@ -177,6 +177,7 @@ public static class Placeholders
 		{
 			GameObject go = new GameObject(name);
 			go.transform.parent = owner;
+			go.layer = owner.gameObject.layer;
 			if (t == typeof(GameObject))
 				return go;
 			if (t == typeof(Transform))

@@ -39,7 +39,7 @@ public static partial class Host
 		ObstacleManager obstacles = (ObstacleManager)created.Find(c => c is ObstacleManager);
 		obstacles.bossPrefab = boss;
 		// The ground under the road, on the Default layer that the player's ground check looks for (the
-		// player stands on a layer of its own).
+		// player and its parts, e.g. its detectors, stand on a layer of their own).
 		GameObject ground = Child("groundCollider", holder.transform.parent).gameObject;
 		BoxCollider floor = ground.AddComponent<BoxCollider>();
 		floor.center = new Vector3(0, -0.5f, 0);

@@ -5,8 +5,9 @@
 //   Engine.Downloads  counts WWW requests in flight.
 //   Engine.SetPaused(bool)  sends OnApplicationPause(bool), as when the app goes to/comes from background.
 // Really does: keeps the live objects, sends the MonoBehaviour messages by reflection (any access level,
-// base classes too) in the engine's order, steps coroutines and invokes, destroys at the end of the frame,
-// and performs level loads at the end of the frame. Everything runs on the caller's thread.
+// base classes too) in the engine's order, moves the rigid bodies after FixedUpdate, steps coroutines and
+// invokes, destroys at the end of the frame, and performs level loads at the end of the frame. Everything
+// runs on the caller's thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,8 +40,8 @@ namespace UnityEngine
 
 		// ---- host API ----
 
-		/// <summary>One frame: advance Time, Start, FixedUpdate steps, Update, coroutines and invokes, LateUpdate,
-		/// end-of-frame coroutines, end-of-frame destroys, pending level load.</summary>
+		/// <summary>One frame: advance Time, Start, FixedUpdate steps (each then moves the rigid bodies), Update,
+		/// coroutines and invokes, LateUpdate, end-of-frame coroutines, end-of-frame destroys, pending level load.</summary>
 		public static void Frame(float deltaTime = 1f / 30f)
 		{
 			Input.BeginFrame();
@@ -51,6 +52,7 @@ namespace UnityEngine
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.inFixedStep = true;
 				foreach (var mb in Behaviours()) if (mb.live && mb.started) Send(mb, "FixedUpdate");
+				Rigidbody.Simulate(Time.fixedDeltaTime);
 				StepCoroutines(Coroutine.Wait.FixedUpdate);
 				Time.inFixedStep = false;
 			}

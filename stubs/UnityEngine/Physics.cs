@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Physics, RaycastHit and the colliders (Unity 4).
 // Really does: answers Raycast and OverlapSphere against the world bounds (axis-aligned boxes) of the live,
-// enabled colliders of active objects, with layer masks. Nothing is simulated: no forces, no contacts;
-// contact messages (OnTriggerEnter...) are delivered by the host with SendMessage. CharacterController.Move
-// moves the transform by the motion, without collisions.
+// enabled colliders of active objects, with layer masks. Rigid bodies move and stop on the colliders below
+// them (PlainPhysicsBodies.cs); no other contacts: contact messages (OnTriggerEnter...) are delivered by the
+// host with SendMessage. CharacterController.Move moves the transform by the motion, without collisions.
 using System;
 using System.Collections.Generic;
 
@@ -51,7 +51,7 @@ namespace UnityEngine
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
 
-		static List<Collider> LiveColliders(int layerMask)
+		internal static List<Collider> LiveColliders(int layerMask)
 		{
 			var r = new List<Collider>();
 			foreach (var go in Engine.SceneObjects())

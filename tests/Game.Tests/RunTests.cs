@@ -75,6 +75,25 @@ public class RunTests
 	}
 
 	[Fact]
+	public void ASwipeUpJumpsAndLandsATapHighInTheAirDoubleJumpsAndASwipeDownBringsTheRunnerDown()
+	{
+		Run();
+		PlayerController player = PlayerController.instance;
+		Host.Do("swipe:up");
+		Assert.True(player.isJumping);
+		Assert.True(player.transform.localPosition.y > 10f);
+		Host.Do("wait:5");
+		Assert.False(player.isJumping);
+		Assert.Equal(0f, player.transform.localPosition.y);
+		Host.Do("swipe:up");
+		Host.Do("tap");
+		Assert.True(player.isDoubleJumping);
+		Assert.True(player.transform.localPosition.y > 10f);
+		Host.Do("swipe:down");
+		Assert.Equal(0f, player.transform.localPosition.y);
+	}
+
+	[Fact]
 	public void TheLastRoundsShowTheLowThenTheNoAmmoLabelAndOnlyAPowerUpWeaponFiresEmpty()
 	{
 		Run();
