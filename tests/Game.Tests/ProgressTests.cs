@@ -246,9 +246,12 @@ public class ProgressTests
 	static void RankUp()
 	{
 		Guest(1);
-		Host.Do("tapToPlay");
+		Data.action.rank.AddZombieKills(15);
+		Host.Do("RankIcon");
+		Assert.Equal("15/50", PlayerRankContent.instance.progressLabel.text);	// a Rookie's kills count from 0
+		Do("RankIcon", "tapToPlay");
 		int coins = Data.action.totalCoins, eyes = Data.action.slotTokenAmout;
-		Data.action.rank.AddZombieKills(49);
+		Data.action.rank.AddZombieKills(34);
 		Assert.Equal(0, Data.action.rank.GetCurrentRank().level);
 		Assert.True(Data.action.rank.AddZombieKills(1));
 		Assert.Equal("Private", Data.action.rank.GetCurrentRank().name);

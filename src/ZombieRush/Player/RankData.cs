@@ -167,13 +167,12 @@ namespace ZombieRush.Player{
 				return !(rankIndexBefore == rankIndex);
 			}
 			
-			// In case the Get Zombie Kill Count is max zoombie kill of that rank level.
+			// Kills since the current rank's start (at rank 0, whose start is 0, the total); 0 at the top rank.
 			public int GetZombieKillCount(){
 				
 				int returnData = -1;
 				
-				try{returnData = rankList[rankIndex + 1].killRequire;
-				returnData = rankList[rankIndex - 1].killRequire;}
+				try{returnData = rankList[rankIndex + 1].killRequire;}
 				catch{returnData = -1;}
 
 				if(returnData == -1)
