@@ -71,7 +71,7 @@ public class Data : MonoBehaviour
 	public bool isOfflineMode;
 	public bool didCheckNotificationRewardForThisSession;
 
-	const string KEY = "Data_";
+	public const string KEY = "Data_";
 	const string KEY_LOCAL_SAVE = "Data_LocalSaveData";
 
 	void Awake()
@@ -137,7 +137,6 @@ public class Data : MonoBehaviour
 			SetInt("char" + i + "_isUnlocked", chars[i].isUnlocked ? 1 : 0);
 	}
 
-	// Locations belong to the legacy LocationManager, which reads nothing back.
 	public void SaveLocations()
 	{
 		for (int i = 0; i < LocationManager.action.locations.Length; i++)

@@ -139,29 +139,35 @@ public class MenuTests
 	[Fact]
 	public void LocationsUnlockWithTokensAndSelectTheMapThatIsPlayed()
 	{
-		Home();
-		Host.Do("showLocations");
-		Assert.Equal(GameManager.CurrentMenu.locations, Gm.currentMenu);
-		// Map 1 is the first location: it is the current one, with no buttons.
-		Assert.False(Shows("Location0Select") || Shows("Location0Unlock"));
-		Assert.True(Shows("Location1Unlock") && Shows("Location2Unlock"));
+		TwoStarts(() =>
+		{
+			Home();
+			Host.Do("showLocations");
+			Assert.Equal(GameManager.CurrentMenu.locations, Gm.currentMenu);
+			// Map 1 is the first location: it is the current one, with no buttons.
+			Assert.False(Shows("Location0Select") || Shows("Location0Unlock"));
+			Assert.True(Shows("Location1Unlock") && Shows("Location2Unlock"));
 
-		Host.Do("Location2Unlock");		// 6 tokens: too dear for 3
-		Assert.Equal(3, Data.action.totalTokens);
-		Host.Do("Location1Unlock");
-		Assert.Equal(0, Data.action.totalTokens);
-		Assert.Equal(2, Data.action.currentMap);
-		Assert.True(LocationManager.action.locations[1].isUnlocked && Shows("Location0Select") && !Shows("Location1Select"));
-		Assert.Equal("0", Gm.tokenLabelTotal.text);
+			Host.Do("Location2Unlock");		// 6 tokens: too dear for 3
+			Assert.Equal(3, Data.action.totalTokens);
+			Host.Do("Location1Unlock");
+			Assert.Equal(0, Data.action.totalTokens);
+			Assert.Equal(2, Data.action.currentMap);
+			Assert.True(LocationManager.action.locations[1].isUnlocked && Shows("Location0Select") && !Shows("Location1Select"));
+			Assert.Equal("0", Gm.tokenLabelTotal.text);
 
-		Host.Do("Location0Select");
-		Assert.Equal(1, Data.action.currentMap);
-		Assert.True(Shows("Location1Select"));
-		Host.Do("exitLocations");
-		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
-		Assert.False(Shows("LocationsMenu"));
-		Host.Do("tapToPlay");
-		Assert.Equal(GameManager.CurrentMenu.play, Gm.currentMenu);
+			Host.Do("Location0Select");
+			Assert.Equal(1, Data.action.currentMap);
+			Assert.True(Shows("Location1Select"));
+			Home();		// a second start: the bought location stays bought
+			Host.Do("showLocations");
+			Assert.True(Shows("Location1Select") && !Shows("Location1Unlock"));
+			Host.Do("exitLocations");
+			Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
+			Assert.False(Shows("LocationsMenu"));
+			Host.Do("tapToPlay");
+			Assert.Equal(GameManager.CurrentMenu.play, Gm.currentMenu);
+		});
 	}
 
 	[Fact]
