@@ -83,11 +83,11 @@ public class IAP_Manager : MonoBehaviour {
 		GoogleIABManager.queryInventorySucceededEvent -= QuerySuccess;
 
 		foreach (GooglePurchase data in _purchases) {
-			if (data.productId == "zombierush_product_doublecoins" && data.purchaseState == GooglePurchase.GooglePurchaseState.Purchased) {
+			if (data.productId == buyableItems[0].productID && data.purchaseState == GooglePurchase.GooglePurchaseState.Purchased) {
 				Debug.Log("Unlock IAP: " + data.productId);
 				Data.action.isDoubleCoins = true;
 			}
-			if (data.productId == "zombierush_product_removeads" && data.purchaseState == GooglePurchase.GooglePurchaseState.Purchased){
+			if (data.productId == buyableItems[1].productID && data.purchaseState == GooglePurchase.GooglePurchaseState.Purchased){
 				Debug.Log("Unlock IAP: " + data.productId);
 				Data.action.isRemoveAdds = true;
 			}

@@ -1,7 +1,7 @@
 // Part of the plug-in stand-ins: their HOST INTERFACE (not plug-in API), for the start program and the tests.
 // Really does: PluginsHost.Reset(), called at each boot, puts the stand-ins' own state back as at a fresh start
-// of the app: the Facebook stand-in signed out with no callbacks waiting, Chartboost with no listeners, and the
-// Parse stand-in's rows read
+// of the app: the Facebook stand-in signed out with no callbacks waiting, Chartboost with no listeners, the
+// billing stand-in with no recorded purchases, and the Parse stand-in's rows read
 // again from PARSE_DATA_FILE (none when it is not set). BackEndCalls counts the Parse stand-in's calls, whose
 // answers come on worker threads, and BackEndCallsInFlight those not answered yet, so that the host can let
 // them land before it goes on.
@@ -27,5 +27,6 @@ public static class PluginsHost
 		PluginCallbacks.Reset();
 		Parse.ParseServer.Reset();
 		ChartboostSDK.Chartboost.Reset();
+		GoogleIAB.Reset();
 	}
 }

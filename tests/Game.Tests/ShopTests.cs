@@ -199,7 +199,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void PurchasesAndRestoreGrantNothingAndTheScreenIsNotStuckProcessing()
+	public void PurchasesGrantNothingRestoreGrantsARecordedDoubleCoinsAndTheScreenIsNotStuckProcessing()
 	{
 		Environment.SetEnvironmentVariable("FB_USER_ID", "1001");
 		try
@@ -220,6 +220,10 @@ public class ShopTests
 				Assert.Equal(0, Data.action.totalCoins);
 				Assert.False(Data.action.isDoubleCoins);
 			}
+			// A double-coins purchase that the store holds (under the served shop list's id) comes back at restore.
+			GoogleIAB.TestRecordPurchase("product_doublecoins");
+			Host.Do("restoreIAP");
+			Assert.True(Data.action.isDoubleCoins);
 		}
 		finally
 		{

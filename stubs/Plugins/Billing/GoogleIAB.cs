@@ -5,7 +5,8 @@
 // except those a test recorded. Every purchaseProduct fails as cancelled by the user ("User
 // canceled", response code 1). consumeProduct succeeds only for a product a test recorded (it is then
 // used up) and fails otherwise. Only GoogleIAB.TestRecordPurchase, called by a test, records a
-// purchase. Events are raised synchronously, inside the call.
+// purchase; PluginsHost.Reset clears the recorded ones, as at a fresh start of the app. Events are raised
+// synchronously, inside the call.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -83,6 +84,11 @@ public static class GoogleIAB
 	{
 		Debug.Log("[Billing] Test recorded a purchase of " + sku);
 		recorded.Add(sku);
+	}
+
+	internal static void Reset()
+	{
+		recorded.Clear();
 	}
 
 	public static void init(string publicKey)
