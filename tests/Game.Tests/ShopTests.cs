@@ -238,7 +238,7 @@ public class ShopTests
 		Host.Do("openIAP");
 		Assert.True(Shown("VideoOffer"));
 		Host.Do("watchVDO");
-		Assert.Equal(150, Data.action.totalCoins);
+		Assert.Equal(400, Data.action.totalCoins);
 		Assert.False(Shown("VideoOffer"));
 	}
 }

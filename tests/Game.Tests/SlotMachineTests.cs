@@ -120,8 +120,9 @@ public class SlotMachineTests
 		// The consolation offer: a video, then its reward in coins.
 		Gm.SlotMachineGivePrize("VideoAds");
 		Assert.True(Gm.slotmachinePopupVideoButton.activeSelf);
+		Assert.Equal("300", Gm.slotmachinePopupValue.text);
 		Host.Do("SlotMachinePlayVideo");
-		Assert.Equal(coins + 4050, d.totalCoins);
+		Assert.Equal((coins + 4300, "300"), (d.totalCoins, Gm.slotmachinePopupValue.text));	// paid as shown
 		Assert.True(Gm.slotmachinePopupUI.activeSelf);
 		Assert.False(Gm.slotmachinePopupVideoButton.activeSelf);
 	}

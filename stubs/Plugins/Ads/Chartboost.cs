@@ -3,8 +3,9 @@
 // Really does: caching an interstitial or a rewarded video makes it available at once; showing one
 // logs the show, uses up the cached ad (cached again at once when auto-caching is on) and fires the
 // callbacks the real SDK fires when the player watches to the end and closes: a rewarded video gives
-// didCompleteRewardedVideo(location, 50) and then didCloseRewardedVideo; an interstitial gives
-// didCloseInterstitial. Callbacks fire synchronously, inside the show call. Nothing is ever clicked.
+// didCompleteRewardedVideo(location, 300), the reward that the game names for its video, and then
+// didCloseRewardedVideo; an interstitial gives didCloseInterstitial. Callbacks fire synchronously, inside
+// the show call. Nothing is ever clicked.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,8 +31,9 @@ namespace ChartboostSDK
 
 	public static class Chartboost
 	{
-		/// <summary>Coins the rewarded video gives (set in the Chartboost dashboard for the real SDK).</summary>
-		const int RewardedVideoReward = 50;
+		/// <summary>Coins the rewarded video gives (set in the Chartboost dashboard for the real SDK): the 300 that
+		/// the game's slot machine shows for its video (the shop's video offer names no amount).</summary>
+		const int RewardedVideoReward = 300;
 
 		static readonly HashSet<CBLocation> interstitials = new HashSet<CBLocation>();
 		static readonly HashSet<CBLocation> rewardedVideos = new HashSet<CBLocation>();
