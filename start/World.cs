@@ -129,14 +129,14 @@ public static partial class Host
 					SimpleCityPart part = (SimpleCityPart)Add(typeof(SimpleCityPart), town.transform, pool.Name + i);
 					part.motionPath = part.gameObject.AddComponent<MotionPath>();
 					part.motionPath.controlPoints = new[] { new Vector3(0, 0, 72), new Vector3(0, 0, 0), new Vector3(0, 0, -72) };
-					part.slot = (ObstacleSlot)Add(typeof(ObstacleSlot), part.transform, "slot");
+					part.slot = Child("slot", part.transform).gameObject.AddComponent<ObstacleSlot>();
 					// A straight piece's slot takes the straight patterns; a corner's none (but the boss round's).
 					part.slot.slotType = pool.Name.StartsWith("turn") ? 0 : 1;
 					part.slot.gameObject.AddComponent<BoxCollider>();
 					// The coin slots beside the road.
 					foreach (var (name, x) in new[] { ("CoinL", -3f), ("CoinR", 3f) })
 					{
-						Component coins = Add(typeof(ObstacleSlot), part.transform, name);
+						Component coins = Child(name, part.transform).gameObject.AddComponent<ObstacleSlot>();
 						coins.transform.localPosition = new Vector3(x, 0, 36);
 						coins.gameObject.AddComponent<BoxCollider>();
 					}

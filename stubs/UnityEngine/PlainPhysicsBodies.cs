@@ -5,6 +5,7 @@
 // collider below it (not a trigger, not its own or its children's), where its fall stops. No rotation:
 // torque is only added up; no other contacts.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -31,15 +32,21 @@ namespace UnityEngine
 		public void AddTorque(Vector3 torque) { this.torque += torque; }
 		public void AddTorque(float x, float y, float z) { torque += new Vector3(x, y, z); }
 
+		static readonly List<Rigidbody> all = new List<Rigidbody>();	// every body made, until it is destroyed
+
+		public Rigidbody() { all.Add(this); }
+
 		// One physics step of the bodies of the active objects in the scene.
 		internal static void Simulate(float dt)
 		{
-			foreach (var go in Engine.SceneObjects())
-				if (go.activeInHierarchy)
-					foreach (var c in go.components.ToArray()) if (c is Rigidbody body && !body.destroyed) body.Step(dt);
+			all.RemoveAll(body => body.destroyed);
+			List<(Collider, Bounds)> solids = null;
+			foreach (var body in all.ToArray())
+				if (body.gameObject.InScene && body.gameObject.activeInHierarchy) body.Step(dt, ref solids);
 		}
 
-		void Step(float dt)
+		// solids: the colliders that are not triggers and their bounds, taken once a step when a body falls.
+		void Step(float dt, ref List<(Collider, Bounds)> solids)
 		{
 			Vector3 change = velocityChange;
 			velocityChange = Vector3.zero;
@@ -47,10 +54,9 @@ namespace UnityEngine
 			velocity += change + (useGravity ? new Vector3(0f, -9.81f, 0f) * dt : Vector3.zero);
 			Vector3 from = transform.position, to = from + velocity * dt;
 			if (to.y < from.y)
-				foreach (Collider c in Physics.LiveColliders(Physics.AllLayers))
+				foreach (var (c, b) in solids ??= Physics.LiveColliders(Physics.AllLayers).FindAll(c => !c.isTrigger).ConvertAll(c => (c, c.bounds)))
 				{
-					Bounds b = c.bounds;
-					if (c.isTrigger || Own(c) || b.max.y > from.y || b.max.y < to.y || to.x < b.min.x || to.x > b.max.x || to.z < b.min.z || to.z > b.max.z) continue;
+					if (b.max.y > from.y || b.max.y < to.y || to.x < b.min.x || to.x > b.max.x || to.z < b.min.z || to.z > b.max.z || Own(c)) continue;
 					to.y = b.max.y;
 					velocity.y = 0f;
 				}
