@@ -37,6 +37,7 @@ public static partial class Host
 		("EventClose", typeof(ZombieRush.Event.EventContent), "Hide"), ("EventRewardClose", typeof(ZombieRush.UI.EventRewardPopup), "Hide"),
 		("EventTutorialIcon", typeof(ZombieRush.UI.EventTutorialContent), "OnEventIconClicked"), ("EventTutorialContinue", typeof(ZombieRush.UI.EventTutorialContent), "OnTapToContinue"),
 		("RankIcon", typeof(ZombieRush.UI.PlayerRankContent), "ToggleRankPopup"), ("StartBoostTutorialDone", typeof(StartBoost), "FinishStartBoostTutorial"),
+		("RetryConnection", typeof(SystemConnectionPopup), "OnClick"),
 	};
 
 	static List<Component> created;
@@ -107,6 +108,7 @@ public static partial class Host
 			button.name = name;
 			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
 		}
+		PlaceScreens(root.transform);
 		// As in a scene, its objects stand at the top of the hierarchy.
 		foreach (Transform top in root.transform.Cast<Transform>().ToArray())
 		{
@@ -166,7 +168,7 @@ public static partial class Host
 		[typeof(Data)] = c => ((Data)c).randomPowerups = new[] { "RocketLuncher", "Magnet", "MiniGameStarter", "4 Barrel Shotgun", "Sniper", "MultiplierPickup", "CrazyRidePickUp" }
 			.Select(name => Prefab(name)).ToArray(),
 		[typeof(ProceruralTown)] = BuildTown,
-		[typeof(ParseBackend)] = BuildLogin, [typeof(GameManager)] = BuildShare,
+		[typeof(ParseBackend)] = BuildLogin, [typeof(GameManager)] = c => { BuildShare(c); BuildHud((GameManager)c); },
 		[typeof(ShopManager)] = BuildShop, [typeof(ShopCharacter)] = BuildShopCharacter,
 		[typeof(WeaponManager)] = c =>
 		{
@@ -242,8 +244,8 @@ public static partial class Host
 				GameObject target = Find(step);
 				if (target == null)
 					throw new ArgumentException("nothing to tap named " + step);
-				if (target.GetComponent<Collider>() is Collider hit && !hit.enabled)
-					break; // as a touch, a disabled collider takes no tap
+				if (!target.activeInHierarchy || target.GetComponent<Collider>() is Collider hit && !hit.enabled)
+					break; // as a touch, a hidden object or a disabled collider takes no tap
 				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				break;
 		}

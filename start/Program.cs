@@ -4,7 +4,8 @@
 // Steps: a tap on an object by name (a GuiButton is named after its ButtonType, e.g. tapToPlay),
 // tap (on the screen), swipe:left|right|up|down, wait:seconds, hit:name (a collision of the player),
 // put:name[:count] (objects of that name stand 10 units ahead of the player), tilt:x (the phone tilted sideways,
-// in g), key:Escape, resume (the player leaves the app and comes back).
+// in g), key:Escape, resume (the player leaves the app and comes back). A tap reaches only what shows. When the
+// game quits, the program ends.
 // PlayerPrefs and the back end's rows persist in run/ unless PLAYERPREFS_FILE / PARSE_DATA_FILE say otherwise.
 using System;
 using System.IO;
@@ -27,6 +28,8 @@ public static class Program
 		{
 			System.Console.WriteLine("> " + step);
 			Host.Do(step);
+			if (UnityEngine.Engine.QuitRequested)
+				break;	// the game has quit: the app has closed
 			System.Console.WriteLine(Host.Show());
 		}
 		return 0;

@@ -2,7 +2,7 @@
 // components, one object per card and button, each with its own Id or index and named so that a step
 // can tap it: the tabs PowerUpsTab, WeaponsTab, CharactersTab, GoodiesTab (ShopButton); power-up
 // cards PowerUp<i> with PowerUp<i>Buy and PowerUp<i>Upgrade (ShopPupButton); weapon cards Weapon<i>
-// with Weapon<i>Buy and Weapon<i>Upgrade, the card itself equipping (ShopWepButton); goodies cards Goodies<i>
+// with Weapon<i>Buy, Weapon<i>Upgrade and Weapon<i>Equip (ShopWepButton); goodies cards Goodies<i>
 // (IAP_Button, by IAP_Manager.buyableItems index); the characters Char<i> (ShopCharButton) and
 // charSelectButton; the no-ammo popup's NoAmmoOK and NoAmmoCancel (BuyAmmoButton). The GuiButtons
 // buyItem, upgradeItem and closeShopPopUp sit in the item popup, buyChar in the character menu,
@@ -48,10 +48,10 @@ public static partial class Host
 			buy.isBuy = upgrade.isUpgrade = true;
 			card.buyButton = buy.transform;
 			card.upgradeButtonCenter = upgrade.transform;
-			// UpdateWepMenu hides the card's equipButton in every state: the card itself equips its weapon.
-			ShopWepButton equip = (ShopWepButton)Add(typeof(ShopWepButton), card.gameObject);
-			equip.index = i;
+			// Its equip button, which UpdateWepMenu hides in every state.
+			ShopWepButton equip = (ShopWepButton)Button(typeof(ShopWepButton), card, "Equip", i);
 			equip.isEquip = true;
+			card.equipButton = equip.transform;
 		}
 
 		shop.IAPmenu = Menu("GoodiesMenu", shop.transform);

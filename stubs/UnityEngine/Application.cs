@@ -2,7 +2,8 @@
 // Really does: LoadLevel/LoadLevelAsync queue a level load that Engine.Frame performs at the end of the
 // frame (old scene destroyed except DontDestroyOnLoad objects, Engine.SceneLoader builds the new one,
 // Awake/OnEnable, then OnLevelWasLoaded); Quit is logged and sets Engine.QuitRequested; OpenURL is logged;
-// internetReachability comes from the environment variable INTERNET_REACHABLE ("0" = not reachable).
+// internetReachability comes from the environment variable INTERNET_REACHABLE ("0" = not reachable);
+// systemLanguage, the device's language, from SYSTEM_LANGUAGE (English unless it says Thai).
 using System;
 
 namespace UnityEngine
@@ -14,7 +15,10 @@ namespace UnityEngine
 	{
 		public static int loadedLevel { get; internal set; }
 		public static bool runInBackground { get; set; }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static SystemLanguage systemLanguage
+		{
+			get { return Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English; }
+		}
 
 		public static NetworkReachability internetReachability
 		{

@@ -63,7 +63,7 @@ namespace UnityEngine
 			get
 			{
 				for (Transform t = transform; t != null; t = t.parentT) if (!t.gameObject.activeFlag) return false;
-				return true;
+				return !transform.root.gameObject.isAsset;	// a prefab asset is in no scene
 			}
 		}
 		public void SetActive(bool value)

@@ -86,7 +86,10 @@ public class MenuTests
 	{
 		TwoStarts(() =>
 		{
+			// On a phone set to Thai, the settings offer the language choice.
+			Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", "Thai");
 			Home();
+			Environment.SetEnvironmentVariable("SYSTEM_LANGUAGE", null);
 			Host.Do("openSettings");
 			Host.Do("localizationButtonThai");
 			try
@@ -97,7 +100,7 @@ public class MenuTests
 				Assert.Equal("Selected", Gm.thaiLangButton.spriteName);
 				Assert.Equal(LanguageCode.TH, Data.action.currentLanguage);
 
-				// The next start reads Thai back, and its settings open the group with the language choice.
+				// The next start, on a phone set to English, reads Thai back, and its settings still open the group with the language choice.
 				Home();
 				Assert.Equal("แตะเพื่อเล่น", Translator.action.Phrases[0].label.text);
 				Host.Do("openSettings");
@@ -250,6 +253,7 @@ public class MenuTests
 		{
 			Home();
 			Host.Do("tapToPlay");
+			Host.Do("wait:1");	// the boost is offered a second into the run
 			Host.Do("startBoost");
 			Assert.True(FollowMotionPath.instance.isPaused && Gm.startBoostTutorialGui.gameObject.activeSelf);
 			Host.Do("StartBoostTutorialDone");
@@ -341,11 +345,14 @@ public class MenuTests
 			Host.Do("returnExitMenu");
 		}, null, "1601");
 
+		// Nothing in the game shows the loading screen's retry popup, the locked-game popup with its update
+		// button, or the Facebook offer with its offline button: the test shows them.
 		Home();
 		string maintenance = Environment.GetEnvironmentVariable("MAINTENANCE_URL");
 		Environment.SetEnvironmentVariable("MAINTENANCE_URL", "http://127.0.0.1:1/down");
 		try
 		{
+			Gm.preloadRetryPopup.SetActive(true);
 			Host.Do("retryStreamline");
 			Assert.Equal(InternetStatus.Negitive, ParseBackend.instance.hasInternet);
 		}
@@ -360,11 +367,13 @@ public class MenuTests
 		Assert.Contains("bigPopUpLabel: LOREM IPSUM", Host.Show());
 		Host.Do("closeBigPopUp");
 		Assert.False(Shows("BigPopUp"));
+		Gm.FBOnlineGUI.gameObject.SetActive(true);
 		Host.Do("playOffline");
 		Assert.False(Gm.isOnline);
 		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
 
 		Assert.False(Engine.QuitRequested);
+		Gm.gameLockedPopUp.gameObject.SetActive(true);
 		Assert.Contains("Application.OpenURL market://", Log("ForceUpdate"));
 		Assert.True(Engine.QuitRequested);
 	}

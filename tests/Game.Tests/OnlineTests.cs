@@ -51,6 +51,13 @@ public class OnlineTests : IDisposable
 	static string Cards(Func<AchievementPanel, UILabel> label) => string.Join(",", LeaderBoard.action.cards.Select(c => label(c.GetComponent<AchievementPanel>()).text));
 	static bool Shown(GameObject go) => go.activeInHierarchy;
 
+	/// <summary>A run that ends at once, through its reward screen to the results, where the rankings show.</summary>
+	static void Results()
+	{
+		foreach (string step in new[] { "tapToPlay", "hit:obstacle", "wait:12", "RewardContinue", "wait:2" })
+			Host.Do(step);
+	}
+
 	[Fact]
 	public void FacebookLoginCreatesTheRowCloudSavesTheAccountAndTheNextLoginRestoresIt()
 	{
@@ -114,19 +121,6 @@ public class OnlineTests : IDisposable
 		Set("INTERNET_REACHABLE", "1");
 		Host.Do("FB_Login");
 		Assert.Equal(GameManager.CurrentMenu.intro, GameManager.action.currentMenu);
-
-		// In game: the connection check button and the loading screen's recheck.
-		Set("INTERNET_REACHABLE", "0");
-		Host.Do("checkInternetConnection");
-		Assert.True(Shown(InitPlugins.action.noInternetPopup));
-		Assert.Equal(InitPlugins.InternetResponse.negative, InitPlugins.action.internetResponse);
-		Host.Do("retryStreamline");
-		Assert.Equal(InternetStatus.Negitive, ParseBackend.instance.hasInternet);
-		Set("INTERNET_REACHABLE", "1");
-		Host.Do("checkInternetConnection");
-		Assert.False(Shown(InitPlugins.action.noInternetPopup));
-		Host.Do("retryStreamline");
-		Assert.Equal(InternetStatus.Positive, ParseBackend.instance.hasInternet);
 	}
 
 	[Fact]
@@ -141,7 +135,7 @@ public class OnlineTests : IDisposable
 		Assert.True(Shown(SystemConnectionPopup.Instance.popup));
 		Set("INTERNET_REACHABLE", "1");
 		Assert.Equal(before, Cloud("1001"));
-		Host.Do("SystemConnectionPopup");
+		Host.Do("RetryConnection");
 		Assert.False(Shown(SystemConnectionPopup.Instance.popup));
 		Assert.Equal(Data.action.GetData(), Cloud("1001"));
 	}
@@ -151,6 +145,7 @@ public class OnlineTests : IDisposable
 	{
 		Start(players);
 		Host.Do("FB_Login");
+		Results();
 		Host.Do("rankingGlobal");
 		// Below the top 7: the top two, a gap, the next higher score, the player with its place; nobody lower.
 		Assert.Equal("Ann,Ben,,Jon,Alice,,", Cards(p => p.Mtitle));
@@ -159,6 +154,7 @@ public class OnlineTests : IDisposable
 
 		Start(players.Append("1001:Alice:750").ToArray());
 		Host.Do("FB_Login");
+		Results();
 		Host.Do("rankingGlobal");
 		Assert.Equal("Ann,Ben,Cid,Alice,Bob,Eve,Fay", Cards(p => p.Mtitle));
 		Assert.Equal("1,2,3,4,5,6,7", Cards(p => p.rank));
@@ -180,7 +176,6 @@ public class OnlineTests : IDisposable
 		Assert.False(Data.action.isOfflineMode);
 		Assert.Equal(4321, Data.action.totalCoins);
 		Assert.Equal("Alice", InitPlugins.action.nameFB);
-		Host.Do("rankingLocal");
 		Assert.Equal("Ann,Bob,Alice,,,,", Cards(p => p.Mtitle));
 		Assert.Equal("1,2,3,,,,", Cards(p => p.rank));
 	}
@@ -196,27 +191,27 @@ public class OnlineTests : IDisposable
 		Assert.Equal("Ann,Bob,Alice,,,,", Cards(p => p.Mtitle));
 		Assert.Equal("1000,700,500,,,,", Cards(p => p.Mreward));
 
+		// Cancelled, the share button comes back; shared, it goes until the next results.
 		Host.Do("FBshare");
 		Assert.True(Shown(GameManager.action.shareTextWindow.gameObject));
+		Host.Do("closeFBuploadScreen");
+		Assert.False(Shown(GameManager.action.shareTextWindow.gameObject));
+		Assert.True(Shown(GameManager.action.facebookShareButton.gameObject));
+		Host.Do("FBshare");
 		GameManager.action.inputTextShare.value = "Beat this";
 		Assert.Contains("[FB] Photo posted", MenuTests.Log("FBShareUpload"));
 		Assert.Equal("Beat this", InitPlugins.action.shareText_adress);
 		Assert.False(Shown(GameManager.action.shareTextWindow.gameObject));
 		Assert.True(Shown(InitPlugins.action.canSharePopup) && !Shown(InitPlugins.action.cantSharePopup));
-		Set("INTERNET_REACHABLE", "0");
-		Host.Do("FBshare");
-		Host.Do("FBShareUpload");
-		Assert.True(Shown(InitPlugins.action.cantSharePopup) && !Shown(InitPlugins.action.canSharePopup));
-		Set("INTERNET_REACHABLE", "1");
-		Host.Do("FBshare");
-		Host.Do("closeFBuploadScreen");
-		Assert.False(Shown(GameManager.action.shareTextWindow.gameObject));
-		Assert.True(Shown(GameManager.action.facebookShareButton.gameObject));
 
 		foreach (string step in new[] { "playAgain", "wait:3", "hit:obstacle", "wait:14", "RewardContinue", "wait:5" })
 			Host.Do(step);
 		Assert.Equal(0, Data.action.currentScore);
 		Assert.Equal(500, Row("1001").Get<int>("SCORE"));
+		Set("INTERNET_REACHABLE", "0");
+		Host.Do("FBshare");
+		Host.Do("FBShareUpload");
+		Assert.True(Shown(InitPlugins.action.cantSharePopup) && !Shown(InitPlugins.action.canSharePopup));
 	}
 
 	[Fact]

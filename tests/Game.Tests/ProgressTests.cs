@@ -209,6 +209,18 @@ public class ProgressTests
 	}
 
 	[Fact]
+	public void TheEventIconOnTheHomeScreenUnlocksOnceLevelThreeIsReached()
+	{
+		Guest(2);
+		EventManager.Instance.RetrievingCurrentEvent("ZK01", 40, 60000);
+		Do("openSettings", "closeSettings", "EventIcon");
+		Assert.False(EventContent.isShown);
+		Data.action.highestLevel = 3;	// as a win of map 2 leaves it
+		Do("openSettings", "closeSettings", "EventIcon");
+		Assert.True(EventContent.isShown);
+	}
+
+	[Fact]
 	public void EventCountsOnlyMatchingReportsWhileRunningAndUnlockedAndStopsAtItsMaximum()
 	{
 		Guest(2);
@@ -304,12 +316,12 @@ public class ProgressTests
 
 			Start("Guest_Login");
 			Assert.Equal(eyes + 5, Data.action.slotTokenAmout);
-			Do("key:Escape", "quitExitMenu");
+			Do("RewardPopUpClose", "key:Escape", "quitExitMenu");
 			Assert.True(Device.Pending.ContainsKey(102));
 			Start("Guest_Login");
 			Assert.Equal(tokens + 15, Data.action.totalTokens);
 			Device.Pending.Clear();
-			Do("key:Escape", "quitExitMenu");
+			Do("RewardPopUpClose", "key:Escape", "quitExitMenu");
 			Assert.False(Device.Pending.ContainsKey(101) || Device.Pending.ContainsKey(102));
 			Start("Guest_Login");
 			Assert.Equal((eyes + 5, tokens + 15), (Data.action.slotTokenAmout, Data.action.totalTokens));

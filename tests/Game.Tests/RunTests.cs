@@ -15,6 +15,17 @@ public class RunTests
 		Host.Do("hit:TutorialFinished");
 	}
 
+	/// <summary>Home screen of a guest past the first map's tutorial without a start boost: a run shows the nuke
+	/// button as it starts, ready after its cooldown (here a second).</summary>
+	static void HomeWithTheNuke()
+	{
+		Host.Boot();
+		Host.Do("Guest_Login");
+		Data.action.finishedTutorialLevel_1 = 1;
+		Data.action.startBoostAmount = 0;
+		PlayerController.instance.nukeDelay = 1;
+	}
+
 	/// <summary>A run after the tutorial's: the start boost is offered in it.</summary>
 	static void SecondRun()
 	{
@@ -38,6 +49,24 @@ public class RunTests
 		Assert.Equal(0, Data.action.currentCoins);
 		Assert.Equal("0/15", Gm.missionProgressBar.progressLabel.text);
 		Assert.True(MainGameManager.instance._gameWasStarted);
+	}
+
+	[Fact]
+	public void ARunsButtonsTakeTapsOnlyWhileTheyShow()
+	{
+		Host.Boot();
+		Host.Do("Guest_Login");
+		Host.Do("pauseButton");
+		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
+		Host.Do("tapToPlay");
+		Host.Do("hit:TutorialFinished");
+		int tokens = Data.action.totalTokens;
+		Host.Do("hit:obstacle");
+		Host.Do("continuePlay");	// the offer has not shown yet
+		Assert.Equal(tokens, Data.action.totalTokens);
+		Host.Do("wait:4");
+		Host.Do("homeFromResults");	// behind the reward screen
+		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
 	}
 
 	[Fact]
@@ -121,16 +150,20 @@ public class RunTests
 	[Fact]
 	public void TheNukeSpendsOneChargeKillsWhatStandsInRangeAndSetsTheCooldown()
 	{
-		Run();
+		HomeWithTheNuke();
+		Host.Do("tapToPlay");
+		Host.Do("wait:2");
 		float delay = PlayerController.instance.nukeDelay;
 		Host.Do("put:Zombie:3");
 		Host.Do("put:obstacle");
 		Transform player = PlayerController.instance.transform;
 		GameObject obstacle = System.Linq.Enumerable.First(Physics.OverlapSphere(player.position + player.forward * 10f, 1f), c => c.name == "obstacle").gameObject;
+		// The three and those of the road ahead.
+		int inRange = System.Linq.Enumerable.Count(Physics.OverlapSphere(player.position, 120), c => c.name == "Zombie");
 		Host.Do("NukeIcon");
 		Assert.Equal(0, Data.action.superWeaponAmount);
-		Assert.Equal(3, BossManager.action.bossData[0].zombiesKilled);
-		Assert.Equal("3/15", Gm.missionProgressBar.progressLabel.text);
+		Assert.Equal(inRange, BossManager.action.bossData[0].zombiesKilled);
+		Assert.Equal(inRange + "/15", Gm.missionProgressBar.progressLabel.text);
 		Assert.False(obstacle.transform.parent.gameObject.activeSelf);
 		// Level 0 of the cooldown power-up: its bonus lengthens the next wait.
 		float bonus = System.Convert.ToSingle(Data.action.powerUps[7].bonus[0]);
@@ -196,7 +229,8 @@ public class RunTests
 	[Fact]
 	public void TheRoadAheadFillsWithPatternsOfZombiesAndRowsOfCoinsThatARunMeets()
 	{
-		Run();
+		HomeWithTheNuke();
+		Host.Do("tapToPlay");
 		Host.Do("wait:25");
 		Assert.Contains(Physics.OverlapSphere(PlayerController.instance.transform.position, 120), c => c.name == "Zombie");
 		Assert.True(Host.Find("CoinsL(Clone)") || Host.Find("CoinsR(Clone)"));
@@ -266,6 +300,7 @@ public class RunTests
 		Run();
 		Data.action.totalTokens = 0;
 		Host.Do("hit:obstacle");
+		Host.Do("wait:0.5");	// the offer shows a second after the death
 		Host.Do("continuePlay");
 		Assert.Equal(GameManager.CurrentMenu.shop, Gm.currentMenu);
 		Assert.True(Gm.isBuyingTokensToContinue);
@@ -273,8 +308,9 @@ public class RunTests
 		Host.Do("exitShop");
 		Host.Do("wait:0.5");
 		Assert.Equal(GameManager.CurrentMenu.continuePlay, Gm.currentMenu);
-		// A tap beside the box speeds the bar up: it runs out before its 1.9 seconds.
+		// A tap beside the box speeds the bar up: it runs out sooner than it would alone.
 		Host.Do("clickOutOfContinueBox");
+		Host.Do("wait:1");
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
 		Assert.Equal(0, Gm.continueNo);
 	}
@@ -282,10 +318,13 @@ public class RunTests
 	[Fact]
 	public void CompletingTheStageMissionShowsItsRewardsAndUnlocksTheWeaponAndTheNextMap()
 	{
-		Run();
+		HomeWithTheNuke();
+		Host.Do("tapToPlay");
+		Host.Do("wait:2");
 		Host.Do("hit:CoinBig");
 		Host.Do("put:Zombie:15");
 		Host.Do("NukeIcon");
+		int kills = BossManager.action.bossData[0].totalZombiesKilled;
 		Host.Do("wait:12");
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
 		Assert.True(BossManager.action.bossData[0].isBossKilled);
@@ -298,18 +337,17 @@ public class RunTests
 		// The results count the kills of the map played, not of the one unlocked.
 		Host.Do("RewardContinue");
 		Host.Do("wait:4");
-		Assert.Equal("15", Gm.zombieCounterFinal.text);
+		Assert.Equal(kills.ToString(), Gm.zombieCounterFinal.text);
 		Assert.Equal(500 + 170, Data.action.totalCoins);
 	}
 
 	[Fact]
 	public void ResultsAddTheRunsCoinsAndKeepTheBestScoreWithTheRanksMultiplier()
 	{
-		Host.Boot();
-		Host.Do("Guest_Login");
+		HomeWithTheNuke();
 		Data.action.rank.AddZombieKills(50);
 		Host.Do("tapToPlay");
-		Host.Do("hit:TutorialFinished");
+		Host.Do("wait:2");
 		Host.Do("hit:CoinBig");
 		Host.Do("put:Zombie:3");
 		Host.Do("NukeIcon");
@@ -354,6 +392,8 @@ public class RunTests
 		Host.Do("homeFromPause");
 		Host.Do("wait:2");
 		Data.action.highestLevel = 5;
+		Data.action.startBoostAmount = 0;
+		PlayerController.instance.nukeDelay = 1;
 		Host.Do("openLevelSelector");
 		Host.Do("Level5");
 		Host.Do("LevelPlay");

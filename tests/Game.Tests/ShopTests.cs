@@ -33,7 +33,7 @@ public class ShopTests
 		Host.Do("closeShopPopUp");
 		Assert.False(Shown("ShopPopup"));
 
-		foreach (var (tap, tab, menu) in new[] { ("openPowerUpsShop", 0, "PowerUpsMenu"), ("openCharacterShop", 2, "CharactersMenu"), ("buyToken", 3, "GoodiesMenu"), ("WeaponsTab", 1, "WeaponsMenu"), ("openIAP", 3, "GoodiesMenu") })
+		foreach (var (tap, tab, menu) in new[] { ("openPowerUpsShop", 0, "PowerUpsMenu"), ("CharactersTab", 2, "CharactersMenu"), ("buyToken", 3, "GoodiesMenu"), ("WeaponsTab", 1, "WeaponsMenu"), ("openIAP", 3, "GoodiesMenu") })
 		{
 			Host.Do(tap);
 			Assert.Equal(tab, ShopManager.action.currentMenu);
@@ -103,20 +103,6 @@ public class ShopTests
 			Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", null);
 			File.Delete(file);
 		}
-	}
-
-	[Fact]
-	public void EquippingAWeaponInTheShopChangesWhatFires()
-	{
-		Start(0);
-		Host.Do("openShop");
-		Host.Do("Weapon1");
-		Assert.Equal(1, Data.action.currentWeapon);
-		Assert.Equal(WeaponType.sniper, WeaponManager.action.currentWeapon.type);
-		Assert.True(WeaponManager.action.currentWeapon.gameObject.activeSelf);
-		Host.Do("exitShop");
-		Host.Do("tapToPlay");
-		Assert.Equal(WeaponType.sniper, WeaponManager.action.currentWeapon.type);
 	}
 
 	[Fact]

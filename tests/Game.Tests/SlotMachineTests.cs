@@ -77,7 +77,9 @@ public class SlotMachineTests
 		Host.Do("Guest_Login");
 		Host.Do("tapToPlay");
 		Host.Do("hit:obstacle");
-		Host.Do("wait:4");
+		Host.Do("wait:12");
+		Host.Do("RewardContinue");
+		Host.Do("wait:2");
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
 		Host.Do("SlotMachineResultScreenButton");
 		Assert.Equal(GameManager.CurrentMenu.slotmachine, Gm.currentMenu);
@@ -155,11 +157,11 @@ public class SlotMachineTests
 		Host.Boot();
 		Host.Do("Guest_Login");
 		Host.Do("tapToPlay");
-		Host.Do("wait:2");	// the player takes control
+		Host.Do("hit:TutorialFinished");
 		int tokens = Data.action.slotTokenAmout;
 		BossManager.action.bossData[0].totalZombiesKilled = 8;	// a quarter of 33 is 8.25
 		Host.Do("put:Zombie");
-		Host.Do("NukeIcon");
+		Host.Do("tap");
 		Assert.Equal(9, BossManager.action.bossData[0].totalZombiesKilled);
 		Assert.NotNull(Host.Find("EyeBallHolder(Clone)"));
 		Host.Do("hit:EyeBall");
