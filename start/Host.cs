@@ -36,8 +36,7 @@ public static partial class Host
 		("RankPopupClose", typeof(RankPopup), "HideRankPopup"), ("RewardPopUpClose", typeof(RewardPopUp), "ClosePopUp"),
 		("EventClose", typeof(ZombieRush.Event.EventContent), "Hide"), ("EventRewardClose", typeof(ZombieRush.UI.EventRewardPopup), "Hide"),
 		("EventTutorialIcon", typeof(ZombieRush.UI.EventTutorialContent), "OnEventIconClicked"), ("EventTutorialContinue", typeof(ZombieRush.UI.EventTutorialContent), "OnTapToContinue"),
-		("RankIcon", typeof(ZombieRush.UI.PlayerRankContent), "ToggleRankPopup"), ("StartBoostTutorialDone", typeof(StartBoost), "FinishStartBoostTutorial"),
-		("RetryConnection", typeof(SystemConnectionPopup), "OnClick"),
+		("RankIcon", typeof(ZombieRush.UI.PlayerRankContent), "ToggleRankPopup"), ("RetryConnection", typeof(SystemConnectionPopup), "OnClick"),
 	};
 
 	static List<Component> created;

@@ -256,7 +256,8 @@ public class MenuTests
 			Host.Do("wait:1");	// the boost is offered a second into the run
 			Host.Do("startBoost");
 			Assert.True(FollowMotionPath.instance.isPaused && Gm.startBoostTutorialGui.gameObject.activeSelf);
-			Host.Do("StartBoostTutorialDone");
+			foreach (string tilt in new[] { "tilt:-1", "tilt:1", "tilt:-1", "tilt:0" })	// the tutorial's tilts: left, right, left
+				Host.Do(tilt);
 			Assert.False(FollowMotionPath.instance.isPaused || Gm.startBoostTutorialGui.gameObject.activeSelf);
 			Assert.True(Data.action.isShowedStartBoostTutorial);
 

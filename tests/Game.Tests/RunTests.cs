@@ -192,13 +192,10 @@ public class RunTests
 		SecondRun();
 		Host.Do("wait:1");
 		Assert.True(Gm.startBoostButtonGO.activeSelf);
+		Data.action.isShowedStartBoostTutorial = true;
 		Host.Do("startBoost");
 		Assert.Equal(0, Data.action.startBoostAmount);
 		Assert.True(StartBoost.isActivated);
-		// The first boost stops for the tilt tutorial until it is done.
-		Assert.True(FollowMotionPath.instance.isPaused);
-		Host.Do("StartBoostTutorialDone");
-		Assert.False(FollowMotionPath.instance.isPaused);
 		Assert.Equal(55, FollowMotionPath.instance.speed);
 		Host.Do("hit:Zombie");
 		Assert.Equal(1, Data.action.currentCoins);
