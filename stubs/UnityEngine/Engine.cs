@@ -36,7 +36,7 @@ namespace UnityEngine
 		internal static int pendingLevel = -1;
 		internal static AsyncOperation pendingOp;
 
-		internal class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; }
+		internal class Invocation { public MonoBehaviour owner; public string method; public float due; }
 
 		// ---- host API ----
 
@@ -53,7 +53,6 @@ namespace UnityEngine
 				Time.inFixedStep = true;
 				foreach (var mb in Behaviours()) if (mb.live && mb.started) Send(mb, "FixedUpdate");
 				Rigidbody.Simulate(Time.fixedDeltaTime);
-				StepCoroutines(Coroutine.Wait.FixedUpdate);
 				Time.inFixedStep = false;
 			}
 			RunStarts();
@@ -64,7 +63,7 @@ namespace UnityEngine
 			foreach (var mb in Behaviours()) if (mb.live && mb.started) Send(mb, "LateUpdate");
 			StepCoroutines(Coroutine.Wait.EndOfFrame);
 			RunDestroys();
-			if (pendingLevel >= 0 && (pendingOp == null || pendingOp.allowSceneActivation)) LoadLevelNow();
+			if (pendingLevel >= 0) LoadLevelNow();
 			if (QuitRequested && !quitSent)
 			{
 				quitSent = true;
@@ -309,8 +308,8 @@ namespace UnityEngine
 			foreach (var inv in invokes.ToArray())
 			{
 				if (inv.due > Time.time || !invokes.Contains(inv)) continue;
-				if (inv.repeat > 0f) inv.due += inv.repeat; else invokes.Remove(inv);
-				if (!inv.owner) { invokes.Remove(inv); continue; }
+				invokes.Remove(inv);
+				if (!inv.owner) continue;
 				if (!Send(inv.owner, inv.method)) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
 			}
 		}
@@ -326,7 +325,6 @@ namespace UnityEngine
 			foreach (var go in SceneObjects())
 				if (go.transform.parentT == null && !go.dontDestroyOnLoad && !go.destroyed) DestroyGameObject(go);
 			Application.loadedLevel = level;
-			Time.levelLoadTime = Time.time;
 			deferring = true;
 			try { SceneLoader?.Invoke(level); }
 			finally { deferring = false; }

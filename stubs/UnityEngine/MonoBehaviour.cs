@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.MonoBehaviour, its coroutines and Invoke (Unity 4).
 // Really does: coroutines stepped by the frame loop (Engine.Frame): yield null, WaitForSeconds on scaled
-// time, WaitForEndOfFrame, WaitForFixedUpdate, a yielded Coroutine or IEnumerator runs nested and the caller
-// waits for it, a yielded WWW/AsyncOperation waits until isDone; started and stopped by name, by IEnumerator
-// or by Coroutine; Invoke/InvokeRepeating/CancelInvoke/IsInvoking on scaled time. Coroutines of deactivated
+// time, WaitForEndOfFrame, a yielded Coroutine or IEnumerator runs nested and the caller waits for it, a
+// yielded WWW/AsyncOperation waits until isDone; started and stopped by name, by IEnumerator or by
+// Coroutine; Invoke/CancelInvoke on scaled time. Coroutines of deactivated
 // or destroyed objects stop. The Unity messages themselves are sent by Engine (Engine.cs).
 using System;
 using System.Collections;
@@ -18,11 +18,10 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum Wait { Frame, Seconds, EndOfFrame, FixedUpdate, Routine, Done }
+		internal enum Wait { Frame, Seconds, EndOfFrame, Routine, Done }
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
 		internal string methodName;
@@ -48,7 +47,6 @@ namespace UnityEngine
 			if (y == null) wait = Wait.Frame;
 			else if (y is WaitForSeconds ws) { wait = Wait.Seconds; resumeTime = Time.time + ws.seconds; }
 			else if (y is WaitForEndOfFrame) wait = Wait.EndOfFrame;
-			else if (y is WaitForFixedUpdate) wait = Wait.FixedUpdate;
 			else if (y is Coroutine c) WaitFor(c);
 			else if (y is IEnumerator e2) WaitFor(owner.StartCoroutine(e2));
 			else if (y is WWW www) { wait = Wait.Done; waitDone = () => www.isDone; }
@@ -113,15 +111,11 @@ namespace UnityEngine
 			foreach (var c in Engine.coroutines.ToArray()) if (c.owner == (object)this && c.routine == routine) EndCoroutine(c);
 		}
 		public void StopCoroutine(Coroutine routine) { if (routine != null) EndCoroutine(routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 		internal static void EndCoroutine(Coroutine c) { c.finished = true; Engine.coroutines.Remove(c); }
 
 		// ---- invoke ----
-		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1f }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate }); }
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, due = Time.time + time }); }
 		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == (object)this); }
 		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName); }
-		public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == (object)this); }
-		public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == (object)this && i.method == methodName); }
 	}
 }

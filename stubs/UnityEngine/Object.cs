@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return objName; } set { objName = value; } }
 
-		public int GetInstanceID() { return id; }
 		public override int GetHashCode() { return id; }
 		public override bool Equals(object other) { return other == null ? !Alive(this) : ReferenceEquals(this, other); }
 		public override string ToString() { return (name ?? "") + " (" + GetType().FullName + ")"; }

@@ -53,6 +53,5 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { return S.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
 		public static void DeleteKey(string key) { Remove(key); Save(); }
-		public static void DeleteAll() { S.ints.Clear(); S.floats.Clear(); S.strings.Clear(); Save(); }
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		static float scaledDelta, unscaledDelta;
 		internal static bool inFixedStep;
-		internal static float levelLoadTime;
 
 		public static float time { get; private set; }
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : scaledDelta; } }
@@ -18,7 +17,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float fixedTime { get; internal set; }
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 
 		internal static void Advance(float dt)
@@ -32,7 +30,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = unscaledTime = fixedTime = levelLoadTime = 0f;
+			time = unscaledTime = fixedTime = 0f;
 			scaledDelta = unscaledDelta = 0f;
 			timeScale = 1f;
 			fixedDeltaTime = 0.02f;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Transform (Unity 4).
-// Really does: the hierarchy (parent, SetParent, children, GetChild, Find by path, root, DetachChildren,
+// Really does: the hierarchy (parent, SetParent, children, GetChild, Find by path, root,
 // enumeration of children) and the real math of local and world position/rotation/scale, directions,
 // Translate, Rotate, LookAt and the point/direction conversions (scale is treated per axis, without skew).
 using System;
@@ -54,7 +54,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
 		public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : 0; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 

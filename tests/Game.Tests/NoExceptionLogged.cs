@@ -1,7 +1,11 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Xunit;
 using Xunit.Sdk;
+
+// The game's objects are statics of one engine: the tests take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>A test fails when its run logged an exception: the engine stand-in logs one and goes on, as
 /// the engine does, so a job that threw half-way could otherwise still pass its checks.</summary>

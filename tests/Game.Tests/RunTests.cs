@@ -37,10 +37,12 @@ public class RunTests
 	}
 
 	[Fact]
-	public void TapToPlayStartsARunWithZeroedCountersAndTheStageMission()
+	public void GuestLoginShowsHomeAndTapToPlayStartsAMovingRunWithZeroedCountersAndTheStageMission()
 	{
 		Host.Boot();
 		Host.Do("Guest_Login");
+		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
+		Assert.Contains("tapToPlayLevelText: - KILL", Host.Show());
 		Data.action.currentScore = 70;
 		Data.action.currentCoins = 9;
 		Host.Do("tapToPlay");
@@ -49,6 +51,9 @@ public class RunTests
 		Assert.Equal(0, Data.action.currentCoins);
 		Assert.Equal("0/15", Gm.missionProgressBar.progressLabel.text);
 		Assert.True(MainGameManager.instance._gameWasStarted);
+		Vector3 start = FollowMotionPath.instance.transform.position;
+		Host.Do("wait:2");
+		Assert.True(Vector3.Distance(start, FollowMotionPath.instance.transform.position) > 10f);
 	}
 
 	[Fact]

@@ -1,10 +1,9 @@
 // Stand-in for the NGUI 3.x interaction components (UIButtonColor, UIButton, UIProgressBar,
-// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid, UITable, UIToggle,
-// UIEventListener). Written from the game's calls. Nothing is drawn and no input is read: a button
+// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid). Written from the game's calls. Nothing is drawn and no input is read: a button
 // runs its onClick delegates when its object gets the OnClick message (the host sends it on a
 // tap); bars, lists and inputs keep the values set on them; scroll views keep their positions,
 // SpringPanel eases a panel to a target position over time, and UIGrid lays its children out in
-// cells. UITable, UIToggle and UIEventListener only exist for scenes.
+// cells.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -104,7 +103,7 @@ public class UIInput : MonoBehaviour
 
 /// <summary>
 /// A scroll view moves its own transform. It remembers where it started; ResetPosition goes back
-/// there. SetDragAmount only records the amount (0..1 per axis): the content size is not known.
+/// there. SetDragAmount moves nothing: the content size is not known.
 /// onDragStarted/onDragFinished are called by whoever drags it (the host).
 /// </summary>
 public class UIScrollView : MonoBehaviour
@@ -114,11 +113,8 @@ public class UIScrollView : MonoBehaviour
 	public OnDragNotification onDragStarted;
 	public OnDragNotification onDragFinished;
 
-	Vector2 mDragAmount;
 	Vector3 mStartPosition;
 	bool mHasStart;
-
-	public Vector2 dragAmount { get { return mDragAmount; } }
 
 	protected void Awake()
 	{
@@ -135,7 +131,6 @@ public class UIScrollView : MonoBehaviour
 	public void SetDragAmount(float x, float y, bool updateScrollbars)
 	{
 		RememberStart();
-		mDragAmount = new Vector2(x, y);
 	}
 
 	/// <summary>Moves the view by an offset given in world space.</summary>
@@ -149,7 +144,6 @@ public class UIScrollView : MonoBehaviour
 	{
 		RememberStart();
 		transform.localPosition = mStartPosition;
-		mDragAmount = Vector2.zero;
 	}
 }
 
@@ -214,12 +208,3 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 }
-
-/// <summary>Scene only.</summary>
-public class UITable : MonoBehaviour { }
-
-/// <summary>Scene only.</summary>
-public class UIToggle : MonoBehaviour { }
-
-/// <summary>Scene only.</summary>
-public class UIEventListener : MonoBehaviour { }

@@ -96,7 +96,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 }
 
-/// <summary>Tweens the alpha of the UIWidget or UIPanel on its object.</summary>
+/// <summary>Tweens the alpha of the UIWidget on its object.</summary>
 public class TweenAlpha : UITweener
 {
 	public float from = 1f;

@@ -1,11 +1,10 @@
 // Stand-in for the NGUI 3.x widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, UI2DSprite,
-// UIFont, UIAtlas, UIPanel, UIRoot, UICamera, UIAnchor). Written from the game's calls. Nothing is
-// drawn: each widget only keeps what the game sets (text, sprite name, fill, colour, alpha, depth,
-// size, texture, font) so that the screen can be read back. UIPanel, UIRoot, UICamera, UIAtlas and
-// UIAnchor only exist for scenes; taps reach the buttons as the OnClick message sent by the host.
+// UIFont). Written from the game's calls. Nothing is drawn: each widget only keeps what the game sets
+// (text, sprite name, fill, colour, alpha, depth, size, texture, font) so that the screen can be read
+// back; taps reach the buttons as the OnClick message sent by the host.
 using UnityEngine;
 
-/// <summary>Base of widgets and panels: a cached transform and an alpha (0..1).</summary>
+/// <summary>Base of widgets: a cached transform and an alpha (0..1).</summary>
 public abstract class UIRect : MonoBehaviour
 {
 	float mAlpha = 1f;
@@ -90,18 +89,3 @@ public class UI2DSprite : UIBasicSprite
 
 /// <summary>A bitmap font asset; only referenced.</summary>
 public class UIFont : MonoBehaviour { }
-
-/// <summary>A sprite atlas asset; scene only.</summary>
-public class UIAtlas : MonoBehaviour { }
-
-/// <summary>A panel; its alpha is the one of UIRect. Scene only.</summary>
-public class UIPanel : UIRect { }
-
-/// <summary>Scene only.</summary>
-public class UIRoot : MonoBehaviour { }
-
-/// <summary>Scene only: the host delivers taps itself as the OnClick message.</summary>
-public class UICamera : MonoBehaviour { }
-
-/// <summary>Scene only.</summary>
-public class UIAnchor : MonoBehaviour { }
