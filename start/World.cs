@@ -67,7 +67,7 @@ public static partial class Host
 		// spawner takes free ones from; each pattern serves every straight pool and the curve pool.
 		Transform patterns = new GameObject("Patterns").transform;
 		typeof(ObstacleManager).GetField("patternRoot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(obstacles, patterns);
-		GameObject[] road = Enumerable.Range(0, PatternsPerPool).Select(i => Pattern("Pattern" + i, patterns)).ToArray();
+		GameObject[] road = Enumerable.Range(0, RoadPatterns).Select(i => Pattern("Pattern" + i, patterns)).ToArray();
 		foreach (var pool in typeof(ObstacleManager).GetFields())
 			if (pool.Name.StartsWith("_pool_straight_") || pool.Name == "_pool_curve_easy")
 				((List<GameObject>)pool.GetValue(obstacles)).AddRange(road);
@@ -147,7 +147,8 @@ public static partial class Host
 			}
 	}
 
-	const int PatternsPerPool = 5;
+	/// <summary>The road's obstacle patterns, shared by the pools that take them.</summary>
+	const int RoadPatterns = 5;
 	/// <summary>The slots of a pattern where ObstacleManager may spawn a pickup.</summary>
 	static readonly string[] pickupSlots = { "RandomMiniGame", "AmmoBoxSlot", "RandomMagnet", "RandomRocket", "RandomBigCoin", "RandomMultiplierPickUp" };
 

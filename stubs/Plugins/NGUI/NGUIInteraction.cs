@@ -1,9 +1,9 @@
 // Stand-in for the NGUI 3.x interaction components (UIButtonColor, UIButton, UIProgressBar,
-// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid). Written from the game's calls. Nothing is drawn and no input is read: a button
-// runs its onClick delegates when its object gets the OnClick message (the host sends it on a
-// tap); bars, lists and inputs keep the values set on them; scroll views keep their positions,
-// SpringPanel eases a panel to a target position over time, and UIGrid lays its children out in
-// cells.
+// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid). Written from the game's calls.
+// Nothing is drawn and no input is read: a button runs its onClick delegates when its object gets the
+// OnClick message (the host sends it on a tap); bars, lists and inputs keep the values set on them;
+// scroll views keep their positions, SpringPanel eases a panel to a target position over time, and
+// UIGrid lays its children out in cells.
 using System.Collections.Generic;
 using UnityEngine;
 
