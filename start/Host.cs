@@ -158,6 +158,16 @@ public static partial class Host
 			r.stageItemLabel_1 = Counter("stageItemLabel_1");
 			r.stageItemLabel_3 = Counter("stageItemLabel_3");
 		},
+		[typeof(ComboMultiplierController)] = c =>
+		{
+			// A kill's score popup fades, and then the copy destroys itself.
+			GameObject popup = new GameObject("ScoreFloatingText");
+			popup.AddComponent<UILabel>();
+			TweenAlpha fade = popup.AddComponent<TweenAlpha>();
+			fade.to = 0f;
+			fade.onFinished.Add(new EventDelegate(popup.AddComponent<DestroyMe>(), "DestroyOnDemand"));
+			Resources.Register("Prefabs/ScoreFloatingText", popup);
+		},
 		[typeof(ZombieRush.UI.EventRewardPopup)] = c =>
 		{
 			// The popup's panel starts hidden; its component stays live to be found.

@@ -96,6 +96,7 @@ public static partial class Host
 		("tapToPlay", true, "tapToPlayLevelText"),
 		("inGameGuis[0]", true, "pauseButton"),
 		("inGameGuis[1]", true, "scoreLabel coinLabel ammoLabel multiplier lowAmmoUI comboCircle missionProgressBar"),
+		("lowAmmoUI", true, "lowAmmoLabel"),
 		("comboCircle", true, "scoreMultiplierLabel"),
 		("MissionProgressBarContent.numberProgressGroup", true, "progressLabel bossfightLabel"),
 		("ComboMultiplierController.staticUIBG", true, "comboAmountLabel comboRing barGreen"),
@@ -129,7 +130,8 @@ public static partial class Host
 		("slotmachinePopupContainer", true, "SlotMachinePrizePopupClose"),
 		("slotmachinePopupUI", true, "slotmachinePopupClosePopup slotmachinePopupVideoButton slotmachinePopupNumber slotmachinePopupContainer slotmachinePopupIcon " +
 			"slotmachinePopupValue slotmachinePopupIconValue slotmachinePopupHeader"),
-		("RewardContent.groupRewardStage", true, "stageLabel stageItemLabel_1 stageItemLabel_2 stageItemLabel_3 stageItemSprite_1 stageItemSprite_2 stageItemSprite_3"),
+		("RewardContent.groupReward", true, "groupRewardStage groupRewardMission"),
+		("RewardContent.groupRewardStage", false, "stageLabel stageItemLabel_1 stageItemLabel_2 stageItemLabel_3 stageItemSprite_1 stageItemSprite_2 stageItemSprite_3"),
 		("RewardContent.groupRewardMission", true, "missionLabel missionItemLabel_1 missionItemLabel_2 missionItemLabel_3 missionItemSprite_1 missionItemSprite_2 missionItemSprite_3"),
 		("RewardContent.groupEventProgress", true, "eventTitle eventCurrentProgress eventProgressCounter eventProgressSlider"),
 		("RewardContent.groupRankProgress", true, "rankHeaderLabel zombieKilledLabel zombieKilledValue killedNeedValue killedProgressValue nextKilledProgressValue currentRankValue endRankValue rankBar"),

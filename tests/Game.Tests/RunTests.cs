@@ -150,6 +150,9 @@ public class RunTests
 		Host.Do("tap");
 		Assert.Equal(0, Data.action.ammo);
 		Assert.Equal("1/15", Gm.missionProgressBar.progressLabel.text);
+		// The warning shows only in play.
+		Host.Do("hit:obstacle");
+		Assert.DoesNotContain("lowAmmoLabel", Host.Show());
 	}
 
 	[Fact]
@@ -356,12 +359,14 @@ public class RunTests
 		Host.Do("hit:obstacle");
 		int score = Data.action.currentScore;
 		Host.Do("wait:6");
-		// A death without a revive: the reward screen of a defeat, the map's kills cleared.
+		// A death without a revive: the reward screen of a defeat, the map's kills cleared. The kills' score popups are gone.
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
+		Assert.DoesNotContain(": + ", Host.Show());
 		// A tap before the screen has shown all takes nothing.
 		Host.Do("RewardContinue");
 		Assert.Equal(500, Data.action.totalCoins);
 		Host.Do("wait:8");
+		Assert.Contains("stageItemLabel_1: 50", Host.Show());
 		Assert.Equal(0, BossManager.action.bossData[0].zombiesKilled);
 		Assert.Equal(1, Data.action.currentMap);
 		Host.Do("RewardContinue");

@@ -6,7 +6,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>A callback, or a method name on a target behaviour, run by Execute.</summary>
+/// <summary>A callback, or a method name on a target behaviour, run by Execute. The target and method
+/// name are serialized (a copy's target is the copy's own behaviour); a callback is not.</summary>
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
@@ -15,6 +17,8 @@ public class EventDelegate
 	public string methodName;
 
 	Callback mCallback;
+
+	public EventDelegate() { }
 
 	public EventDelegate(Callback call)
 	{
