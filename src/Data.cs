@@ -71,7 +71,7 @@ public class Data : MonoBehaviour
 	public bool isOfflineMode;
 	public bool didCheckNotificationRewardForThisSession;
 
-	public const string KEY = "Data_";
+	const string KEY = "Data_";
 	const string KEY_LOCAL_SAVE = "Data_LocalSaveData";
 
 	void Awake()
@@ -141,6 +141,12 @@ public class Data : MonoBehaviour
 	{
 		for (int i = 0; i < LocationManager.action.locations.Length; i++)
 			SetInt("location" + i + "_isUnlocked", LocationManager.action.locations[i].isUnlocked ? 1 : 0);
+	}
+
+	public void LoadLocations()
+	{
+		for (int i = 0; i < LocationManager.action.locations.Length; i++)
+			LocationManager.action.locations[i].isUnlocked = GetInt("location" + i + "_isUnlocked", LocationManager.action.locations[i].isUnlocked ? 1 : 0) == 1;
 	}
 
 	// Sound and music are device settings: they are not part of the account string.

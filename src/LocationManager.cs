@@ -11,8 +11,7 @@ public class LocationManager : MonoBehaviour {
 	void Start () {
 		action = this;
 		currentLocation = Data.action.currentMap - 1;
-		for(int i = 0;i < locations.Length;i++)
-			locations[i].isUnlocked = PlayerPrefs.GetInt(Data.KEY + "location" + i + "_isUnlocked", locations[i].isUnlocked ? 1 : 0) == 1;
+		Data.action.LoadLocations();
 	}
 
 	/// <summary>
