@@ -227,9 +227,8 @@ public sealed class Adds : MonoBehaviour
         // MediumRectangle, each with equal odds.
         if (admobBannerRandomType) RandomAdmobBanner(AdSize.SmartBanner, AdSize.MediumRectangle);
 
-        // The banner is always built with the Android unit ID, whatever the platform; the iOS
-        // field is never read here.
-        admobBanner = new BannerView(AdmobBannerUnitID_Android, admobAdsSize, admobBannerPosition);
+        // The banner is built with the unit ID of the platform it runs on.
+        admobBanner = new BannerView(Application.platform == RuntimePlatform.IPhonePlayer ? AdmobBannerUnitID_IOS : AdmobBannerUnitID_Android, admobAdsSize, admobBannerPosition);
         admobBanner.AdLoaded += AdmobBannerCached;
         admobBanner.AdFailedToLoad += AdmobBannerCacheFailed;
         admobBanner.AdOpened += AdmobBannerOpenned;
@@ -246,7 +245,7 @@ public sealed class Adds : MonoBehaviour
         if (admobInterstitial != null)
             DestroyAdmobInterstitial();
 
-        admobInterstitial = new InterstitialAd(AdmobInterstitialUnitID_Android);
+        admobInterstitial = new InterstitialAd(Application.platform == RuntimePlatform.IPhonePlayer ? AdmobInterstitialUnitID_IOS : AdmobInterstitialUnitID_Android);
         admobInterstitial.AdLoaded += AdmobInterstitialCached;
         admobInterstitial.AdFailedToLoad += AdmobInterstitialCacheFailed;
         admobInterstitial.AdOpened += AdmobInterstitialOpenned;
@@ -635,6 +634,10 @@ public sealed class Adds : MonoBehaviour
 	{
         //set flag
         _isAdsVisible = false;
+
+        // A click before the close has already reported this showing.
+        if (chartboostInterstitialCallback == null)
+            return;
         
         if (OnAfterAdsShow != null)
             OnAfterAdsShow.Invoke();
@@ -652,6 +655,10 @@ public sealed class Adds : MonoBehaviour
 
         //set flag
         _isAdsVisible = false;
+
+        // A click before the close has already reported this showing.
+        if (chartboostVideoRewardCallback == null)
+            return;
         
         if (OnAfterAdsShow != null)
             OnAfterAdsShow.Invoke();
@@ -663,8 +670,8 @@ public sealed class Adds : MonoBehaviour
     }
 
     /// <summary>
-    /// A click is treated as a finished showing and reports true; a later close event may then call
-    /// the same callback again.
+    /// A click is treated as a finished showing and reports true once; a later close event only
+    /// clears the visible flag.
     /// </summary>
     void OnChartboostInterstitialClick(CBLocation location)
 	{
@@ -677,6 +684,7 @@ public sealed class Adds : MonoBehaviour
 		//assume showed callback if click on ads
 		if(chartboostInterstitialCallback != null)
 			chartboostInterstitialCallback.Invoke(true);
+		chartboostInterstitialCallback = null;
 
         CacheChartboostInterstitial();
     }
@@ -693,6 +701,7 @@ public sealed class Adds : MonoBehaviour
         //assume showed callback if click on ads
         if (chartboostVideoRewardCallback != null)
             chartboostVideoRewardCallback.Invoke(true);
+        chartboostVideoRewardCallback = null;
 
         CacheChartboostVideoReward();
     }

@@ -3,18 +3,21 @@
 // frame (old scene destroyed except DontDestroyOnLoad objects, Engine.SceneLoader builds the new one,
 // Awake/OnEnable, then OnLevelWasLoaded); Quit is logged and sets Engine.QuitRequested; OpenURL is logged;
 // internetReachability comes from the environment variable INTERNET_REACHABLE ("0" = not reachable);
-// systemLanguage, the device's language, from SYSTEM_LANGUAGE (English unless it says Thai).
+// systemLanguage, the device's language, from SYSTEM_LANGUAGE (English unless it says Thai); platform is
+// Android, the device the game's plug-ins (billing, notifications, push) are built for.
 using System;
 
 namespace UnityEngine
 {
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 	public enum SystemLanguage { English = 10, Thai = 36 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
 		public static int loadedLevel { get; internal set; }
 		public static bool runInBackground { get; set; }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static SystemLanguage systemLanguage
 		{
 			get { return Enum.TryParse(Environment.GetEnvironmentVariable("SYSTEM_LANGUAGE"), out SystemLanguage l) ? l : SystemLanguage.English; }
