@@ -40,7 +40,7 @@ public class IOSParseTest : MonoBehaviour
 			
 			// Reading Result on a faulted task rethrows, so faulted and cancelled tasks must be
 			// checked first.
-			if(t.Result == null || t.IsFaulted || t.IsCanceled)
+			if(t.IsFaulted || t.IsCanceled || t.Result == null)
 			{	
 				AppendText(Json.Serialize("t.Result is NULL"));
 				return;
@@ -79,7 +79,7 @@ public class IOSParseTest : MonoBehaviour
 				AppendText("Canceled!");
 			}
 			
-			if(t.Result == null || t.IsFaulted || t.IsCanceled)
+			if(t.IsFaulted || t.IsCanceled || t.Result == null)
 			{	
 				AppendText("t.Result is NULL");
 				return;
@@ -119,13 +119,13 @@ public class IOSParseTest : MonoBehaviour
 	public static string GetParsedString (string text)
 	{
 		// Strips one matching pair of outer quotes, double first and then single; an empty string
-		// throws at text[0].
+		// throws at text[0], while a quoted empty one comes back empty.
 		if (text [0] == '"') {
 			text = text.Remove (0, 1);
 			text = text.Remove (text.Length - 1, 1);
 		}
 		
-		if (text [0] == '\'') {
+		if (text.Length > 0 && text [0] == '\'') {
 			text = text.Remove (0, 1);
 			text = text.Remove (text.Length - 1, 1);
 		}
@@ -154,7 +154,8 @@ public class IOSParseTest : MonoBehaviour
 	
 	void AppendText(object objectText, bool isNewLine = true)
 	{
-		// The text is appended from the task callback as well as the main thread.
-		textLabel.text += (isNewLine ? "\n" : string.Empty) + objectText;
+		// Called from the task callbacks as well as the main thread, so the text is appended on the
+		// main thread, in the order of the calls.
+		DoOnMainThread.ExecuteOnMainThread.Enqueue(() => textLabel.text += (isNewLine ? "\n" : string.Empty) + objectText);
 	}
 }

@@ -169,8 +169,8 @@ public class LeaderBoard : MonoBehaviour {
         }
         else
         {
-            string limit = WWW.EscapeURL("limit=10");
-            string sort = WWW.EscapeURL("order=-SCORE");
+            string limit = "limit=10";
+            string sort = "order=-SCORE";
 
             String friends_list = string.Empty;
             // The player's id is placed ahead of the list even though friendsListID already ends
@@ -180,7 +180,7 @@ public class LeaderBoard : MonoBehaviour {
             {
                 friends_list += ",\"" + element + "\"";
             }
-            string query = WWW.EscapeURL("where={\"FB_ID\":{\"$in\":["+ friends_list + "]}}");
+            string query = "where=" + WWW.EscapeURL("{\"FB_ID\":{\"$in\":["+ friends_list + "]}}");
 
             string url = "https://api.parse.com/1/classes/LeaderBoard/";
             WebRequest request = WebRequest.Create(url + "?" + query + "&" + sort + "&" + limit);
@@ -257,8 +257,8 @@ public class LeaderBoard : MonoBehaviour {
                     }
                 }
 
-                // The alternative board writes into slots 0 to 6 of resultListGlobal, so it counts
-                // on this list already holding 7 rows.
+                // The alternative board writes into slots 0 to 6 of resultListGlobal, and first
+                // fills a shorter list up to 7 rows.
                 if (!isPlayerTopTen)
                 {
                     getAlternativeBoard = true;
@@ -272,8 +272,8 @@ public class LeaderBoard : MonoBehaviour {
         }
         else
         {
-            string limit = WWW.EscapeURL("limit=7");
-            string sort = WWW.EscapeURL("order=-SCORE");
+            string limit = "limit=7";
+            string sort = "order=-SCORE";
 
             string url = "https://api.parse.com/1/classes/LeaderBoard/";
             WebRequest request = WebRequest.Create(url + "?" + limit + "&" + sort);
@@ -343,11 +343,14 @@ public class LeaderBoard : MonoBehaviour {
     /// Rebuilds the global list as a window around the player. Slots 0 and 1 keep the top two with
     /// their rank numbers hidden. Slots 3 and 2 hold the two scores at or above the player's, with
     /// the closest in 3. Slot 4 is the player with its rank, and slots 5 and 6 hold the two scores at or
-    /// below; the list ends where there are fewer.
+    /// below; the list ends where there are fewer. A table of fewer than 7 rows is filled up with
+    /// empty rows first.
     /// </summary>
     IEnumerator GetAlternativeGlobalRanking () {
 
 		yield return new WaitForEndOfFrame();
+        while (resultListGlobal.Count < 7)
+            resultListGlobal.Add(new ScoreData());
         if (ParseBackend.USE_PARSE_SDK)
         {
             resultListGlobal[0].ranking = 0;
@@ -414,13 +417,13 @@ public class LeaderBoard : MonoBehaviour {
         }
         else
         {
-            string limit = WWW.EscapeURL("limit=2");
-            string sort = WWW.EscapeURL("order=SCORE");
+            string limit = "limit=2";
+            string sort = "order=SCORE";
             // This path centres on currentHighScore, not rankingScore, though GetScoreGlobal set
             // the two equal.
             string score = ParseBackend.instance.currentHighScore.ToString();
             string FB_ID = FB.UserId;
-            string where = WWW.EscapeURL("where={\"SCORE\":{\"$gte\":" + score + "},\"FB_ID\":{\"$nin\":[\"" + FB_ID + "\"]}}");
+            string where = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$gte\":" + score + "},\"FB_ID\":{\"$nin\":[\"" + FB_ID + "\"]}}");
 
             string url = "https://api.parse.com/1/classes/LeaderBoard/";
             WebRequest request = WebRequest.Create(url + "?" + where + "&" + sort + "&" + limit);
@@ -450,7 +453,7 @@ public class LeaderBoard : MonoBehaviour {
                         JSONObject fields = JSONObject.Parse(results[i].ToString());
                         ScoreData element = new ScoreData();
                         element.score = int.Parse(fields["SCORE"].ToString());
-                        element.name = fields["FB_NAME"].ToString();
+                        element.name = ParseBackend.GetParsedString(fields["FB_NAME"].ToString());
                         element.FB_id = string.Empty;
                         element.ranking = 0;
                         resultListGlobal[(3 - j)] = element;
@@ -468,9 +471,9 @@ public class LeaderBoard : MonoBehaviour {
             element2.ranking = 0;
             resultListGlobal[4] = element2;
 
-            string limit2 = WWW.EscapeURL("limit=2");
-            string sort2 = WWW.EscapeURL("order=-SCORE");
-            string where2 = WWW.EscapeURL("where={\"SCORE\":{\"$lte\":" + score + "},\"FB_ID\":{\"$nin\":[\"" + FB_ID + "\"]}}");
+            string limit2 = "limit=2";
+            string sort2 = "order=-SCORE";
+            string where2 = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$lte\":" + score + "},\"FB_ID\":{\"$nin\":[\"" + FB_ID + "\"]}}");
 
             string url2 = "https://api.parse.com/1/classes/LeaderBoard/";
             WebRequest request2 = WebRequest.Create(url2 + "?" + where2 + "&" + sort2 + "&" + limit2);
@@ -495,7 +498,7 @@ public class LeaderBoard : MonoBehaviour {
                     JSONObject fields = JSONObject.Parse(results[i].ToString());
                     ScoreData element = new ScoreData();
                     element.score = int.Parse(fields["SCORE"].ToString());
-                    element.name = fields["FB_NAME"].ToString();
+                    element.name = ParseBackend.GetParsedString(fields["FB_NAME"].ToString());
                     element.FB_id = string.Empty;
                     element.ranking = 0;
                     resultListGlobal[(5 + j)] = element;

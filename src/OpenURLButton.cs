@@ -42,7 +42,8 @@ public class OpenURLButton : MonoBehaviour
     {
         if(pauseStatus == false && _checkStatus) //focus gained & button pushed
         {
-            // Stop before start so repeated resumes never run two checks and pay the reward twice.
+            // Stop before start so repeated resumes never run two checks at once; a check whose
+            // request is already sent still answers, and only the first answer counts.
             StopCoroutine("CheckLikedStatusDelayed");
             StartCoroutine("CheckLikedStatusDelayed");
         }
@@ -64,9 +65,12 @@ public class OpenURLButton : MonoBehaviour
     
     void FB_PlayerLikedCallback(FBResult r)
     {
+        if(!_checkStatus) //an earlier answer already ended this check
+            return;
         var result = Facebook.MiniJSON.Json.Deserialize(r.Text) as Dictionary<string,object>;
-        // Any reply with more than one top-level key is counted as a like.
-        if(result.Count > 1) //like success
+        // Any reply with more than one top-level key is counted as a like; a failed request gives no
+        // JSON and so no like.
+        if(result != null && result.Count > 1) //like success
         {
             // Ids other than 0 and 1 hide the panel without paying a reward.
             if(id == 0)

@@ -223,7 +223,7 @@ public class ParseBackend : Singleton<ParseBackend>
 			if(t.IsCanceled) 
 				Debug.LogError( "Canceled!" );
 			
-			if((null==t.Result)  ||  t.IsFaulted  ||  t.IsCanceled)
+			if(t.IsFaulted  ||  t.IsCanceled  ||  (null==t.Result))
 			{
 				Debug.LogError( "t.Result is NULL" );
 				return;
@@ -241,7 +241,7 @@ public class ParseBackend : Singleton<ParseBackend>
 			text = text.Remove(text.Length -1,1);
 		}
 		
-		if(text[0] == '\'')
+		if(text.Length > 0 && text[0] == '\'')
 		{
 			text = text.Remove(0,1);
 			text = text.Remove(text.Length -1,1);
@@ -434,8 +434,8 @@ public class ParseBackend : Singleton<ParseBackend>
                 return;
             }
 
-            string username = WWW.EscapeURL("username=" + deviceID + "");
-            string password = WWW.EscapeURL("password=" + deviceID + "");
+            string username = "username=" + WWW.EscapeURL(deviceID + "");
+            string password = "password=" + WWW.EscapeURL(deviceID + "");
             string url = "https://api.parse.com/1/login";
 
             WebRequest request = WebRequest.Create(url + "?" + username + "&" + password);
@@ -479,7 +479,7 @@ public class ParseBackend : Singleton<ParseBackend>
                 {
                     if (user.IsCanceled || user.IsFaulted)
                     {
-                        StartCoroutine(ShowButtons());
+                        DoOnMainThread.ExecuteOnMainThread.Enqueue(() => StartCoroutine(ShowButtons()));
                         return;
                     }
                     IEnumerable<ParseUser> users = user.Result;
@@ -570,7 +570,7 @@ public class ParseBackend : Singleton<ParseBackend>
             {
                 if (t.IsFaulted || t.IsCanceled)
                 {
-                    StartCoroutine(ShowButtons());
+                    DoOnMainThread.ExecuteOnMainThread.Enqueue(() => StartCoroutine(ShowButtons()));
                     return;
                 }
 
@@ -595,7 +595,7 @@ public class ParseBackend : Singleton<ParseBackend>
 	{
         if (!USE_PARSE_SDK)
         {
-            string where = WWW.EscapeURL("where={\"FB_ID\":\"" + FB.UserId.ToString() + "\"}");
+            string where = "where=" + WWW.EscapeURL("{\"FB_ID\":\"" + FB.UserId.ToString() + "\"}");
             string url = "https://api.parse.com/1/classes/LeaderBoard/";
 
             WebRequest request = WebRequest.Create(url + "?" + where);
@@ -806,6 +806,7 @@ public class ParseBackend : Singleton<ParseBackend>
                     }
                 }
                 HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
+                httpResponse.Close();
                 if (httpResponse.StatusCode != HttpStatusCode.Created)
                 {
                     return;
@@ -885,7 +886,7 @@ public class ParseBackend : Singleton<ParseBackend>
                         }
                     }
                     HttpWebResponse httpResponse = (HttpWebResponse)request.GetResponse();
-                    if (httpResponse.StatusCode != HttpStatusCode.Created)
+                    if (httpResponse.StatusCode != HttpStatusCode.OK)
                     {
                         leaderBoardUpdated = true;
                         currentHighScore = currentScore;

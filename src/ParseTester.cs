@@ -28,10 +28,9 @@ public class ParseTester : MonoBehaviour
 
 	void GetOneUser(){
 		string url = "https://api.parse.com/1/classes/_User/";
-		// The whole "where=..." pair is escaped, so '=' becomes %3D and the server gets one bare
-		// key instead of a where parameter; the same applies to every EscapeURL call on a
-		// "key=value" string below.
-		string countAppend =  WWW.EscapeURL("where={\"username\":\"cooldude\"}");
+		// Only the value of each "key=value" pair is escaped, so the '=' stays and the server
+		// gets the where parameter; the same applies to every pair below.
+		string countAppend =  "where=" + WWW.EscapeURL("{\"username\":\"cooldude\"}");
 		string fullUrl = url + "?" + countAppend;
 
 		WebRequest webRequest = WebRequest.Create (fullUrl); 
@@ -64,10 +63,8 @@ public class ParseTester : MonoBehaviour
 	}
 
 	void GetSortLimit(){
-		// Example: "limit=1" escapes to "limit%3D1", so the limit and order shown here depend on
-		// how the server reads the escaped pair.
-		string limit = WWW.EscapeURL("limit=1");
-		string orderby = WWW.EscapeURL("order=-SCORE");
+		string limit = "limit=1";
+		string orderby = "order=-SCORE";
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
@@ -122,8 +119,8 @@ public class ParseTester : MonoBehaviour
 	/// </summary>
 	bool LoginUser(){
 		string url = "https://api.parse.com/1/login";
-		string un =  WWW.EscapeURL("username=cooldude");
-		string pw =  WWW.EscapeURL("password=PASSWORD_PLACEHOLDER");
+		string un =  "username=" + WWW.EscapeURL("cooldude");
+		string pw =  "password=" + WWW.EscapeURL("PASSWORD_PLACEHOLDER");
 		
 		// The credentials travel in the query string of a GET, not in a JSON body.
 		WebRequest webRequest = WebRequest.Create (url + "?" + un + "&" + pw); 
@@ -198,9 +195,8 @@ public class ParseTester : MonoBehaviour
 		}
 		
 		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
-		// Only 201 Created leads to reading the body, so a 200 reply to this PUT is returned
-		// without being read.
-		if(httpResponse.StatusCode != HttpStatusCode.Created)
+		// A PUT that succeeds answers 200 OK; its body is read, which closes the response.
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
 			return;
 		
 		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
@@ -228,8 +224,8 @@ public class ParseTester : MonoBehaviour
 		}
 		
 		HttpWebResponse httpResponse = (HttpWebResponse)webRequest.GetResponse(); 
-		// Same 201-only check as UpdateUser, so a 200 reply is not read.
-		if(httpResponse.StatusCode != HttpStatusCode.Created)
+		// Same 200 check as UpdateUser.
+		if(httpResponse.StatusCode != HttpStatusCode.OK)
 			return;
 		
 		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
@@ -239,13 +235,13 @@ public class ParseTester : MonoBehaviour
 	}
 
 	void ArrayTest(){
-		string limit = WWW.EscapeURL("limit=10");
-		string orderby = WWW.EscapeURL("order=-SCORE");
+		string limit = "limit=10";
+		string orderby = "order=-SCORE";
 		// Builds a comma-separated list of quoted IDs for $in, e.g. "myFB_ID","1000000000000001".
 		string inArray = string.Empty;
 		inArray += "\"myFB_ID\"";
 		inArray += "," + "\"1000000000000001\"";
-		string kicker2 = WWW.EscapeURL("where={\"FB_ID\":{\"$in\":[" + inArray + "]}}");
+		string kicker2 = "where=" + WWW.EscapeURL("{\"FB_ID\":{\"$in\":[" + inArray + "]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
@@ -266,13 +262,13 @@ public class ParseTester : MonoBehaviour
 	}
 
 	void GreaterThen(){
-		string limit = WWW.EscapeURL("limit=2");
-		string orderby = WWW.EscapeURL("order=SCORE");
+		string limit = "limit=2";
+		string orderby = "order=SCORE";
 		string value = "150";
 		string id = "3545345";
 		// Scores at or above value, excluding the given FB_ID, ascending, two rows: the entries
 		// just above the threshold.
-		string kicker2 = WWW.EscapeURL("where={\"SCORE\":{\"$gte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		string kicker2 = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$gte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
@@ -293,13 +289,13 @@ public class ParseTester : MonoBehaviour
 	}
 
 	void LessThen(){
-		string limit = WWW.EscapeURL("limit=2");
-		string orderby = WWW.EscapeURL("order=-SCORE");
+		string limit = "limit=2";
+		string orderby = "order=-SCORE";
 		string value = "150";
 		string id = "3545345";
 		// Mirror of GreaterThen: scores at or below value, descending, two rows, giving the
 		// entries just below the threshold.
-		string kicker2 = WWW.EscapeURL("where={\"SCORE\":{\"$lte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		string kicker2 = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$lte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
@@ -321,19 +317,18 @@ public class ParseTester : MonoBehaviour
 
 	void Count(){
 		// limit=0 with count=1 asks for only the match count and no rows.
-		string limit = WWW.EscapeURL("limit=0");
-		string orderby = WWW.EscapeURL("order=-SCORE");
-		string count = WWW.EscapeURL("count=1");
+		string limit = "limit=0";
+		string orderby = "order=-SCORE";
+		string count = "count=1";
 		string value = "15";
 		string id = "\"1000000000000001\"";
-		string kicker = WWW.EscapeURL("where={\"SCORE\":{\"$gte\":" + value.ToString() + "}}");
-		string kicker2 = WWW.EscapeURL("where={\"FB_ID\":{\"$ne\":" + id.ToString() + "}}");
+		string kicker = "\"SCORE\":{\"$gte\":" + value.ToString() + "}";
+		string kicker2 = "\"FB_ID\":{\"$ne\":" + id.ToString() + "}";
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
-		// Two separate where parameters are sent, so the server sees one of them rather than both
-		// conditions combined.
-		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + kicker + "&" + orderby + "&" + count + "&" + limit); 
+		// Both conditions go in one where parameter, which the server applies together.
+		WebRequest webRequest = WebRequest.Create (url + "?where=" + WWW.EscapeURL("{" + kicker2 + "," + kicker + "}") + "&" + orderby + "&" + count + "&" + limit); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;

@@ -10,7 +10,9 @@ public class Ranking
 {
 	public string username;
 	public int id;
-	public DateTime dateAchieved;
+	// Unity's serializer does not store DateTime, so the date is kept as its binary value.
+	[SerializeField] private long dateAchievedBinary;
+	public DateTime dateAchieved { get { return DateTime.FromBinary(dateAchievedBinary); } set { dateAchievedBinary = value.ToBinary(); } }
 	public int coins;
 	public int distance;
 }

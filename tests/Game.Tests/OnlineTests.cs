@@ -238,5 +238,13 @@ public class OnlineTests : IDisposable
 		Assert.Equal(600, Data.action.totalCoins);
 		Assert.False(Data.action.fb_garnovia_liked);
 		Assert.True(Shown(Host.Find("FBLikeMaker")));
+
+		// A check that fails (offline) pays nothing and lifts the screen blocker.
+		Set("INTERNET_REACHABLE", "0");
+		Host.Do("FBLikeMaker");
+		Host.Do("resume");
+		Host.Do("wait:1");
+		Assert.Equal(600, Data.action.totalCoins);
+		Assert.False(Shown(Host.Find("FBLikeMaker").GetComponent<OpenURLButton>().screenBlocker));
 	}
 }
