@@ -39,17 +39,17 @@ public class LocationManager : MonoBehaviour {
 
 	/// <summary>
 	/// Needs enough tokens, or nothing happens. The tokens are taken, the location unlocked and
-	/// made current only after the counter animation ends.
+	/// its unlock button hidden at once; it is made current only after the counter animation ends.
 	/// </summary>
 	public void Unlock(int index){
 		if(locations[index].price <= Data.action.totalTokens){
+			Data.action.totalTokens -= locations[index].price;
+			Data.action.SaveDataToPlayerPrefs();
+			locations[index].isUnlocked = true;
+			Data.action.SaveLocations();
+			locations[index].unlockButton.gameObject.SetActive(false);
 			GameManager.action.StartCoroutine(GameManager.action.CountDownItems(GameManager.action.tokenLabelTotal,-locations[index].price,delegate ()
 			{
-				Data.action.totalTokens -= locations[index].price;
-				Data.action.SaveDataToPlayerPrefs();
-				locations[index].isUnlocked = true;
-				Data.action.SaveLocations();
-				
 				currentLocation = index;
 				Data.action.currentMap = index + 1;
 				Data.action.SaveLocations();

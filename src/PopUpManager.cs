@@ -89,7 +89,7 @@ public class PopUpManager : MonoBehaviour
                 timerData[i].timeRemaining -= Time.deltaTime;
                 if(timerData[i].timeRemaining <= 0)
                 {
-                    // Clamped so the fill below ends at exactly 0.
+                    // Clamped at 0; the freed slot is hidden, so its fill is left as it is.
                     timerData[i].timeRemaining = 0;
                     timerData[i].isActive = false;
                     timerGameObjects[timerData[i].currentGO].isBusy = false;
@@ -99,6 +99,7 @@ public class PopUpManager : MonoBehaviour
                     // Closes the gap left by the freed slot so running timers stay packed at the
                     // front.
                     ReassignPopUpTimer();
+                    continue;
                 }
                 // Example: 3 of 10 seconds left gives a fill of 0.3.
                 timerGameObjects[timerData[i].currentGO].timerBackground.GetComponent<UISprite>().fillAmount = timerData[i].timeRemaining / timerData[i].maxTime;
@@ -157,7 +158,7 @@ public class PopUpManager : MonoBehaviour
                     timerData[type].iconGO.SetActive(true);
                     timerData[type].iconGO.transform.position = timerGameObjects[i].timerTransform.position;
                     // Sets the fill to full in the same frame.
-                    UpdatePopupTimer();
+                    timerGameObjects[i].timerBackground.GetComponent<UISprite>().fillAmount = 1;
                     break;
                 }
             }

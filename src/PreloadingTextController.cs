@@ -25,11 +25,12 @@ public class PreloadingTextController : MonoBehaviour
         {
             _label.fontSize = 52;
             _label.text = Language.Get(preloadingText.ToString(), "static_Guis") + ": " + ((int)(amount * 100)).ToString() + "%";
+            _currentPreloadingText = preloadingText;
+            return;
         }
 
         // Repeated calls with the same text return early, so the label is not rewritten every
-        // frame; downloading exits here after its first call and keeps its size-52 percentage
-        // text.
+        // frame; downloading returns above with its size-52 percentage text.
         if (_currentPreloadingText.Equals(preloadingText))
             return;
         _label.fontSize = 55;

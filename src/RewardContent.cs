@@ -1091,10 +1091,10 @@ public class RewardContent : MonoBehaviour {
         }
         else
         {
-            // The step is taken from the label's current number, not from zero, so a label that
-            // already shows a value gives a smaller step; the final assignment below always lands
-            // on the exact value. Example: label "0", value 300 gives a step of 10 over 30 ticks.
-            int step = Math.Abs((int.Parse(gui.text)-value) / 30);
+            // The count starts from zero, whatever the label showed before; the final assignment
+            // below always lands on the exact value. Example: value 300 gives a step of 10 over 30
+            // ticks.
+            int step = Math.Abs(value / 30);
             for (int i = 0; i < 30; i++)
             {
                 gui.text = (currentValue + step).ToString();

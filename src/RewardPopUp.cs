@@ -64,7 +64,7 @@ public class RewardPopUp : MonoBehaviour {
 		else if (numberOfRewards == 2)
 		{
 			if (numberOfTotalDigits > 2)
-				groupReward.transform.localPosition = new Vector3(-12 * numberOfTotalDigits, 0, 0);
+				groupReward.transform.localPosition = new Vector3(-12 * (numberOfTotalDigits - 2), 0, 0);
 		}
 	}
 	

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Flurry;
 using UnityEngine;
 
@@ -186,23 +187,22 @@ public class ShopManager : MonoBehaviour
 				charSelectedSprite.gameObject.SetActive(true);
 
 
-				// Here the coins are taken only when the countdown finishes, not right away. The
-				// whole unlock, save and UI refresh happens inside that callback. It reads
-				// higlightedChar at that moment, so changing the highlight before the countdown
-				// ends changes which character is charged and unlocked.
+				// The coins are taken right away; the unlock, save and UI refresh happen when the
+				// countdown finishes, for the character highlighted at the tap, even if the
+				// highlight moves on before then.
+				int charIndex = higlightedChar;
+				Data.action.totalCoins -= Data.action.chars[charIndex].price;
 				GameManager.action.StartCoroutine(GameManager.action.CountDownItems(GameManager.action.coinLabeltotal, -Data.action.chars[higlightedChar].price,
 					() =>
 					{
-						Data.action.totalCoins -= Data.action.chars[higlightedChar].price;
-
 						if (Data.action.totalCoins < 0)
 						{
 							Data.action.totalCoins = 0;
 						}
 
-						Data.action.chars[higlightedChar].isUnlocked = true;
+						Data.action.chars[charIndex].isUnlocked = true;
 
-						Data.action.currentChar = higlightedChar;
+						Data.action.currentChar = charIndex;
 						PlayerController.instance.InitChar(Data.action.currentChar);
 
 						GameManager.action.TakeInitScreen();
@@ -332,15 +332,16 @@ public class ShopManager : MonoBehaviour
 		}
 
 		/// <summary>
-		/// This splits a store price string into its first three characters and the rest. It
-		/// assumes the currency part is exactly three characters long. A string shorter than three
-		/// characters makes Substring throw.
+		/// This splits a store price string into its currency, before or after the number and of
+		/// any length, and the number: "USD0.99", "$0.99" and "0,99 EUR" give "USD" and "0.99",
+		/// "$" and "0.99", "EUR" and "0,99". A string with no digit is all currency.
 		/// </summary>
 		string[] SeperateCurency(string text)
 		{
 			string[] tempArray = new string[2];
-			tempArray[0] = text.Substring(0, 3);
-			tempArray[1] = text.Substring(3);
+			Match amount = Regex.Match(text, @"\d(?:[\d.,\s]*\d)?");
+			tempArray[0] = text.Remove(amount.Index, amount.Length).Trim();
+			tempArray[1] = amount.Value;
 
 			return tempArray;
 		}

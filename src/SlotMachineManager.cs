@@ -39,6 +39,7 @@ public class SlotMachineManager : MonoBehaviour
 		{
 			return;
 		}
+		isPlaying = true;
 		
 		// Flurry Tracking
         FlurryController.instance.LogEvent(FlurryEventType.SLOTMACHINE_TAP_PLAY.ToString(), 

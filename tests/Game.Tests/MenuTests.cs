@@ -172,6 +172,11 @@ public class MenuTests
 			Assert.Equal(2, Data.action.currentMap);
 			Assert.True(LocationManager.action.locations[1].isUnlocked && Shows("Location0Select") && !Shows("Location1Select"));
 			Assert.Equal("0", Gm.tokenLabelTotal.text);
+			// A price of 30 or more counts down for a second; a second tap then charges nothing.
+			LocationManager.action.locations[3].price = Data.action.totalTokens = 60;
+			Host.Find("Location3Unlock").SendMessage("OnClick");
+			Host.Do("Location3Unlock");
+			Assert.True(Data.action.totalTokens == 0 && LocationManager.action.locations[3].isUnlocked);
 
 			Host.Do("Location0Select");
 			Assert.Equal(1, Data.action.currentMap);

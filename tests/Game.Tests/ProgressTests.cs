@@ -218,6 +218,7 @@ public class ProgressTests
 		Data.action.highestLevel = 3;	// as a win of map 2 leaves it
 		Do("openSettings", "closeSettings", "EventIcon");
 		Assert.True(EventContent.isShown);
+		Assert.True(EventIcon.Instance.timerLabel.enabled);	// hidden while there was no event
 	}
 
 	[Fact]

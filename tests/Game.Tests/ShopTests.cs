@@ -130,6 +130,7 @@ public class ShopTests
 	public void CharactersAreBrowsedBoughtAndSelected()
 	{
 		Start(20000);
+		Data.action.currentWeapon = 2;
 		Host.Do("openCharacterShop");
 		Assert.Equal("RAPPER", Label("charNameLabel"));
 		Host.Do("selectLeftChar");
@@ -137,18 +138,23 @@ public class ShopTests
 		Host.Do("selectRightChar");
 		Assert.Equal("SCOUT", Label("charNameLabel"));
 		Assert.Equal("15,000", Label("charPrice"));
-		Host.Do("buyChar");
-		Host.Do("wait:1");
-		Assert.True(Data.action.chars[1].isUnlocked);
+		Host.Find("buyChar").SendMessage("OnClick");	// the next tap comes while the coins count down
+		Host.Do("selectRightChar");
+		Assert.True(Data.action.chars[1].isUnlocked && !Data.action.chars[2].isUnlocked);
 		Assert.Equal(1, Data.action.currentChar);
 		Assert.Equal(5000, Data.action.totalCoins);
 
+		Host.Do("selectLeftChar");
 		Host.Do("selectLeftChar");
 		Assert.True(Shown("charSelectButton"));
 		Host.Do("charSelectButton");
 		Assert.Equal(0, Data.action.currentChar);
 		Host.Do("Char2");
 		Assert.False(Shown("buyChar"));
+		// The preview shows only the weapon equipped now.
+		Data.action.currentWeapon = 1;
+		Host.Do("Char1");
+		Assert.True(Shown("Char1Weapon1") && !Shown("Char1Weapon2"));
 	}
 
 	[Fact]

@@ -149,6 +149,14 @@ public class SlotMachineTests
 		Slot.StartCoroutine(Slot.WinCheck());
 		Host.Do("wait:2");
 		Assert.Equal(nukes + 1, Data.action.superWeaponAmount);
+
+		// A second spin while one runs does not start: one prize.
+		Host.Do("SlotMachinePrizePopupClose");
+		Odds(0, 0, 0, 0, 0, 0, 1, 0);
+		Slot.Spin();
+		Slot.Spin();
+		Host.Do("wait:10");
+		Assert.Equal(nukes + 2, Data.action.superWeaponAmount);
 	}
 
 	[Fact]

@@ -134,8 +134,8 @@ namespace ZombieRush.Event{
 				rewardSlots[i].amount.text = currentReward.amount.ToString("N0");
                 rewardSlots[i].objectiveAmount.text = current.objectiveAmounts[i + 1].ToString("N0");
                 // Slots spread evenly from -440 to -1280; e.g. with 3 rewards slot 1 sits at -860.
-                // A single reward divides by zero.
-                rewardSlots[i].pivot.localPosition = new Vector2(0f, -440f - i / ((float)rewards.Length - 1f) * Mathf.Abs(840f));
+                // A single reward sits at -440.
+                rewardSlots[i].pivot.localPosition = new Vector2(0f, -440f - i / (float)Mathf.Max(rewards.Length - 1, 1) * Mathf.Abs(840f));
 			}
 
             try

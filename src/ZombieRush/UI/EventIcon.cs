@@ -50,6 +50,7 @@ namespace ZombieRush.UI{
 			loadingSprite.enabled = false;
 			if(EventManager.isEventRetrieved){
 				onlyOnlineLabel.alpha = 0;
+				timerLabel.enabled = true;
 				if(Data.action.highestLevel > 2)
 				{
 					StopCoroutine("TickingTime");

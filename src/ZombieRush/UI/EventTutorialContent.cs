@@ -41,10 +41,7 @@ namespace ZombieRush.UI{
                 return;
             }
 
-            eventScrollView.onDragStarted += delegate
-            {
-                _isStartScrolling = true;
-            };
+            eventScrollView.onDragStarted += OnDragStart;
 
             StopCoroutine("TickingTime");
             StartCoroutine("TickingTime");
@@ -83,6 +80,10 @@ namespace ZombieRush.UI{
 			Flurry.FlurryController.instance.LogEvent("TUTORIAL_EVENT_TAP_CONTINUE");
 		}
 
+		private void OnDragStart(){
+			_isStartScrolling = true;
+		}
+
 		private void OnDragFinish(){
 			_isStartScrolling = false;
 			OnFinishScrolling();
@@ -91,6 +92,7 @@ namespace ZombieRush.UI{
 		public void OnFinishScrolling()
 		{
 			eventScrollView.onDragFinished -= OnDragFinish;
+			eventScrollView.onDragStarted -= OnDragStart;
 
 			_isStartScrolling = false;
 
