@@ -32,6 +32,8 @@ public class FollowMotionPath : MonoBehaviour
 	void Start()
 	{
 	    uv = startPosition;
+	    // A path set in the inspector is followed before any GetNewPath, so its length is taken here.
+	    if (motionPath != null) pathLenght = motionPath.length;
 	} 
 
 	void FixedUpdate () {
@@ -85,7 +87,7 @@ public class FollowMotionPath : MonoBehaviour
     private void GetNewPath()
     {
         motionPath = ProceruralTown.instance.nextPath;
-        // Cached here; pathLenght stays 0 until the first path is taken.
+        // Cached here and in Start.
         pathLenght = motionPath.length;
         uv = 0;
         ProceruralTown.instance.CreateNewCityPart();

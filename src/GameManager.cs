@@ -2032,6 +2032,7 @@ public class GameManager : MonoBehaviour
 			{
 				this.isCancelCountdown = false;
 				this.pauseResumeText.gameObject.SetActive(false);
+				isResumeAfterPauseCoroutineRunning = false;
 				yield break;
 			}
 			// The first two ticks share one sound and the last tick uses a different one.
@@ -2058,6 +2059,7 @@ public class GameManager : MonoBehaviour
 		{
 			this.isCancelCountdown = false;
 			this.pauseResumeText.gameObject.SetActive(false);
+			isResumeAfterPauseCoroutineRunning = false;
 			yield break;
 		}
 		
@@ -2741,6 +2743,8 @@ public class GameManager : MonoBehaviour
 
 		PlayerController.CONTROL = false;
 		BossManager.action.bossData[Data.action.currentMap - 1].isBossKilled = true;
+		// OnBossKilled has started it already; restarted here, it ends the stage once.
+		StopCoroutine("FinishLvlDelay");
 		StartCoroutine("FinishLvlDelay");
 		StartBoost.instance.EndGameByBoost();
 		action.missionProgressBar.Hide();
@@ -2826,7 +2830,7 @@ public class GameManager : MonoBehaviour
             framedScreenshot.name = "Final Tex";
         }
 
-        // A new RenderTexture is created each call and is not released here.
+        // A new RenderTexture is created each call and is released once read.
         RenderTexture renderTexture = new RenderTexture(512, 512, 24);
         renderTexture.antiAliasing = 1;
         renderTexture.wrapMode = TextureWrapMode.Clamp;
@@ -2841,6 +2845,8 @@ public class GameManager : MonoBehaviour
         framedScreenshot.ReadPixels(new Rect(0, 0, 512, 512), 0, 0);
         framedScreenshot.Apply();
         RenderTexture.active = null;
+        finalScreenShotCam.camera.targetTexture = null;
+        Destroy(renderTexture);
         
         resultsCompletePhotoFrame.mainTexture = framedScreenshot;
         sharePhotoFrame.mainTexture = framedScreenshot;

@@ -241,6 +241,7 @@ public class MainGameManager : MonoBehaviour
         pathManager.RestartAllPaths();
         pathManager._current_player.transform.position = startPoint.position;
         pathManager._current_player.transform.rotation = startPoint.rotation;
+        StopCoroutine("AllowToMoveDelayed");
         PlayerController.CONTROL = false;
 
         GameManager.action.HideNukeButton();

@@ -1260,15 +1260,12 @@ public class ObstacleManager : MonoBehaviour {
                 pat = this._pool_straight_SuperveryEasy[UnityEngine.Random.Range(0, this._pool_straight_SuperveryEasy.Count)];
                 break;
 			case ObstacleGroup.none:
-					// The index range comes from the very-easy cross pool while the lookup uses
-					// the easy pool. If very-easy holds more entries than easy, this index runs
-					// past the end.
-					pat = this._pool_cross_easy[UnityEngine.Random.Range(0, this._pool_cross_veryEasy.Count)];
+					pat = this._pool_cross_easy[UnityEngine.Random.Range(0, this._pool_cross_easy.Count)];
 
 					break;
 			
 			case ObstacleGroup.very_easy:
-					pat = this._pool_cross_easy[UnityEngine.Random.Range(0, this._pool_cross_veryEasy.Count)];
+					pat = this._pool_cross_easy[UnityEngine.Random.Range(0, this._pool_cross_easy.Count)];
 
 					break;
 			

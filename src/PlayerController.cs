@@ -1359,9 +1359,9 @@ public class PlayerController : JalnovexBehavior
 			transform.localPosition = Vector3.Lerp (transform.localPosition, new Vector3 (xPos, transform.localPosition.y, transform.localPosition.z), t);
 		}
 		
-		// Clearing lastSide to -1 once the move finishes changes the outcome of the "Side" bounce
-		// test in OnTriggerEnter, which compares lastSide to currentSide.
-		lastSide = -1;
+		// Once the move finishes, lastSide goes back to the no-change marker, so the "Side" bounce
+		// test in OnTriggerEnter pushes back only a player still changing lanes.
+		lastSide = -2;
 	}
 	
 	void OnJumpDone ()
@@ -1859,7 +1859,7 @@ public class PlayerController : JalnovexBehavior
             return;
         }
         
-        // lastSide is -2 only before the first lane change. After that, comparing it with
+        // lastSide is -2 unless a lane change is under way. During one, comparing it with
         // currentSide tells which way the player came from, and the player is pushed back that
         // way.
         if (collider == "Side" && !hasJustBounced)
@@ -2040,10 +2040,9 @@ public class PlayerController : JalnovexBehavior
 		}
 		else if (collider == "turnLeft") {
 			// The first turn trigger after Start is skipped and only clears the flag. Every later
-			// turn runs the camera and speed effect.
+			// turn runs the camera and speed effect, unless the last one still runs.
 			if (!ignoreFirstTurnEffect)
 			{
-				lockTurnSpeed = false;
 				StartCoroutine("SetTurnSpeed", 1);
 			}
 			ignoreFirstTurnEffect = false;
@@ -2051,7 +2050,6 @@ public class PlayerController : JalnovexBehavior
 		}
 		else if (collider == "turnRight") {
 			if (!ignoreFirstTurnEffect) {
-				lockTurnSpeed = false;
 				StartCoroutine("SetTurnSpeed", -1);
 			}
 			ignoreFirstTurnEffect = false;

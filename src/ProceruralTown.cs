@@ -279,10 +279,11 @@ public class ProceruralTown : MonoBehaviour
 
 	/// <summary>
 	/// Parks every pool piece, including ones still on the road; position is the pool's only record
-	/// of use.
+	/// of use. Delayed parks still pending are dropped, so they cannot park a piece of the new road.
 	/// </summary>
 	private void PreaparePullers()
 	{
+		base.StopCoroutine("ResetDelayed");
 		for (int i = 0; i < this.streightElements.Length; i++)
 		{
 			this.streightElements[i].transform.position = Vector3.one * 1000f;

@@ -195,6 +195,34 @@ public class RunTests
 	}
 
 	[Fact]
+	public void ATurnMetDuringATurnStartsNoSecondOne()
+	{
+		Run();
+		Transform player = PlayerController.instance.transform;
+		Quaternion straight = player.localRotation;
+		Host.Do("hit:turnLeft");
+		Host.Do("hit:turnLeft");	// a second into the first turn, which takes two
+		Host.Do("wait:0.5");
+		Assert.True(Vector3.Distance(straight * Vector3.forward, player.localRotation * Vector3.forward) < 0.02f);
+	}
+
+	[Fact]
+	public void ARoadRestartedAsItsFirstPieceWaitsToBeParkedKeepsThatPieceIfItTakesItAgain()
+	{
+		Run();
+		ProceruralTown town = ProceruralTown.instance;
+		// The third piece queues the first, a left turn, to be parked half a second later.
+		GameObject first = System.Linq.Enumerable.Single(town.turnLeftElements, p => p.transform.position != Vector3.one * 1000f);
+		while (System.Linq.Enumerable.Count(town.streightElements, p => p.transform.position != Vector3.one * 1000f) < 2)
+			Host.Do("wait:0.1");
+		// With only that turn in its pool, the new road takes it again.
+		town.turnLeftElements = new[] { first };
+		town.ReloadCityElements();
+		Host.Do("wait:1");
+		Assert.NotEqual(Vector3.one * 1000f, first.transform.position);
+	}
+
+	[Fact]
 	public void TheStartBoostSpendsABoostDrivesAtSpeed55AndCountsWhatItSmashes()
 	{
 		SecondRun();
@@ -270,6 +298,19 @@ public class RunTests
 		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
 		Assert.False(MainGameManager.instance._gameWasStarted);
 		Assert.Equal(1234, PlayerPrefs.GetInt("Data_totalCoins"));
+	}
+
+	[Fact]
+	public void LeavingTheAppDuringTheResumeCountdownPausesAgainWhereEscapeGoesHome()
+	{
+		Run();
+		Host.Do("pauseButton");
+		Host.Do("pauseResume");
+		Host.Do("resume");
+		Assert.Equal(GameManager.CurrentMenu.pause, Gm.currentMenu);
+		Host.Do("key:Escape");
+		Host.Do("wait:3");
+		Assert.Equal(GameManager.CurrentMenu.intro, Gm.currentMenu);
 	}
 
 	[Fact]
@@ -417,7 +458,7 @@ public class RunTests
 		Host.Do("hit:BOSS_TEST(Clone)");
 		Host.Do("wait:5");
 		Assert.Equal(55, ObstacleManager.BOSS_HP_LEFT);
-		int score = Data.action.currentScore, tokens = Data.action.totalTokens;
+		int score = Data.action.currentScore, tokens = Data.action.totalTokens, ends = PlayerController.instance.numberOfDeaths;
 		for (int i = 0; i < 90 && ObstacleManager.BOSS_HP_LEFT > 0; i++)
 			Host.Do("tap");
 		Assert.Equal(0, ObstacleManager.BOSS_HP_LEFT);
@@ -427,6 +468,9 @@ public class RunTests
 		Assert.True(Data.action.currentScore >= score + 2000 * 5);
 		Host.Do("wait:12");
 		Assert.Equal(GameManager.CurrentMenu.results, Gm.currentMenu);
+		// The stage ends once, and its photo's render texture is let go.
+		Assert.Equal(ends + 1, PlayerController.instance.numberOfDeaths);
+		Assert.Null(Gm.finalScreenShotCam.targetTexture);
 		// The fifth mission's reward: 200 coins, an eyeball and a token.
 		Assert.Equal(200, Data.action.currentCoins);
 		Assert.Equal(tokens + 1, Data.action.totalTokens);
