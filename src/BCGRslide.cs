@@ -23,13 +23,13 @@ public class BCGRslide : MonoBehaviour {
 				// only while the tile is below y 100.
 				if (player.position.y > transform.position.y + 14)
 					if (transform.position.y < 100) {
-						Vector3 v3Temp = transform.localPosition;
+						Vector3 v3Temp = transform.position;
 						v3Temp.y = transform.position.y + 28;
 						transform.position = v3Temp;
 					}
 
 				if (player.position.y < transform.position.y - 14) {
-					Vector3 v3Temp = transform.localPosition;
+					Vector3 v3Temp = transform.position;
 					v3Temp.y = transform.position.y - 28;
 					transform.position = v3Temp;
 				}

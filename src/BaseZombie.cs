@@ -266,6 +266,8 @@ public class BaseZombie : JalnovexBehavior {
     /// </summary>
     private void OnZombieKilled(bool spawnCoin = true)
     {
+        // A zombie killed during its charge at the player does not start eating.
+        CancelInvoke("StartEating");
         // Values 0 to 3 each play a sound, and 4 plays none, so about 20% of kills are silent.
         int i = Random.Range(0, 5);
         if (i == 0)

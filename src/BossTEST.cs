@@ -181,7 +181,7 @@ public class BossTEST : JalnovexBehavior {
 				Destroy(child.gameObject);
 		}
 		
-		for(int i =0;i<bodyPartsArray.Length;i++){
+		for(int i =0;i<bodyPartsArray.Length && i<10;i++){
 
 			GameObject part = Instantiate(bodyPartsArray[i],new Vector3(transform.position.x + Random.Range(-0.2f,0.2f),transform.position.y + Random.Range(1.8f,2.3f),transform.position.z),Quaternion.identity) as GameObject;
 			part.transform.rotation = Random.rotation;

@@ -606,7 +606,7 @@ public class FinalBossController : MonoBehaviour
         }
             
         
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < array.Length && i < 10; i++)
         {
             var part = Instantiate(array[i],
                     new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f),
@@ -635,8 +635,8 @@ public class FinalBossController : MonoBehaviour
             Destroy(part, 3.5f);
         }
         
-        // Parts from index 10 onward are spawned a second time and thrown upward, with the throw
-        // scaled by player speed. With 10 or fewer parts this loop does nothing.
+        // Parts from index 10 onward are thrown upward instead, with the throw scaled by player
+        // speed. With 10 or fewer parts this loop does nothing.
         for (int i = 10; i < array.Length; i++)
         {
             var part = Instantiate(array[i], new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f),

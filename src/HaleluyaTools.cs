@@ -221,9 +221,8 @@ public class HaleluyaTools : MonoBehaviour
 	{
 		if(childrenGameObjectsList != null)
 		{
-			// Stops one short of the list end, and pairs by index with gameObjectsList, so both
-			// lists must be in the same order.
-			for(int i = 0; i < childrenGameObjectsList.Count - 1; i++)
+			// Pairs by index with gameObjectsList, so both lists must be in the same order.
+			for(int i = 0; i < childrenGameObjectsList.Count; i++)
 			{
 				childrenGameObjectsList[i].transform.parent = gameObjectsList[i].transform;
 			}

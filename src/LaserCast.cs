@@ -150,6 +150,8 @@ public class LaserCast : MonoBehaviour
         // Clearing these means the same target is marked again after re-enabling. The earlier
         // crosshairs have been returned to the pool by then.
         lastObject = null;
+        lastObjectLeft = null;
+        lastObjectRight = null;
         lastObjectOnJumping = null;
 
         if (currentMiddleCrossHair != null ||
@@ -817,19 +819,19 @@ public class LaserCast : MonoBehaviour
         }
         else if (type == 2) // Boss
         {
-            // Boss offsets depend on the active boss type and are applied only to the middle
-            // crosshair. Every boss hit here is spawned in the middle slot.
+            // Boss offsets depend on the active boss type and go to the crosshair of the slot hit.
+            GameObject crossHair = hitpos == HitPos.right ? currentRightCrossHair : hitpos == HitPos.left ? currentLeftCrossHair : currentMiddleCrossHair;
             if (FinalBossController.action.currentBoss == BossPaternData.BossType.viking)
             {
-                currentMiddleCrossHair.transform.localPosition = new Vector3(0.0f, 6.3f, -5.6f);
+                crossHair.transform.localPosition = new Vector3(0.0f, 6.3f, -5.6f);
             }
             else if(FinalBossController.action.currentBoss == BossPaternData.BossType.victoria)
             {
-                currentMiddleCrossHair.transform.localPosition = new Vector3(0.0f, 3.5f, -1.5f);
+                crossHair.transform.localPosition = new Vector3(0.0f, 3.5f, -1.5f);
             }
             else
             {
-                currentMiddleCrossHair.transform.localPosition = new Vector3(0.0f, 3.7f, -1.6f);
+                crossHair.transform.localPosition = new Vector3(0.0f, 3.7f, -1.6f);
             }
             
         }

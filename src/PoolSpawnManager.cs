@@ -49,7 +49,8 @@ public class PoolSpawnManager : MonoBehaviour {
 		prefab[currentIndex].SetActive(true);
 		prefab[currentIndex].transform.position = position;
 		prefab[currentIndex].transform.rotation = rotation;
-		// In world mode there is no active group, so the object goes to the scene root instead.
+		// In world mode there is no active group, so the object goes under the root of this
+		// manager's hierarchy instead, which keeps it parented for DestroyPool.
 		if(!isSpawnOnWorld)
 			prefab[currentIndex].transform.parent = activeGroup.transform;
 		else

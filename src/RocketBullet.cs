@@ -182,8 +182,8 @@ public class RocketBullet : JalnovexBehavior
 			
 			MainGameManager.instance.reviveExplosionPool.InstantiatePool(transform.position, Quaternion.identity, 4);
 			
-			// The direct hit is counted here, and SplashDamage then finds the same zombie in its
-			// sphere, so it can be counted twice.
+			// The direct hit is counted here; GetHitExplode deactivates the zombie, so SplashDamage
+			// no longer finds it in its sphere.
 			other.SendMessage("GetHitExplode");
 			
 			gameObject.SetActive(false);

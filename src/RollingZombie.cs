@@ -20,8 +20,7 @@ public class RollingZombie : JalnovexBehavior
     void Awake()
     {
         HP = initialHP;
-        // A bar is built only when none is assigned, and hpbar is set only in that case, so an
-        // assigned bar leaves hpbar null.
+        // A bar is built only when none is assigned.
         if (HpBarObject == null)
         {
             HpBarObject = Instantiate(Resources.Load("Prefabs/HpBar") as GameObject, transform.position,
@@ -29,8 +28,8 @@ public class RollingZombie : JalnovexBehavior
             HpBarObject.transform.parent = transform;
             // Places the bar 5.2 units above the zombie's pivot.
             HpBarObject.transform.localPosition = new Vector3(0, 5.2f, 0);
-            hpbar = HpBarObject.GetComponent<FatZombieHpBar>();
         }
+        hpbar = HpBarObject.GetComponent<FatZombieHpBar>();
     }
 
     public void Init()
@@ -60,10 +59,10 @@ public class RollingZombie : JalnovexBehavior
         while (t < 1)
         {
             yield return null;
-            // A paused game freezes the roll; with time 1, t rises by fixedDeltaTime on each
-            // unpaused frame, so the roll takes about 1 / fixedDeltaTime frames.
+            // A paused game freezes the roll; t rises by the frame's time, so the roll takes
+            // time seconds.
             if(Time.timeScale > 0){
-                t += Time.fixedDeltaTime / time;
+                t += Time.deltaTime / time;
                 transform.position = Vector3.Lerp(start, end, t);
             }
         }

@@ -5,12 +5,21 @@ public class SmokeSwitcher : MonoBehaviour {
 
 	[SerializeField] private GameObject DaySmoke;
 	[SerializeField] private GameObject NightSmoke;
+	private bool started;
 
 	// Use this for initialization
 	private IEnumerator Start () {
 		// Waits until Data.action exists before reading the environment.
 		while (!Data.action) { yield return null; }
 		Init();
+		started = true;
+	}
+
+	// Start runs once; a later enable (a pooled town part reused) turns the smoke on again.
+	private void OnEnable()
+	{
+		if (started)
+			Init();
 	}
 	
 	private void Init()

@@ -74,6 +74,7 @@ public class Test1 : MonoBehaviour
 			DestroyImmediate(cu);
 		}
 		
+		objects.Clear();
 		totalObjects = 0;
 	}
 	

@@ -110,6 +110,38 @@ public class RunTests
 	}
 
 	[Fact]
+	public void AZombieKilledWhileItChargesTheDeadPlayerDoesNotEatHim()
+	{
+		Run();
+		BaseZombie zombie = Host.Find("Zombie").GetComponent<BaseZombie>();
+		Host.Do("hit:Zombie");	// it charges for 1.4 s, then eats
+		zombie.GetHit();	// a shot still in flight
+		Host.Do("wait:1");
+		Assert.False(zombie.isEating);
+	}
+
+	[Fact]
+	public void ARollingZombieWithItsBarSetInThePrefabRollsToItsTarget()
+	{
+		Run();
+		GameObject zombie = new GameObject("ZombieRoll"), activator = new GameObject("Activator");
+		zombie.SetActive(false);
+		activator.SetActive(false);
+		RollingZombie roll = zombie.AddComponent<RollingZombie>();
+		roll.anim = zombie.AddComponent<Animator>();
+		roll.HpBarObject = new GameObject("HpBar");
+		roll.HpBarObject.AddComponent<FatZombieHpBar>().bar = new GameObject("bar").transform;
+		roll.targetPosition = new GameObject("target").transform;
+		roll.targetPosition.position = new Vector3(9, 0, 9);
+		activator.AddComponent<BoxCollider>();
+		activator.AddComponent<ObstacleActivator>().target = zombie;
+		activator.SetActive(true);
+		Host.Do("hit:Activator");
+		Host.Do("wait:1");
+		Assert.Equal(new Vector3(9, 0, 9), zombie.transform.position);
+	}
+
+	[Fact]
 	public void ASwipeUpJumpsAndLandsATapHighInTheAirDoubleJumpsAndASwipeDownBringsTheRunnerDown()
 	{
 		Run();

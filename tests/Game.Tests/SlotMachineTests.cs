@@ -227,6 +227,32 @@ public class SlotMachineTests
 	}
 
 	[Fact]
+	public void TheMiniGamesTilesUnderAnOffsetHolderWrapUpAndDownInPlace()
+	{
+		Host.Boot();
+		Host.Do("Guest_Login");
+		Host.Do("tapToPlay");
+		Host.Do("hit:MiniGameStarter(Clone)");
+		Host.Do("wait:0.5");
+		PlayerControlerMG.action.tag = "Player";
+		Transform holder = new GameObject("Tiles").transform;
+		holder.position = new Vector3(5, 0, 2);
+		float y = PlayerControlerMG.action.transform.position.y;
+		// One 20 above the player, which wraps down, one 20 below, which wraps up.
+		Transform[] tiles = { new GameObject("Tile").transform, new GameObject("Tile").transform };
+		for (int i = 0; i < 2; i++)
+		{
+			tiles[i].parent = holder;
+			tiles[i].position = new Vector3(5, y + 20 - 40 * i, 2);
+			tiles[i].gameObject.AddComponent<BCGRslide>().isTile = true;
+		}
+		Host.Do("wait:0.1");
+		foreach (Transform tile in tiles)
+			Assert.Equal((5f, 2f), (tile.position.x, tile.position.z));
+		Assert.True(tiles[0].position.y < y && tiles[1].position.y > y);
+	}
+
+	[Fact]
 	public void AMiniGamePlayerWhoFallsReturnsToTheRunWithoutTheReward()
 	{
 		Host.Boot();
