@@ -83,9 +83,9 @@ public class MissionManager : MonoBehaviour {
 	}
 
 	public void LoadMisions () {
-		// The last mission is skipped, and availableMissions counts up from its current value, so
-		// calling this again counts missions twice.
-		for(int i = 0; i < Missions.Length -1;i ++){
+		// availableMissions counts up from its current value, so calling this again counts missions
+		// twice.
+		for(int i = 0; i < Missions.Length;i ++){
 			Missions[i].currentValue = PlayerPrefs.GetInt("Mvalue" + Missions[i].id,0);
 			if(!Missions[i].finished && !Missions[i].notAvailable){
 				availableMissions++;
@@ -111,9 +111,8 @@ public class MissionManager : MonoBehaviour {
 					missionCards[i].GetComponent<AchievementPanel>().MclaimButton.gameObject.SetActive(false);
 				}
 				
-				// This overrides the claim-button states set above, so the button is shown for
-				// every finished mission.
-				missionCards[i].GetComponent<AchievementPanel>().MclaimButton.gameObject.SetActive(Missions[i].finished);
+				// The button shows only for a finished mission whose reward is not claimed yet.
+				missionCards[i].GetComponent<AchievementPanel>().MclaimButton.gameObject.SetActive(Missions[i].finished && !Missions[i].claimedReward);
 		}
 
 	}
@@ -130,11 +129,11 @@ public class MissionManager : MonoBehaviour {
 			PlayerPrefs.SetInt("Mvalue" + Missions[id].id, Missions[id].currentValue);
 		}
 		
-		// Reaching the goal clamps the value to requiredValue. Each further call that still meets
-		// it decrements availableMissions again.
+		// Reaching the goal clamps the value to requiredValue; only the first finish decrements
+		// availableMissions.
 		if(Missions[id].currentValue >= Missions[id].requiredValue){ 
+			if(!Missions[id].finished) availableMissions -- ;
 			Missions[id].finished = true;
-			availableMissions -- ;
 			PlayerPrefs.SetInt("MFinished" + Missions[id].id, 1);
 			Missions[id].currentValue = Missions[id].requiredValue;
 		}

@@ -21,10 +21,9 @@ namespace ZombieRush {
 		
 		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
-			// This looks only at the mission's target, not at the incoming event. For a boss-kill
-			// mission, every event marks the boss killed and returns false.
-			if(targetSender.Equals(Entity.Player)  && targetAction.Equals(Action.Kill) && targetReceiver.Equals(Entity.Boss)) {
+			if(sender.Equals(Entity.Player)  && action.Equals(Action.Kill) && receiver.Equals(Entity.Boss)) {
 				((property.progress as StageProgress)).bossKilled = true;
+				return true;
 			} else if(sender.Equals(Entity.Player) && action.Equals(Action.Reach)
 				&& receiver.Equals(Entity.Time)) {
 					
@@ -48,9 +47,8 @@ namespace ZombieRush {
 			}
 			(property.progress as StageProgress).currentProgress = ((attribute as ReachingStageValueAttribute).currentValue);
 			StageProgress progress = (property.progress as StageProgress);
-			// This fraction is time-based, so the zombie-limit callback fires on time reached, not
-			// on kills.
-			if (progress.theme.Equals(Mission.Theme.BossFight) && progress.GetProgressFloat() >= 1) {
+			// The progress fraction is time-based, so the zombie limit is the kill count itself.
+			if (progress.theme.Equals(Mission.Theme.BossFight) && progress.currentProgress >= progress.targetProgress) {
     			GameManager.action.OnReachedZombieLimit();
 			}
 			return true;
@@ -149,6 +147,7 @@ namespace ZombieRush {
 			{
 				currentProgress = 0;
 				currentTime = 0;
+				bossKilled = false;
 			}
 			#endregion
 			

@@ -20,10 +20,9 @@ namespace ZombieRush {
 		
 		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{		
-			// Keyed on the mission's target, not the event. For a boss-kill boss-fight mission,
-			// every call sets bossKilled and returns false.
-			if(targetSender.Equals(Entity.Player)  && targetAction.Equals(Action.Kill) && targetReceiver.Equals(Entity.Boss) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
+			if(sender.Equals(Entity.Player)  && action.Equals(Action.Kill) && receiver.Equals(Entity.Boss) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
 				((property.progress as StageProgress)).bossKilled = true;
+				return true;
 			} else if(!targetSender.Equals(sender) || !targetAction.Equals(action) || !targetReceiver.Equals(receiver) 
 				|| !(attribute is ReachingMultipleStageAttribute) || !(property.progress is StageProgress)
 				|| IsComplete()) {

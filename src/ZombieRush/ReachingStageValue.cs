@@ -23,9 +23,10 @@ namespace ZombieRush {
 		public override bool UpdateProgress (Entity sender, Action action, Entity receiver, IMissionAttribute attribute)
 		{
 			
-			if(targetSender.Equals(Entity.Player)  && targetAction.Equals(Action.Kill) && targetReceiver.Equals(Entity.Boss) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
+			if(sender.Equals(Entity.Player)  && action.Equals(Action.Kill) && receiver.Equals(Entity.Boss) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
 				((property.progress as StageProgress)).bossKilled = true;
 				((property.progress as StageProgress)).runCount = 0;
+				return true;
 			} else if (sender.Equals(Entity.Boss) && action.Equals(Action.RunAway) && receiver.Equals(Entity.Player) && ((property.progress as StageProgress)).theme.Equals(Mission.Theme.BossFight)) {
 				(property.progress as StageProgress).currentProgress = 0;
 				(property.progress as StageProgress).runCount++;
@@ -110,16 +111,14 @@ namespace ZombieRush {
 			
 			public float GetProgressFloat() 
 			{	
-				// Not clamped, so runCount of 3 or more throws IndexOutOfRange unless
-				// GetProgressString has already run and clamped it.
-				int nTargetProgress = Mathf.CeilToInt(targetProgress * BOSSMISSON_ZOMBIEKILL_PERCENTAGE[runCount]);
+				// An escape count past the table uses its last percentage.
+				int nTargetProgress = Mathf.CeilToInt(targetProgress * BOSSMISSON_ZOMBIEKILL_PERCENTAGE[Mathf.Min(runCount, BOSSMISSON_ZOMBIEKILL_PERCENTAGE.Length - 1)]);
 				return (float)currentProgress / nTargetProgress;
 			}
 			
 			public string GetProgressString() 
 			{
-				// Clamps runCount in place, so this method has a side effect on later progress
-				// math.
+				// Clamps runCount in place to the last percentage.
 				runCount = runCount >= BOSSMISSON_ZOMBIEKILL_PERCENTAGE.Length? BOSSMISSON_ZOMBIEKILL_PERCENTAGE.Length - 1: runCount; 
 				int nTargetProgress = Mathf.CeilToInt(targetProgress * BOSSMISSON_ZOMBIEKILL_PERCENTAGE[runCount]);
 				
@@ -143,6 +142,7 @@ namespace ZombieRush {
 			{
 				runCount = 0;
 				currentProgress = 0;
+				bossKilled = false;
 			}
 			#endregion
 			

@@ -47,6 +47,20 @@ public class ProgressTests
 		}
 	}
 
+	// A mission list of the test's own, loaded on a fresh save.
+	static string Entry(string id, string goal, string theme, string attribute, string prerequisite = "'-'", string entity = "Zombie") => ("{'missionid':'" + id +
+		"','goal':'" + goal + "','sender':'Player','action':'Kill','entity':'" + entity + "','isrepeatable':false,'type':'Temp','theme':'" + theme +
+		"','environment':'Any','level':'Any','attribute':" + attribute + ",'prerequisiteentity':" + prerequisite + "}").Replace('\'', '"');
+	static Missions Load(params string[] entries)
+	{
+		Missions m = Missions.instance;
+		m.missionJSONText = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null,
+			new object[] { "Missions", System.Text.Encoding.UTF8.GetBytes("[" + string.Join(",", entries) + "]") }, null);
+		PlayerPrefs.DeleteKey(Missions.PARAM_PREF_KEY);
+		m.Init();
+		return m;
+	}
+
 	// A fresh process starts at rank 0 (the rank index is a static of the game's).
 	static void FreshRank() => typeof(RankData).GetField("rankIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 
@@ -94,9 +108,11 @@ public class ProgressTests
 			Assert.True(Missions.instance.IsCompleteStage("ST02") && Missions.instance.IsHaveReward());
 			Assert.Equal(2, Missions.instance.PopRewardStack());
 			Assert.False(Missions.instance.IsHaveReward());
+			Data.action.rank.AddZombieKills(15);
 
 			// Second start: the finished mission stays finished; finishing it again queues nothing.
 			Start("Guest_Login");
+			Assert.Equal(15, RankData.killCount);
 			Assert.True(Missions.instance.IsCompleteStage("ST02") && !Missions.instance.IsCompleteStage("ST01"));
 			Data.action.currentMap = 2;
 			Missions.instance.RetrieveStageMission();
@@ -109,17 +125,10 @@ public class ProgressTests
 	public void StageListFollowsPrerequisitesAndBossTargetsShrinkWithEachEscape()
 	{
 		Guest(3);
-		Missions m = Missions.instance;
-		string Entry(string id, string goal, string theme, string attribute, string prerequisite) => ("{'missionid':'" + id + "','goal':'" + goal +
-			"','sender':'Player','action':'Kill','entity':'Zombie','isrepeatable':false,'type':'Temp','theme':'" + theme +
-			"','environment':'Any','level':'Any','attribute':" + attribute + ",'prerequisiteentity':" + prerequisite + "}").Replace('\'', '"');
-		string json = "[" + Entry("M1", "ReachingStageValue", "BossFight", "10", "'-'") + "," + Entry("M2", "ReachingStageValue", "Default", "5",
-			"'MissionState','prerequisiteattribute':'M1','prerequisitecomparison':'Equal','prerequisitevalue':2") + "," +
-			Entry("M3", "BeforeReachingTime", "TimeAttack", "{'amount':20,'time':60}", "'-'") + "]";
-		m.missionJSONText = (TextAsset)Activator.CreateInstance(typeof(TextAsset), BindingFlags.NonPublic | BindingFlags.Instance, null,
-			new object[] { "Missions", System.Text.Encoding.UTF8.GetBytes(json) }, null);
-		PlayerPrefs.DeleteKey(Missions.PARAM_PREF_KEY);
-		m.Init();
+		Missions m = Load(Entry("M1", "ReachingStageValue", "BossFight", "10"), Entry("M2", "ReachingStageValue", "Default", "5",
+			"'MissionState','prerequisiteattribute':'M1','prerequisitecomparison':'Equal','prerequisitevalue':2"),
+			Entry("M3", "BeforeReachingTime", "TimeAttack", "{'amount':20,'time':60}"));
+		Assert.False(m.IsQuestBegun("M9"));	// no such mission
 		// M2 waits for M1 to be done, so map 2 plays M3.
 		Assert.Equal("M3", m.GetStageMission(1).GetMissionID());
 		Assert.Equal("KILL 20 ZOMBIES WITHIN 60 SECONDS", LevelSelection.LevelSelectionManager.Instance.GetMissionObjective(m.GetStageMission(1)));
@@ -129,6 +138,7 @@ public class ProgressTests
 		boss.runCount = 1;
 		Assert.Equal("0/8", boss.GetProgressString());
 		boss.runCount = 5;
+		Assert.Equal(0f, boss.GetProgressFloat());
 		Assert.Equal("0/7", boss.GetProgressString());
 		Assert.False(boss.IsComplete());
 
@@ -137,6 +147,46 @@ public class ProgressTests
 		m.ClearStageMission("M1");
 		Missions.SetSavedData(Missions.GetSaveString());
 		Assert.Equal("M2", m.GetStageMission(1).GetMissionID());
+	}
+
+	[Fact]
+	public void BossFightMissionsEndOnlyOnABossKillAndATimeAttackBossComesAtItsKillTarget()
+	{
+		Guest(3);
+		Missions m = Load(Entry("B1", "ReachingStageValue", "BossFight", "1", entity: "Boss"), Entry("B2", "BeforeReachingTime", "BossFight", "{'amount':1,'time':60}", entity: "Boss"),
+			Entry("B3", "ReachingMultipleStageValue", "BossFight", "1", entity: "Boss"), Entry("B4", "BeforeReachingTime", "BossFight", "{'amount':2,'time':60}"));
+		var one = new ReachingStageValue.ReachingStageValueAttribute(1);
+		bool done;
+		for (int i = 0; i < 3; i++)
+		{
+			var mission = m.GetStageMission(i);
+			// A second of the run counts only in the time attack (B2).
+			Assert.Equal(i == 1, mission.UpdateProgress(Entity.Player, ZombieRush.Action.Reach, Entity.Time, one, out done));
+			Assert.False(done);
+			Assert.True(mission.UpdateProgress(Entity.Player, ZombieRush.Action.Kill, Entity.Boss, one, out done));
+			Assert.True(done || i == 2);	// B3 completes on its attribute match
+			Assert.False(m.GetStageMission(i).IsComplete());	// the next run starts it over
+		}
+		Assert.False(GameManager.action.isBossStage);	// a boss kill starts no boss round
+		m.GetStageMission(3).UpdateProgress(Entity.Player, ZombieRush.Action.Kill, Entity.Zombie, new ReachingStageValue.ReachingStageValueAttribute(2), out done);
+		Assert.True(GameManager.action.isBossStage);
+	}
+
+	[Fact]
+	public void TheMissionsPanelLoadsEveryMissionCountsAFinishOnceAndHidesAClaimedReward()
+	{
+		Guest(1);
+		Host.Do("openMissions");
+		global::MissionManager panel = global::MissionManager.action;
+		PlayerPrefs.SetInt("Mvalue3", 7);
+		panel.LoadMisions();
+		Assert.Equal((3, 7), (panel.availableMissions, panel.Missions[2].currentValue));
+		panel.UpdateMissionStatus(0, 100);
+		panel.UpdateMissionStatus(0, 1);
+		Assert.Equal(2, panel.availableMissions);
+		panel.Missions[0].claimedReward = true;
+		panel.UpdateMissionPanel();
+		Assert.False(panel.missionCards[0].GetComponent<AchievementPanel>().MclaimButton.gameObject.activeSelf);
 	}
 
 	[Fact]

@@ -270,8 +270,7 @@ namespace ZombieRush.Mission{
 		}
 		
 		/// <summary>
-		/// Returns false on any lookup failure; the last log line repeats the failing lookup and
-		/// throws again.
+		/// Returns false on any lookup failure, after logging whether the ID has saved data.
 		/// </summary>
 		public bool IsQuestBegun(string questID){
 			bool result = false;
@@ -281,7 +280,7 @@ namespace ZombieRush.Mission{
 				Debug.LogError(questID);
 				Debug.LogError(_savedQuestDatas);
 				Debug.LogError(this._savedQuestDatas.Count);
-				Debug.LogError(this._savedQuestDatas[questID]);
+				Debug.LogError(this._savedQuestDatas.ContainsKey(questID));
 			}
 			return result;
 		}
