@@ -155,13 +155,14 @@ namespace ZombieRush.Mission{
 		
 		/// <summary>
 		/// Returns missions whose prerequisites pass and which are neither finished (unless
-		/// repeatable) nor already begun; Temp requests skip both state checks.
+		/// repeatable) nor already begun; Temp requests skip both state checks. A request with a term
+		/// other than Any takes only missions of the requested type.
 		/// </summary>
 		public List<Mission> GetFilteredMission(Mission.Type type, Mission.Term term){			
 			List<Mission> missions = new List<Mission>();
 			
 			foreach(KeyValuePair<string, MissionData> key in this._missionDatabase){
-					if(!term.Equals(Mission.Term.Any) && !key.Value.type.Equals(term)) continue;
+					if(!term.Equals(Mission.Term.Any) && !key.Value.type.Equals(type)) continue;
 					
 					bool flagIgnore = false;
 					for(int i = 0; i < key.Value.prerequisites.Length; i++)
