@@ -642,8 +642,7 @@ public sealed class Adds : MonoBehaviour
         if (OnAfterAdsShow != null)
             OnAfterAdsShow.Invoke();
 
-		if(chartboostInterstitialCallback != null)
-			chartboostInterstitialCallback.Invoke(true);
+		chartboostInterstitialCallback.Invoke(true);
 
         CacheChartboostInterstitial();
     }
@@ -663,8 +662,7 @@ public sealed class Adds : MonoBehaviour
         if (OnAfterAdsShow != null)
             OnAfterAdsShow.Invoke();
 
-        if (chartboostVideoRewardCallback != null)
-            chartboostVideoRewardCallback.Invoke(true);
+        chartboostVideoRewardCallback.Invoke(true);
 
         CacheChartboostVideoReward();
     }

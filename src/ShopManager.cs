@@ -192,7 +192,7 @@ public class ShopManager : MonoBehaviour
 				// highlight moves on before then.
 				int charIndex = higlightedChar;
 				Data.action.totalCoins -= Data.action.chars[charIndex].price;
-				GameManager.action.StartCoroutine(GameManager.action.CountDownItems(GameManager.action.coinLabeltotal, -Data.action.chars[higlightedChar].price,
+				GameManager.action.StartCoroutine(GameManager.action.CountDownItems(GameManager.action.coinLabeltotal, -Data.action.chars[charIndex].price,
 					() =>
 					{
 						if (Data.action.totalCoins < 0)
