@@ -180,11 +180,9 @@ public class ProceruralTown : MonoBehaviour
 				// inspector value instead.
 				this.lvlToLoad = Data.action.GetEnviromentLevelNumber(this.sceneEnviroment, Data.action.currentMap) - 1;
 			}
-			Material[] array = this.materials_Ciity;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < this.materials_Ciity.Length; i++)
 			{
-				Material assetToUnload = array[i];
-				Resources.UnloadAsset(assetToUnload);
+				Resources.UnloadAsset(this.materials_Ciity[i]);
 			}
 			Resources.UnloadUnusedAssets();
 			// The level must be chosen and restarted before the first piece is requested from it.
@@ -289,65 +287,65 @@ public class ProceruralTown : MonoBehaviour
 			this.streightElements[i].transform.position = Vector3.one * 1000f;
 			this.streightElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int j = 0; j < this.turnLeftElements.Length; j++)
+		for (int i = 0; i < this.turnLeftElements.Length; i++)
 		{
-			this.turnLeftElements[j].transform.position = Vector3.one * 1000f;
-			this.turnLeftElements[j].transform.parent = this.inactiveGroup.transform;
+			this.turnLeftElements[i].transform.position = Vector3.one * 1000f;
+			this.turnLeftElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int k = 0; k < this.turnRightElements.Length; k++)
+		for (int i = 0; i < this.turnRightElements.Length; i++)
 		{
-			this.turnRightElements[k].transform.position = Vector3.one * 1000f;
-			this.turnRightElements[k].transform.parent = this.inactiveGroup.transform;
+			this.turnRightElements[i].transform.position = Vector3.one * 1000f;
+			this.turnRightElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int l = 0; l < this.crossElements.Length; l++)
+		for (int i = 0; i < this.crossElements.Length; i++)
 		{
-			this.crossElements[l].transform.position = Vector3.one * 1000f;
-			this.crossElements[l].transform.parent = this.inactiveGroup.transform;
+			this.crossElements[i].transform.position = Vector3.one * 1000f;
+			this.crossElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int m = 0; m < this.T_L_Elements.Length; m++)
+		for (int i = 0; i < this.T_L_Elements.Length; i++)
 		{
-			this.T_L_Elements[m].transform.position = Vector3.one * 1000f;
-			this.T_L_Elements[m].transform.parent = this.inactiveGroup.transform;
+			this.T_L_Elements[i].transform.position = Vector3.one * 1000f;
+			this.T_L_Elements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int n = 0; n < this.T_R_Elements.Length; n++)
+		for (int i = 0; i < this.T_R_Elements.Length; i++)
 		{
-			this.T_R_Elements[n].transform.position = Vector3.one * 1000f;
-			this.T_R_Elements[n].transform.parent = this.inactiveGroup.transform;
+			this.T_R_Elements[i].transform.position = Vector3.one * 1000f;
+			this.T_R_Elements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num = 0; num < this.bts_startElements.Length; num++)
+		for (int i = 0; i < this.bts_startElements.Length; i++)
 		{
-			this.bts_startElements[num].transform.position = Vector3.one * 1000f;
-			this.bts_startElements[num].transform.parent = this.inactiveGroup.transform;
+			this.bts_startElements[i].transform.position = Vector3.one * 1000f;
+			this.bts_startElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num2 = 0; num2 < this.bts_middleElements.Length; num2++)
+		for (int i = 0; i < this.bts_middleElements.Length; i++)
 		{
-			this.bts_middleElements[num2].transform.position = Vector3.one * 1000f;
-			this.bts_middleElements[num2].transform.parent = this.inactiveGroup.transform;
+			this.bts_middleElements[i].transform.position = Vector3.one * 1000f;
+			this.bts_middleElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num3 = 0; num3 < this.bts_endElements.Length; num3++)
+		for (int i = 0; i < this.bts_endElements.Length; i++)
 		{
-			this.bts_endElements[num3].transform.position = Vector3.one * 1000f;
-			this.bts_endElements[num3].transform.parent = this.inactiveGroup.transform;
+			this.bts_endElements[i].transform.position = Vector3.one * 1000f;
+			this.bts_endElements[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num4 = 0; num4 < this.victoryMonumentLeft.Length; num4++)
+		for (int i = 0; i < this.victoryMonumentLeft.Length; i++)
 		{
-			this.victoryMonumentLeft[num4].transform.position = Vector3.one * 1000f;
-			this.victoryMonumentLeft[num4].transform.parent = this.inactiveGroup.transform;
+			this.victoryMonumentLeft[i].transform.position = Vector3.one * 1000f;
+			this.victoryMonumentLeft[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num5 = 0; num5 < this.victoryMonumentRight.Length; num5++)
+		for (int i = 0; i < this.victoryMonumentRight.Length; i++)
 		{
-			this.victoryMonumentRight[num5].transform.position = Vector3.one * 1000f;
-			this.victoryMonumentRight[num5].transform.parent = this.inactiveGroup.transform;
+			this.victoryMonumentRight[i].transform.position = Vector3.one * 1000f;
+			this.victoryMonumentRight[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num6 = 0; num6 < this.wideStart.Length; num6++)
+		for (int i = 0; i < this.wideStart.Length; i++)
 		{
-			this.wideStart[num6].transform.position = Vector3.one * 1000f;
-			this.wideStart[num6].transform.parent = this.inactiveGroup.transform;
+			this.wideStart[i].transform.position = Vector3.one * 1000f;
+			this.wideStart[i].transform.parent = this.inactiveGroup.transform;
 		}
-		for (int num7 = 0; num7 < this.wideEnd.Length; num7++)
+		for (int i = 0; i < this.wideEnd.Length; i++)
 		{
-			this.wideEnd[num7].transform.position = Vector3.one * 1000f;
-			this.wideEnd[num7].transform.parent = this.inactiveGroup.transform;
+			this.wideEnd[i].transform.position = Vector3.one * 1000f;
+			this.wideEnd[i].transform.parent = this.inactiveGroup.transform;
 		}
 	}
 
@@ -362,120 +360,120 @@ public class ProceruralTown : MonoBehaviour
 		{
 		case CityPartType.straight:
 		{
-			GameObject gameObject = this.streightElements[UnityEngine.Random.Range(0, this.streightElements.Length)];
-			while (gameObject.transform.position != Vector3.one * 1000f)
+			GameObject element = this.streightElements[UnityEngine.Random.Range(0, this.streightElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject = this.streightElements[UnityEngine.Random.Range(0, this.streightElements.Length)];
+				element = this.streightElements[UnityEngine.Random.Range(0, this.streightElements.Length)];
 			}
-			return gameObject;
+			return element;
 		}
 		case CityPartType.turnLeft:
 		{
-			GameObject gameObject2 = this.turnLeftElements[UnityEngine.Random.Range(0, this.turnLeftElements.Length)];
-			while (gameObject2.transform.position != Vector3.one * 1000f)
+			GameObject element = this.turnLeftElements[UnityEngine.Random.Range(0, this.turnLeftElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject2 = this.turnLeftElements[UnityEngine.Random.Range(0, this.turnLeftElements.Length)];
+				element = this.turnLeftElements[UnityEngine.Random.Range(0, this.turnLeftElements.Length)];
 			}
-			return gameObject2;
+			return element;
 		}
 		case CityPartType.turnRight:
 		{
-			GameObject gameObject3 = this.turnRightElements[UnityEngine.Random.Range(0, this.turnRightElements.Length)];
-			while (gameObject3.transform.position != Vector3.one * 1000f)
+			GameObject element = this.turnRightElements[UnityEngine.Random.Range(0, this.turnRightElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject3 = this.turnRightElements[UnityEngine.Random.Range(0, this.turnRightElements.Length)];
+				element = this.turnRightElements[UnityEngine.Random.Range(0, this.turnRightElements.Length)];
 			}
-			return gameObject3;
+			return element;
 		}
 		case CityPartType.cross:
 		{
-			GameObject gameObject4 = this.crossElements[UnityEngine.Random.Range(0, this.crossElements.Length)];
-			while (gameObject4.transform.position != Vector3.one * 1000f)
+			GameObject element = this.crossElements[UnityEngine.Random.Range(0, this.crossElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject4 = this.crossElements[UnityEngine.Random.Range(0, this.crossElements.Length)];
+				element = this.crossElements[UnityEngine.Random.Range(0, this.crossElements.Length)];
 			}
-			return gameObject4;
+			return element;
 		}
 		case CityPartType.t_left:
 		{
-			GameObject gameObject5 = this.T_L_Elements[UnityEngine.Random.Range(0, this.T_L_Elements.Length)];
-			while (gameObject5.transform.position != Vector3.one * 1000f)
+			GameObject element = this.T_L_Elements[UnityEngine.Random.Range(0, this.T_L_Elements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject5 = this.T_L_Elements[UnityEngine.Random.Range(0, this.T_L_Elements.Length)];
+				element = this.T_L_Elements[UnityEngine.Random.Range(0, this.T_L_Elements.Length)];
 			}
-			return gameObject5;
+			return element;
 		}
 		case CityPartType.t_right:
 		{
-			GameObject gameObject6 = this.T_R_Elements[UnityEngine.Random.Range(0, this.T_R_Elements.Length)];
-			while (gameObject6.transform.position != Vector3.one * 1000f)
+			GameObject element = this.T_R_Elements[UnityEngine.Random.Range(0, this.T_R_Elements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject6 = this.T_R_Elements[UnityEngine.Random.Range(0, this.T_R_Elements.Length)];
+				element = this.T_R_Elements[UnityEngine.Random.Range(0, this.T_R_Elements.Length)];
 			}
-			return gameObject6;
+			return element;
 		}
 		case CityPartType.bts_start:
 		{
-			GameObject gameObject7 = this.bts_startElements[UnityEngine.Random.Range(0, this.bts_startElements.Length)];
-			while (gameObject7.transform.position != Vector3.one * 1000f)
+			GameObject element = this.bts_startElements[UnityEngine.Random.Range(0, this.bts_startElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject7 = this.bts_startElements[UnityEngine.Random.Range(0, this.bts_startElements.Length)];
+				element = this.bts_startElements[UnityEngine.Random.Range(0, this.bts_startElements.Length)];
 			}
-			return gameObject7;
+			return element;
 		}
 		case CityPartType.bts_middle:
 		{
-			GameObject gameObject8 = this.bts_middleElements[UnityEngine.Random.Range(0, this.bts_middleElements.Length)];
-			while (gameObject8.transform.position != Vector3.one * 1000f)
+			GameObject element = this.bts_middleElements[UnityEngine.Random.Range(0, this.bts_middleElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject8 = this.bts_middleElements[UnityEngine.Random.Range(0, this.bts_middleElements.Length)];
+				element = this.bts_middleElements[UnityEngine.Random.Range(0, this.bts_middleElements.Length)];
 			}
-			return gameObject8;
+			return element;
 		}
 		case CityPartType.bts_end:
 		{
-			GameObject gameObject9 = this.bts_endElements[UnityEngine.Random.Range(0, this.bts_endElements.Length)];
-			while (gameObject9.transform.position != Vector3.one * 1000f)
+			GameObject element = this.bts_endElements[UnityEngine.Random.Range(0, this.bts_endElements.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject9 = this.bts_endElements[UnityEngine.Random.Range(0, this.bts_endElements.Length)];
+				element = this.bts_endElements[UnityEngine.Random.Range(0, this.bts_endElements.Length)];
 			}
-			return gameObject9;
+			return element;
 		}
 		case CityPartType.victoryMonumentLeft:
 		{
-			GameObject gameObject10 = this.victoryMonumentLeft[UnityEngine.Random.Range(0, this.victoryMonumentLeft.Length)];
-			while (gameObject10.transform.position != Vector3.one * 1000f)
+			GameObject element = this.victoryMonumentLeft[UnityEngine.Random.Range(0, this.victoryMonumentLeft.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject10 = this.victoryMonumentLeft[UnityEngine.Random.Range(0, this.victoryMonumentLeft.Length)];
+				element = this.victoryMonumentLeft[UnityEngine.Random.Range(0, this.victoryMonumentLeft.Length)];
 			}
-			return gameObject10;
+			return element;
 		}
 		case CityPartType.victoryMonumentRight:
 		{
-			GameObject gameObject11 = this.victoryMonumentRight[UnityEngine.Random.Range(0, this.victoryMonumentRight.Length)];
-			while (gameObject11.transform.position != Vector3.one * 1000f)
+			GameObject element = this.victoryMonumentRight[UnityEngine.Random.Range(0, this.victoryMonumentRight.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject11 = this.victoryMonumentRight[UnityEngine.Random.Range(0, this.victoryMonumentRight.Length)];
+				element = this.victoryMonumentRight[UnityEngine.Random.Range(0, this.victoryMonumentRight.Length)];
 			}
-			return gameObject11;
+			return element;
 		}
 		case CityPartType.wideStart:
 		{
-			GameObject gameObject12 = this.wideStart[UnityEngine.Random.Range(0, this.wideStart.Length)];
-			while (gameObject12.transform.position != Vector3.one * 1000f)
+			GameObject element = this.wideStart[UnityEngine.Random.Range(0, this.wideStart.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject12 = this.wideStart[UnityEngine.Random.Range(0, this.wideStart.Length)];
+				element = this.wideStart[UnityEngine.Random.Range(0, this.wideStart.Length)];
 			}
-			return gameObject12;
+			return element;
 		}
 		case CityPartType.wideEnd:
 		{
-			GameObject gameObject13 = this.wideEnd[UnityEngine.Random.Range(0, this.wideEnd.Length)];
-			while (gameObject13.transform.position != Vector3.one * 1000f)
+			GameObject element = this.wideEnd[UnityEngine.Random.Range(0, this.wideEnd.Length)];
+			while (element.transform.position != Vector3.one * 1000f)
 			{
-				gameObject13 = this.wideEnd[UnityEngine.Random.Range(0, this.wideEnd.Length)];
+				element = this.wideEnd[UnityEngine.Random.Range(0, this.wideEnd.Length)];
 			}
-			return gameObject13;
+			return element;
 		}
 		}
 		// Reached only for a type with no case; every caller passes a listed type.
@@ -488,14 +486,13 @@ public class ProceruralTown : MonoBehaviour
 	/// </summary>
 	private void AddCityElement(GameObject element)
 	{
-		Enviroment enviroment = Enviroment.none;
 		// The environment comes from the current map, not from sceneEnviroment.
-		enviroment = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
+		Enviroment enviroment = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
 		this.currentCity.Add(element);
-		SimpleCityPart component = element.GetComponent<SimpleCityPart>();
-		if (component.slot)
+		SimpleCityPart part = element.GetComponent<SimpleCityPart>();
+		if (part.slot)
 		{
-			component.slot.specialPatternID = this.currentPart.patternElementID;
+			part.slot.specialPatternID = this.currentPart.patternElementID;
 			// Level index 0 with the level 1 tutorial gives the first two slotted pieces types 9
 			// and 10. Level index 2 on a day map with the level 3 tutorial gives them 11 and 5.
 			// Pieces without a slot use up no flag.
@@ -504,45 +501,45 @@ public class ProceruralTown : MonoBehaviour
 				if (MainGameManager.instance.isTutorialLevel_1 && this.isFirstPattern)
 				{
 					this.isFirstPattern = false;
-					component.slot.slotType = 9;
+					part.slot.slotType = 9;
 				}
 				else if (MainGameManager.instance.isTutorialLevel_1 && this.isSecondPattern)
 				{
 					this.isSecondPattern = false;
-					component.slot.slotType = 10;
+					part.slot.slotType = 10;
 				}
 			}
-			else if (this.lvlToLoad == 2 && enviroment.Equals(Enviroment.day))
+			else if (this.lvlToLoad == 2 && enviroment == Enviroment.day)
 			{
 				if (MainGameManager.instance.isTutorialLevel_3 && this.isFirstPattern)
 				{
 					this.isFirstPattern = false;
-					component.slot.slotType = 11;
+					part.slot.slotType = 11;
 				}
 				else if (MainGameManager.instance.isTutorialLevel_3 && this.isSecondPattern)
 				{
 					this.isSecondPattern = false;
-					component.slot.slotType = 5;
+					part.slot.slotType = 5;
 				}
 			}
 		}
 		// Each new piece's path replaces nextPath.
-		this.nextPath = component.motionPath;
+		this.nextPath = part.motionPath;
 		// Fires only when the count is exactly three: the oldest piece is recycled as the third is
 		// added. Its slot is reset at once, and the piece itself is parked 0.5 s later.
 		if (this.currentCity.Count == 3)
 		{
-			SimpleCityPart component2 = this.currentCity[0].GetComponent<SimpleCityPart>();
-			if (component2.slot)
+			SimpleCityPart oldestPart = this.currentCity[0].GetComponent<SimpleCityPart>();
+			if (oldestPart.slot)
 			{
-				component2.slot.specialPatternID = 0;
+				oldestPart.slot.specialPatternID = 0;
 				// Tutorial types 9, 10 and 11 revert to 1 before the slot is reused; type 5 is
 				// kept.
-				if (component2.slot.slotType == 9 || component2.slot.slotType == 10 || component2.slot.slotType == 11)
+				if (oldestPart.slot.slotType == 9 || oldestPart.slot.slotType == 10 || oldestPart.slot.slotType == 11)
 				{
-					component2.slot.slotType = 1;
+					oldestPart.slot.slotType = 1;
 				}
-				component2.slot.PutBackToThePuller();
+				oldestPart.slot.PutBackToThePuller();
 			}
 			// The coroutine is started by name, so renaming ResetDelayed breaks this without a
 			// compile error.
@@ -550,10 +547,10 @@ public class ProceruralTown : MonoBehaviour
 		}
 	}
 
-	private IEnumerator ResetDelayed(GameObject obj)
+	private IEnumerator ResetDelayed(GameObject element)
 	{
 		yield return new WaitForSeconds(0.5f);
-		this.PutElementBack(obj);
+		this.PutElementBack(element);
 		yield break;
 	}
 
@@ -576,39 +573,38 @@ public class ProceruralTown : MonoBehaviour
 	/// </summary>
 	private void SetStraightElement(CityPartType type)
 	{
-		GameObject gameObject = base.transform.gameObject;
+		GameObject element;
 		switch (type)
 		{
 		case CityPartType.straight:
-			gameObject = this.GetRandomElement(CityPartType.straight);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.straight);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.cross:
-			gameObject = this.GetRandomElement(CityPartType.cross);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.cross);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.t_left:
-			gameObject = this.GetRandomElement(CityPartType.t_left);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.t_left);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.t_right:
-			gameObject = this.GetRandomElement(CityPartType.t_right);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.t_right);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.bts_middle:
-			gameObject = this.GetRandomElement(CityPartType.bts_middle);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.bts_middle);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.wideStart:
-			gameObject = this.GetRandomElement(CityPartType.wideStart);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.wideStart);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		case CityPartType.wideEnd:
-			gameObject = this.GetRandomElement(CityPartType.wideEnd);
-			gameObject.transform.parent = this.activeGroup.transform;
+			element = this.GetRandomElement(CityPartType.wideEnd);
+			element.transform.parent = this.activeGroup.transform;
 			break;
 		default:
-			gameObject = null;
 			return;
 		}
 		switch (this.currentDirection)
@@ -631,9 +627,9 @@ public class ProceruralTown : MonoBehaviour
 			this.currentGameEuler = new Vector3(0f, -90f, 0f);
 			break;
 		}
-		gameObject.transform.position = this.curentGamePositon;
-		gameObject.transform.eulerAngles = this.currentGameEuler;
-		this.AddCityElement(gameObject);
+		element.transform.position = this.curentGamePositon;
+		element.transform.eulerAngles = this.currentGameEuler;
+		this.AddCityElement(element);
 		switch (this.currentDirection)
 		{
 		case CityDirection.backward:
@@ -659,7 +655,7 @@ public class ProceruralTown : MonoBehaviour
 	/// </summary>
 	private void SetTurnElement(int direction, int type)
 	{
-		GameObject gameObject = null;
+		GameObject element = null;
 		// Turn centres sit 198 past the cursor along the old direction, which puts them 270 from
 		// the previous straight's centre.
 		switch (this.currentDirection)
@@ -682,13 +678,13 @@ public class ProceruralTown : MonoBehaviour
 			this.GetNewDirection(1);
 			if (direction == 1)
 			{
-				gameObject = this.GetRandomElement(CityPartType.bts_start);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.bts_start);
+				element.transform.parent = this.activeGroup.transform;
 			}
 			else
 			{
-				gameObject = this.GetRandomElement(CityPartType.bts_end);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.bts_end);
+				element.transform.parent = this.activeGroup.transform;
 			}
 		}
 		else if (type == 0)
@@ -696,13 +692,13 @@ public class ProceruralTown : MonoBehaviour
 			this.GetNewDirection(direction);
 			if (this.currentTurn == CityTurn.left)
 			{
-				gameObject = this.GetRandomElement(CityPartType.turnLeft);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.turnLeft);
+				element.transform.parent = this.activeGroup.transform;
 			}
 			else
 			{
-				gameObject = this.GetRandomElement(CityPartType.turnRight);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.turnRight);
+				element.transform.parent = this.activeGroup.transform;
 			}
 		}
 		else if (type == 2)
@@ -710,19 +706,20 @@ public class ProceruralTown : MonoBehaviour
 			this.GetNewDirection(direction);
 			if (this.currentTurn == CityTurn.left)
 			{
-				gameObject = this.GetRandomElement(CityPartType.victoryMonumentLeft);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.victoryMonumentLeft);
+				element.transform.parent = this.activeGroup.transform;
 			}
 			else
 			{
-				gameObject = this.GetRandomElement(CityPartType.victoryMonumentRight);
-				gameObject.transform.parent = this.activeGroup.transform;
+				element = this.GetRandomElement(CityPartType.victoryMonumentRight);
+				element.transform.parent = this.activeGroup.transform;
 			}
 		}
-		// a ends 72 back from the turn centre, against the new direction. The next straight's 144
-		// step then puts its centre 72 past the turn. Example: a left turn at (270,0,0) while
-		// facing right gives a = (270,0,-72), and the next straight lands at (270,0,72).
-		Vector3 a = this.curentGamePositon;
+		// nextCursor ends 72 back from the turn centre, against the new direction. The next
+		// straight's 144 step then puts its centre 72 past the turn. Example: a left turn at
+		// (270,0,0) while facing right gives nextCursor = (270,0,-72), and the next straight lands
+		// at (270,0,72).
+		Vector3 nextCursor = this.curentGamePositon;
 		switch (this.currentDirection)
 		{
 		case CityDirection.backward:
@@ -730,11 +727,11 @@ public class ProceruralTown : MonoBehaviour
 			{
 			case CityTurn.left:
 				this.currentGameEuler = new Vector3(0f, 0f, 0f);
-				a += new Vector3(0f, 0f, 72f);
+				nextCursor += new Vector3(0f, 0f, 72f);
 				break;
 			case CityTurn.right:
 				this.currentGameEuler = new Vector3(0f, 90f, 0f);
-				a += new Vector3(0f, 0f, 72f);
+				nextCursor += new Vector3(0f, 0f, 72f);
 				break;
 			}
 			break;
@@ -743,11 +740,11 @@ public class ProceruralTown : MonoBehaviour
 			{
 			case CityTurn.left:
 				this.currentGameEuler = new Vector3(0f, -180f, 0f);
-				a -= new Vector3(0f, 0f, 72f);
+				nextCursor -= new Vector3(0f, 0f, 72f);
 				break;
 			case CityTurn.right:
 				this.currentGameEuler = new Vector3(0f, -90f, 0f);
-				a -= new Vector3(0f, 0f, 72f);
+				nextCursor -= new Vector3(0f, 0f, 72f);
 				break;
 			}
 			break;
@@ -756,11 +753,11 @@ public class ProceruralTown : MonoBehaviour
 			{
 			case CityTurn.left:
 				this.currentGameEuler = new Vector3(0f, 90f, 0f);
-				a += new Vector3(72f, 0f, 0f);
+				nextCursor += new Vector3(72f, 0f, 0f);
 				break;
 			case CityTurn.right:
 				this.currentGameEuler = new Vector3(0f, 180f, 0f);
-				a += new Vector3(72f, 0f, 0f);
+				nextCursor += new Vector3(72f, 0f, 0f);
 				break;
 			}
 			break;
@@ -769,20 +766,20 @@ public class ProceruralTown : MonoBehaviour
 			{
 			case CityTurn.left:
 				this.currentGameEuler = new Vector3(0f, -90f, 0f);
-				a -= new Vector3(72f, 0f, 0f);
+				nextCursor -= new Vector3(72f, 0f, 0f);
 				break;
 			case CityTurn.right:
 				this.currentGameEuler = new Vector3(0f, 0f, 0f);
-				a -= new Vector3(72f, 0f, 0f);
+				nextCursor -= new Vector3(72f, 0f, 0f);
 				break;
 			}
 			break;
 		}
-		// The piece goes at the turn centre; only afterwards does the cursor move to a.
-		gameObject.transform.position = this.curentGamePositon;
-		gameObject.transform.eulerAngles = this.currentGameEuler;
-		this.AddCityElement(gameObject);
-		this.curentGamePositon = a;
+		// The piece goes at the turn centre; only afterwards does the cursor move to nextCursor.
+		element.transform.position = this.curentGamePositon;
+		element.transform.eulerAngles = this.currentGameEuler;
+		this.AddCityElement(element);
+		this.curentGamePositon = nextCursor;
 	}
 
 	/// <summary>
@@ -791,23 +788,23 @@ public class ProceruralTown : MonoBehaviour
 	/// </summary>
 	private void GetNewDirection(int direction)
 	{
-		int num;
+		int side;
 		if (direction == 0)
 		{
-			num = UnityEngine.Random.Range(0, 2);
+			side = UnityEngine.Random.Range(0, 2);
 		}
 		else if (direction == 1)
 		{
-			num = 0;
+			side = 0;
 		}
 		else
 		{
-			num = direction;
+			side = direction;
 		}
 		switch (this.currentDirection)
 		{
 		case CityDirection.backward:
-			if (num == 0)
+			if (side == 0)
 			{
 				this.currentDirection = CityDirection.right;
 				this.currentTurn = CityTurn.left;
@@ -819,7 +816,7 @@ public class ProceruralTown : MonoBehaviour
 			}
 			break;
 		case CityDirection.forward:
-			if (num == 0)
+			if (side == 0)
 			{
 				this.currentDirection = CityDirection.left;
 				this.currentTurn = CityTurn.left;
@@ -831,7 +828,7 @@ public class ProceruralTown : MonoBehaviour
 			}
 			break;
 		case CityDirection.left:
-			if (num == 0)
+			if (side == 0)
 			{
 				this.currentDirection = CityDirection.backward;
 				this.currentTurn = CityTurn.left;
@@ -843,7 +840,7 @@ public class ProceruralTown : MonoBehaviour
 			}
 			break;
 		case CityDirection.right:
-			if (num == 0)
+			if (side == 0)
 			{
 				this.currentDirection = CityDirection.forward;
 				this.currentTurn = CityTurn.left;
@@ -919,7 +916,7 @@ public class ProceruralTown : MonoBehaviour
 	/// </summary>
 	public void SetTexture(Texture inTexture)
 	{
-		bool flag = false;
+		bool found = false;
 		if (inTexture == null)
 		{
 			return;
@@ -929,7 +926,7 @@ public class ProceruralTown : MonoBehaviour
 			if (this.textures_day[i].name == inTexture.name)
 			{
 				this.textures_day[i] = (Texture2D)inTexture;
-				flag = true;
+				found = true;
 			}
 		}
 		for (int j = 0; j < this.textures_night.Length; j++)
@@ -937,10 +934,10 @@ public class ProceruralTown : MonoBehaviour
 			if (this.textures_night[j].name == inTexture.name)
 			{
 				this.textures_night[j] = (Texture2D)inTexture;
-				flag = true;
+				found = true;
 			}
 		}
-		if (flag)
+		if (found)
 		{
 			return;
 		}
