@@ -96,13 +96,10 @@ public class FollowPathBoss : MonoBehaviour
 	{
 		PlayerController.instance.CancelMagnet();
 		float length = FollowMotionPath.instance.motionPath.length;
-		float uv = FollowMotionPath.instance.uv;
+		float playerUv = FollowMotionPath.instance.uv;
 		// Places the boss 15 units ahead on the player's path: with length 300 and uv 0.5, (150 +
 		// 15) / 300 gives 0.55.
-		float num = uv * length;
-		float num2 = num + 15f;
-		float num3 = num2 / length;
-		startPosition = num3;
+		startPosition = (playerUv * length + 15f) / length;
 		speed = FollowMotionPath.instance.speed;
 		motionPath = FollowMotionPath.instance.motionPath;
 		this.uv = startPosition;
@@ -157,11 +154,11 @@ public class FollowPathBoss : MonoBehaviour
 			return;
 		}
 		Vector3 position = motionPath.PointOnNormalizedPath(uv);
-		Vector3 vector = motionPath.NormalOnNormalizedPath(uv);
+		Vector3 normal = motionPath.NormalOnNormalizedPath(uv);
 		position = new Vector3(position.x, Mathf.Clamp(PlayerController.instance.transform.position.y - transform.position.y, 0f, 100f), position.z);
 		transform.position = new Vector3(position.x, transform.position.y, position.z);
 		// With zero or negative speed the boss faces back along the path.
-		transform.forward = ((!(speed > 0f)) ? (-vector) : vector);
+		transform.forward = speed > 0f ? normal : -normal;
 	}
 
 	private void Escape()

@@ -1927,7 +1927,7 @@ public class GameManager : MonoBehaviour
         {
             timerSpeedCounter+=timerSpeedMultiplier;
             // Fill is 1 - counter/120, for example a counter of 60 leaves the bar half full.
-            progressBar.fillAmount = 1.0f - (((float)(1.0f / 120.0f)) * timerSpeedCounter);
+            progressBar.fillAmount = 1.0f - ((1.0f / 120.0f) * timerSpeedCounter);
             
 			// Waits in unscaled time because gameplay is frozen while the revive offer is shown.
 			yield return StartCoroutine(IgnoreTimeScale.WaitForSeconds(0.016f));

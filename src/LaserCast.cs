@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using UnityEngine;
 
 /// <summary>
@@ -69,7 +68,7 @@ public class LaserCast : MonoBehaviour
     private Vector3 raycastDirection;
 
     //################ Crosshair position PER target #######################################
-    private float rangeDecreaseDelay = 10.0f;
+    private float extraRange = 10.0f;
     private bool isBazookaShowCrosshair = true;
     /// <summary>
     /// Local offsets from the hit target's pivot, applied after the crosshair is parented to the
@@ -113,20 +112,20 @@ public class LaserCast : MonoBehaviour
 
         if (Singleton<WeaponManager>.Instance.currentWeapon.type == WeaponType.gun)
         {
-            // Range is the weapon's bonus at its current level plus rangeDecreaseDelay. A
+            // Range is the weapon's bonus at its current level plus extraRange. A
             // rangeBonus of 30 at that level gives 30 + 10 = 40. Indices 0, 1 and 3 of
             // Data.action.weapons are read for gun, sniper and four-barrels.
-            range = Data.action.weapons[0].rangeBonus[Data.action.weapons[0].level] + rangeDecreaseDelay;
+            range = Data.action.weapons[0].rangeBonus[Data.action.weapons[0].level] + extraRange;
         }
 
         if(Singleton<WeaponManager>.Instance.currentWeapon.type == WeaponType.sniper)
         {
-            range = Data.action.weapons[1].rangeBonus[Data.action.weapons[1].level] + rangeDecreaseDelay;
+            range = Data.action.weapons[1].rangeBonus[Data.action.weapons[1].level] + extraRange;
         }
 
         if(Singleton<WeaponManager>.Instance.currentWeapon.type == WeaponType.fourBarrels)
         {
-            range = Data.action.weapons[3].rangeBonus[Data.action.weapons[3].level] + rangeDecreaseDelay;
+            range = Data.action.weapons[3].rangeBonus[Data.action.weapons[3].level] + extraRange;
         }
 
         if (Singleton<WeaponManager>.Instance.currentWeapon.type == WeaponType.rocketLuncher)
@@ -134,7 +133,7 @@ public class LaserCast : MonoBehaviour
             if (isBazookaShowCrosshair)
             {
                 // The rocket launcher has a fixed range: 40 + 10 = 50.
-                range = 40 + rangeDecreaseDelay;
+                range = 40 + extraRange;
             }
             else
             {
@@ -713,7 +712,7 @@ public class LaserCast : MonoBehaviour
     /// <summary>
     /// Spawns the cross hair.
     /// </summary>
-    private void SpawnCrossHair(RaycastHit hitinf, int type,[Optional] [DefaultParameterValue(HitPos.middle)] HitPos hitpos)
+    private void SpawnCrossHair(RaycastHit hitinf, int type,HitPos hitpos = HitPos.middle)
     {
       
         /* MIDDLE CROSS HAIR */

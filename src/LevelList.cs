@@ -25,8 +25,7 @@ public class LevelList : MonoBehaviour
 
 	public LevelList()
 	{
-		List<GameObject> list = new List<GameObject>();
-		this.levels = list;
+		this.levels = new List<GameObject>();
 	}
 
 	private void Awake()
