@@ -11,7 +11,7 @@ public class BaseBullet: JalnovexBehavior
 	public float distance = 20;
 	private bool isHit;
 	public bool isJumpBullet;
-	private Transform baseDistance;
+	private Transform shotOrigin;
 	private ComboMultiplierController comboMultiplierController;
 
 	private bool isPiercing;
@@ -42,7 +42,7 @@ public class BaseBullet: JalnovexBehavior
 		isPiercing = false;
 
 		isHit = false;
-		baseDistance = weaponSlot;
+		shotOrigin = weaponSlot;
 		
 		if(Singleton<WeaponManager>.Instance.currentWeapon.type == WeaponType.pistol)
 		{
@@ -79,7 +79,7 @@ public class BaseBullet: JalnovexBehavior
 		
 		// Range is measured from the weapon slot's current position, which travels with the
 		// player, and not from where the shot started.
-		if (Vector3.Distance(transform.position, baseDistance.position) > distance) {
+		if (Vector3.Distance(transform.position, shotOrigin.position) > distance) {
 			gameObject.SetActive(false);
 			// Reaching max range is logged as a miss, tagged boss or normal by whether a boss
 			// attempt is running.
@@ -112,7 +112,7 @@ public class BaseBullet: JalnovexBehavior
 			
 			if(PlayerController.instance.isSliding){
 				other.SendMessage("GetHitCrotch", false);
-			}else if(Vector3.Distance(transform.position, baseDistance.position) > distance / 2){
+			}else if(Vector3.Distance(transform.position, shotOrigin.position) > distance / 2){
 				other.SendMessage("GetHit", SendMessageOptions.DontRequireReceiver);
 			}else{
 				other.SendMessage("GetHitExplode", SendMessageOptions.DontRequireReceiver);	

@@ -353,14 +353,14 @@ public class FinalBossController : MonoBehaviour
         SfxManager.action.PlaySound(63);
     }
     
-    IEnumerator ThrowDelayed(ThrowCarTrigger obj)
+    IEnumerator ThrowDelayed(ThrowCarTrigger trigger)
     {
         StartCoroutine("ResetJumpAnimation");
         animator.SetBool("jump", false);
         yield return new WaitForSeconds(0.2f);
         SfxManager.action.PlaySound(33);
-        Instantiate(obj.objectToThrow, obj.objectToDisable.transform.position, obj.objectToDisable.transform.rotation);
-        obj.objectToDisable.SetActive(false);
+        Instantiate(trigger.objectToThrow, trigger.objectToDisable.transform.position, trigger.objectToDisable.transform.rotation);
+        trigger.objectToDisable.SetActive(false);
         StopCoroutine("");
         animator.SetBool("throw", false);
         yield return new WaitForSeconds(0.2f);
@@ -369,17 +369,17 @@ public class FinalBossController : MonoBehaviour
         pathManager.ResumeBoss();
         isRunnung = true;
         pathManager.SlowDown(15f);
-        obj.gameObject.SetActive(false);
+        trigger.gameObject.SetActive(false);
     }
 
-    IEnumerator ThrowDelayedJumpOver(ThrowCarTrigger obj)
+    IEnumerator ThrowDelayedJumpOver(ThrowCarTrigger trigger)
     {
         StartCoroutine("ResetJumpAnimation");
         animator.SetBool("jump", false);
         yield return new WaitForSeconds(0.2f);
         SfxManager.action.PlaySound(33);
-        Instantiate(obj.objectToThrow, obj.objectToDisable.transform.position, obj.objectToDisable.transform.rotation);
-        obj.objectToDisable.SetActive(false);
+        Instantiate(trigger.objectToThrow, trigger.objectToDisable.transform.position, trigger.objectToDisable.transform.rotation);
+        trigger.objectToDisable.SetActive(false);
         StopCoroutine("");
         animator.SetBool("throw", false);
         yield return new WaitForSeconds(0.2f);
@@ -388,16 +388,16 @@ public class FinalBossController : MonoBehaviour
         pathManager.ResumeBoss();
         isRunnung = true;
         pathManager.SlowDown(15f);
-        obj.gameObject.SetActive(false);
+        trigger.gameObject.SetActive(false);
     }
 
-    IEnumerator ThrowOverHeadDelayed(ThrowCarTrigger obj)
+    IEnumerator ThrowOverHeadDelayed(ThrowCarTrigger trigger)
     {
         // The car is parented to the boss so it travels along until the throw trigger, then it is
         // released into the world.
-        GameObject car = Instantiate(obj.objectToThrow, obj.objectToDisable.transform.position, obj.objectToDisable.transform.rotation) as GameObject;
+        GameObject car = Instantiate(trigger.objectToThrow, trigger.objectToDisable.transform.position, trigger.objectToDisable.transform.rotation) as GameObject;
         car.transform.parent = this.gameObject.transform;
-        obj.objectToDisable.SetActive(false);
+        trigger.objectToDisable.SetActive(false);
         pathManager.SlowDown(15f);
         yield return new WaitForSeconds(0.01f);
         animator.SetBool("throwOverHead", false);
@@ -405,7 +405,7 @@ public class FinalBossController : MonoBehaviour
         car.GetComponentInChildren<Animator>().SetTrigger("Throw");
         car.transform.parent = null;
         yield return new WaitForSeconds(0.5f);
-        obj.gameObject.SetActive(false);
+        trigger.gameObject.SetActive(false);
         Destroy(car, 4);
     }
 
@@ -595,20 +595,20 @@ public class FinalBossController : MonoBehaviour
             }
         }
 
-        GameObject[] array;
+        GameObject[] bodyParts;
         if (GameManager.action.IsCurrentBossViking())
         {
-            array = bodyPartsArray;
+            bodyParts = bodyPartsArray;
         }
         else
         {
-            array = bodyPartsArray2;
+            bodyParts = bodyPartsArray2;
         }
             
         
-        for (int i = 0; i < array.Length && i < 10; i++)
+        for (int i = 0; i < bodyParts.Length && i < 10; i++)
         {
-            var part = Instantiate(array[i],
+            var part = Instantiate(bodyParts[i],
                     new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f),
                         transform.position.y + Random.Range(1.8f, 2.3f),
                         transform.position.z), Quaternion.identity) as GameObject;
@@ -637,9 +637,9 @@ public class FinalBossController : MonoBehaviour
         
         // Parts from index 10 onward are thrown upward instead, with the throw scaled by player
         // speed. With 10 or fewer parts this loop does nothing.
-        for (int i = 10; i < array.Length; i++)
+        for (int i = 10; i < bodyParts.Length; i++)
         {
-            var part = Instantiate(array[i], new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f),
+            var part = Instantiate(bodyParts[i], new Vector3(transform.position.x + Random.Range(-0.2f, 0.2f),
                     transform.position.y + Random.Range(1.8f, 2.3f), transform.position.z), Quaternion.identity) as GameObject;
             part.transform.rotation = Random.rotation;
             Vector3 dir = new Vector3(Random.Range(-0.4f,0.4f),1,Random.Range(-0.4f,0.4f));

@@ -691,10 +691,10 @@ public class ObstacleManager : MonoBehaviour {
         if (Random.Range(1, 101) > LevelList.instance.randomMultiplierPickUpProbability)
             return;
 
-        GameObject gameModertor = Instantiate(Data.action.randomPowerups[5], other.transform.position, other.transform.rotation) as GameObject;
-        gameModertor.transform.parent = other.transform;
+        GameObject multiplierPickUp = Instantiate(Data.action.randomPowerups[5], other.transform.position, other.transform.rotation) as GameObject;
+        multiplierPickUp.transform.parent = other.transform;
 
-        other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(gameModertor);
+        other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(multiplierPickUp);
 
     }
     private void Spawn_Bazooka(Collider other)
@@ -801,10 +801,10 @@ public class ObstacleManager : MonoBehaviour {
 		if (Random.Range(1, 101) > LevelList.instance.ammoBoxSlotProbability)
 			return;
 
-        GameObject rocket = Instantiate(ammoBox, other.transform.position, other.transform.rotation) as GameObject;
-        rocket.transform.parent = other.transform;
+        GameObject box = Instantiate(ammoBox, other.transform.position, other.transform.rotation) as GameObject;
+        box.transform.parent = other.transform;
 
-        other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(rocket);
+        other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(box);
     }
 
     private void SpawnRandomMinigame(Collider other)
@@ -832,17 +832,17 @@ public class ObstacleManager : MonoBehaviour {
 
             if (currentRandomObject != null && !MainGameManager.instance.spawnMinigame && !StartBoost.isActivated)
             {
-                GameObject rocket = Instantiate(Data.action.randomPowerups[(int)currentRandomObject], other.transform.position, other.transform.rotation) as GameObject;
-                rocket.transform.parent = other.transform;
+                GameObject pickUp = Instantiate(Data.action.randomPowerups[(int)currentRandomObject], other.transform.position, other.transform.rotation) as GameObject;
+                pickUp.transform.parent = other.transform;
 
-                other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(rocket);
+                other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(pickUp);
             }
             else if (MainGameManager.instance.spawnMinigame)
             {
-                GameObject rocket = Instantiate(Data.action.randomPowerups[6], other.transform.position, other.transform.rotation) as GameObject;
-                rocket.transform.parent = other.transform;
+                GameObject pickUp = Instantiate(Data.action.randomPowerups[6], other.transform.position, other.transform.rotation) as GameObject;
+                pickUp.transform.parent = other.transform;
 
-                other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(rocket);
+                other.transform.parent.GetComponent<ObstacleRestarter>().cacheDestroyObject.Add(pickUp);
 
                 MainGameManager.instance.spawnMinigame = false;
             }

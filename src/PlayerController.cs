@@ -179,17 +179,16 @@ public class PlayerController : JalnovexBehavior
 	/// </summary>
 	public void InitChar(int charNumber)
 	{
-		int _n = charNumber;
 		players[0].gameObject.SetActive(false);
 		players[1].gameObject.SetActive(false);
-		players[_n].gameObject.SetActive(true);
+		players[charNumber].gameObject.SetActive(true);
 
 		// for lerp
-		cameraLerp.inGametarget = cameraTargets[_n];
+		cameraLerp.inGametarget = cameraTargets[charNumber];
 		cameraLerp.isMainCameraTarget = true;
 
-		animator = players[_n].GetComponent<Animator>(); 
-		animator.SetInteger("CharID", _n);
+		animator = players[charNumber].GetComponent<Animator>(); 
+		animator.SetInteger("CharID", charNumber);
 		Singleton<WeaponManager>.Instance.InitWeapon((WeaponType)Data.action.currentWeapon);
 		GameManager.action.currentPicPrior = -1;
 
@@ -1693,9 +1692,9 @@ public class PlayerController : JalnovexBehavior
 			return;
 		}
 		
-		string collider = other.name;
+		string otherName = other.name;
 		
-		if(collider == "TutorialFinished"){
+		if(otherName == "TutorialFinished"){
 			Tutorial.action.FinishTutorial();
 			GameManager.action.inGameGuis[0].gameObject.SetActive(true);
 			GameManager.action.inGameGuis[2].gameObject.SetActive(true);
@@ -1705,43 +1704,43 @@ public class PlayerController : JalnovexBehavior
 		{
 			if (Data.action.finishedTutorialLevel_1 == 0)
 			{
-				if (collider == "TutorialPause") {
+				if (otherName == "TutorialPause") {
 					if (Tutorial.action.tutPhase != Tutorial.TutPhase.none)
 					{
 						Tutorial.action.PauseGame ();
 					}
-				}else if (collider == "swipeRT") {
+				}else if (otherName == "swipeRT") {
 					Tutorial.action.ShowTutorial (0);
-				}else if (collider == "swipeLT") {
+				}else if (otherName == "swipeLT") {
 					Tutorial.action.ShowTutorial (1);
-				}else if (collider == "JumpT") {
+				}else if (otherName == "JumpT") {
 					Tutorial.action.isMegaJump = false;
 					Tutorial.action.ShowTutorial (2);
-				}else if (collider == "slideT") {
+				}else if (otherName == "slideT") {
 					Tutorial.action.ShowTutorial (3);
 				}
-				else if (collider == "shootT")
+				else if (otherName == "shootT")
 				{
 					TutorialTips.action.ShowTip(1);
 					Tutorial.action.ShowTutorial (4);
-				}else if (collider == "shootT2")
+				}else if (otherName == "shootT2")
 				{
 					TutorialTips.action.ShowTip(2);
 					Tutorial.action.ShowTutorial (4);
-				}else if (collider == "DJumpT") {
+				}else if (otherName == "DJumpT") {
 					Tutorial.action.isMegaJump = true;
 					Tutorial.action.ShowTutorial (5);
 					TutorialTips.action.ShowTip(0);
-				}else if (collider == "DJumpT2") {
+				}else if (otherName == "DJumpT2") {
 					Tutorial.action.ShowTutorial (6);
 					TutorialTips.action.ShowTip(3);
 				}
-				else if (collider == "SwipeJumpT1")
+				else if (otherName == "SwipeJumpT1")
 				{
 					Tutorial.action.ShowTutorial (7);
 					TutorialTips.action.ShowTip(4);
 				}
-				else if (collider == "SwipeJumpT2")
+				else if (otherName == "SwipeJumpT2")
 				{
 					Tutorial.action.isMegaJump = false;
 					Tutorial.action.ShowTutorial (8);
@@ -1753,30 +1752,30 @@ public class PlayerController : JalnovexBehavior
 		{
 			if (Data.action.finishedTutorialLevel_3 == 0)
 			{
-				if (collider == "TutorialPause")
+				if (otherName == "TutorialPause")
 				{
 					if (Tutorial.action.tutPhase != Tutorial.TutPhase.none)
 					{
 						Tutorial.action.PauseGame ();
 					}
 				}
-				else if (collider == "JumpT")
+				else if (otherName == "JumpT")
 				{
 					Tutorial.action.isMegaJump = false;
 					Tutorial.action.ShowTutorial (5);
 				}		
-				else if (collider == "slideT")
+				else if (otherName == "slideT")
 				{		
 					isSliding = false;
 					Tutorial.action.ShowTutorial (3);
 				}		
-				else if (collider == "shootT")
+				else if (otherName == "shootT")
 				{
 					Tutorial.action.ShowTutorial (4);
 					TutorialTips.action.ShowTip(1);
 				}
 			}
-			if (Data.action.finishedTutorialLevel_3 == 0 && collider == "SwipeJumpT2")
+			if (Data.action.finishedTutorialLevel_3 == 0 && otherName == "SwipeJumpT2")
 			{		
 				Tutorial.action.isMegaJump = false;
 				Tutorial.action.ShowTutorial (8);
@@ -1784,14 +1783,14 @@ public class PlayerController : JalnovexBehavior
 			}
 		}
 		
-		if (collider == "MultiplierPickupTutorial")
+		if (otherName == "MultiplierPickupTutorial")
 		{
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Singleton<ComboMultiplierController>.Instance.AddComboPowerUp();
 			Singleton<ComboMultiplierController>.Instance.AddComboPowerUp();
 			Destroy (other.gameObject);
 		}
-		if (collider == "Coin") {
+		if (otherName == "Coin") {
 			other.gameObject.SetActive (false);
 			Data.action.AddCoins (1, true);
 			SfxManager.action.PlaySound (SoundType.POWERUP_COLLECTED);
@@ -1802,7 +1801,7 @@ public class PlayerController : JalnovexBehavior
 			GameManager.action.UpdateGameGui_Score ();
 			GameManager.action.UpdateGameGui_Coins ();
 			StartCoroutine("EmitGotCoinParticle");
-		} else if (collider == "CoinBig") {
+		} else if (otherName == "CoinBig") {
 			Destroy (other.gameObject);
 			SfxManager.action.PlaySound (SoundType.POWERUP_RARE_POINTS);
 			Data.action.AddScore (500, false);
@@ -1815,7 +1814,7 @@ public class PlayerController : JalnovexBehavior
 			GameManager.action.UpdateGameGui_Coins ();
 
 			StartCoroutine("EmitGotCoinParticle");
-		} else if (collider == "AmmoBox") {
+		} else if (otherName == "AmmoBox") {
 			SfxManager.action.PlaySound (SoundType.RELOAD);
 			Destroy (other.transform.parent.gameObject);
 			Data.action.AddScore (600, false);
@@ -1826,7 +1825,7 @@ public class PlayerController : JalnovexBehavior
 				{"type","Ammo"}
 			});
 			GameManager.action.UpdateGameGui_AmmoLabel ();
-		} else if (collider == "EyeBall") {
+		} else if (otherName == "EyeBall") {
 			GameManager.action.PlayCacheEyeBallPopup ();
 			Data.action.AddSlotToken (1);
 			SfxManager.action.PlaySound (SoundType.POWERUP_RARE_POINTS);
@@ -1835,17 +1834,17 @@ public class PlayerController : JalnovexBehavior
 			});
 			Destroy (other.transform.parent.gameObject);
 			
-        } else if (collider == "Activator") {
+        } else if (otherName == "Activator") {
             other.GetComponent<ObstacleActivator>().Active();
         }
-        else if (collider == "CoinBigBoss(Clone)") {
+        else if (otherName == "CoinBigBoss(Clone)") {
             SfxManager.action.PlaySound(SoundType.POWERUP_RARE_POINTS);
             // currentMap is 1-based, hence the -1. Integer division floors the share, e.g.
             // reward_coins 100 pays 33 per coin.
             Data.action.AddCoins(BossManager.action.bossData[Data.action.currentMap - 1].reward_coins/3, true);
             Destroy(other.gameObject);
         }
-        else if (collider == "AmmoBoxBoss(Clone)") {
+        else if (otherName == "AmmoBoxBoss(Clone)") {
             SfxManager.action.PlaySound(SoundType.RELOAD);
             Data.action.ammo = Data.action.ammoCap;
             Data.action.SaveDataToPlayerPrefs();
@@ -1862,7 +1861,7 @@ public class PlayerController : JalnovexBehavior
         // lastSide is -2 unless a lane change is under way. During one, comparing it with
         // currentSide tells which way the player came from, and the player is pushed back that
         // way.
-        if (collider == "Side" && !hasJustBounced)
+        if (otherName == "Side" && !hasJustBounced)
         {
 			CameraShake.action.EnableShake ();
 			if (lastSide != -2)
@@ -1883,15 +1882,15 @@ public class PlayerController : JalnovexBehavior
                 }
             }
         }
-		else if (collider == "obstacle" || collider == "obstacleBarrel" || collider == "obstacleFalling") {
+		else if (otherName == "obstacle" || otherName == "obstacleBarrel" || otherName == "obstacleFalling") {
 			// HandleComboShield absorbs the hit. The obstacle is removed and the player lives, so
 			// none of the death handling below runs.
 			if (Singleton<ComboMultiplierController>.Instance.HandleComboShield())
 			{
-				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", collider}});
+				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", otherName}});
 
 				CameraShake.action.EnableShake ();
-				if (collider == "obstacleFalling")
+				if (otherName == "obstacleFalling")
 				{
 					// Falling obstacles keep their collider four levels below the root object,
 					// while plain obstacles keep it one level below. The same depths appear in
@@ -1914,11 +1913,11 @@ public class PlayerController : JalnovexBehavior
 				MainGameManager.instance.OnPlayerKilled();
 				Enviroment currentEnviroment = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
 				
-				var obstacleName = collider;
-				if (collider.Equals("obstacleFalling"))
+				var obstacleName = otherName;
+				if (otherName.Equals("obstacleFalling"))
 				{
 					obstacleName = "FallingBus";
-				} else if (collider.Equals("obstacleBarrel"))
+				} else if (otherName.Equals("obstacleBarrel"))
 				{
 					obstacleName = "Barrel";
 				} else if (other.transform.parent.name.Contains("TaxiMoving"))
@@ -1951,10 +1950,10 @@ public class PlayerController : JalnovexBehavior
 				}
 			}
 		}
-		else if (collider == "ZombieRoll") {
+		else if (otherName == "ZombieRoll") {
 			if (Singleton<ComboMultiplierController>.Instance.HandleComboShield())
 			{
-				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", collider}});
+				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", otherName}});
 
 				SfxManager.action.PlaySound (SoundType.OBSTACLE_SMASH);
 				CameraShake.action.EnableShake ();
@@ -1972,7 +1971,7 @@ public class PlayerController : JalnovexBehavior
 					{"last_actions", GetLastestActionString()},
 					{"pattern_name", ObstacleManager.instance.GetCurrentPatternName()},
 					{"boss_attempt", isBossAttempt.ToString()},
-					{"obstacle", collider},
+					{"obstacle", otherName},
 					{"ammo_left", Flurry.FlurryController.instance.GetAmmoRange()}
 				});
 
@@ -1982,10 +1981,10 @@ public class PlayerController : JalnovexBehavior
 				}
 			}
 		}
-		else if (collider == "Zombie") {
+		else if (otherName == "Zombie") {
 			if (Singleton<ComboMultiplierController>.Instance.HandleComboShield())
 			{
-				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", collider}});
+				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", otherName}});
 
 				CameraShake.action.EnableShake ();
 				other.gameObject.GetComponent<BaseZombie>().countTowardsCombo = false;
@@ -2004,16 +2003,16 @@ public class PlayerController : JalnovexBehavior
 					{"last_actions", GetLastestActionString()},
 					{"pattern_name", ObstacleManager.instance.GetCurrentPatternName()},
 					{"boss_attempt", isBossAttempt.ToString()},
-					{"obstacle", collider},
+					{"obstacle", otherName},
 					{"ammo_left", Flurry.FlurryController.instance.GetAmmoRange()}
 				});
 				Invoke("EatenByBackZombie", 0.5f);
 			}
 		}
-		else if (collider == "ZombieManhole") {
+		else if (otherName == "ZombieManhole") {
 			if (Singleton<ComboMultiplierController>.Instance.HandleComboShield())
 			{
-				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", collider}});
+				Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_SHIELDUSED.ToString(), new Dictionary<string,string> {{"obstacle_name", otherName}});
 
 				CameraShake.action.EnableShake ();
 				other.SendMessage("GetHit", true, SendMessageOptions.DontRequireReceiver);
@@ -2032,13 +2031,13 @@ public class PlayerController : JalnovexBehavior
 					{"last_actions", GetLastestActionString()},
 					{"pattern_name", ObstacleManager.instance.GetCurrentPatternName()},
 					{"boss_attempt", isBossAttempt.ToString()},
-					{"obstacle", collider},
+					{"obstacle", otherName},
 					{"ammo_left", Flurry.FlurryController.instance.GetAmmoRange()}
 				});
 				Invoke("EatenByBackZombie", 0.5f);
 			}
 		}
-		else if (collider == "turnLeft") {
+		else if (otherName == "turnLeft") {
 			// The first turn trigger after Start is skipped and only clears the flag. Every later
 			// turn runs the camera and speed effect, unless the last one still runs.
 			if (!ignoreFirstTurnEffect)
@@ -2048,26 +2047,26 @@ public class PlayerController : JalnovexBehavior
 			ignoreFirstTurnEffect = false;
 			StartCoroutine(NukeButtonWhenCurve());
 		}
-		else if (collider == "turnRight") {
+		else if (otherName == "turnRight") {
 			if (!ignoreFirstTurnEffect) {
 				StartCoroutine("SetTurnSpeed", -1);
 			}
 			ignoreFirstTurnEffect = false;
 			StartCoroutine(NukeButtonWhenCurve());
 		}
-		else if (collider == "explosionTrigger") {
+		else if (otherName == "explosionTrigger") {
 			other.transform.parent.SendMessage("Run");
 		}
-		else if (collider == "MiniGameStarter(Clone)") {
+		else if (otherName == "MiniGameStarter(Clone)") {
 			StartMinigame(other);
 		}
-		else if (collider == "CrazyRidePickUp(Clone)") {
+		else if (otherName == "CrazyRidePickUp(Clone)") {
 			Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_POWERUPS.ToString(), new Dictionary<string,string> {
 				{"type","Truck"}
 			});
 			StartBoost.instance.EnableStartBoost(true);
 		}
-		else if (collider == "RocketLuncher(Clone)" || collider == "RocketLuncher") {
+		else if (otherName == "RocketLuncher(Clone)" || otherName == "RocketLuncher") {
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Data.action.AddScore (500, false);
 			// Each weapon's duration comes from its own upgrade level. weapons[2] is the rocket
@@ -2078,7 +2077,7 @@ public class PlayerController : JalnovexBehavior
 				{"type","Bazooka"}
 			});
 		}
-		else if (collider == "Sniper(Clone)" || collider == "Sniper") {
+		else if (otherName == "Sniper(Clone)" || otherName == "Sniper") {
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Data.action.AddScore (500, false);
 			RunSniperMode (Data.action.weapons [1].timeBonus [Data.action.weapons [1].level]);
@@ -2087,7 +2086,7 @@ public class PlayerController : JalnovexBehavior
 				{"type","Sniper"}
 			});
 		}
-		else if (collider == "4 Barrel Shotgun(Clone)" || collider == "4 Barrel Shotgun") {
+		else if (otherName == "4 Barrel Shotgun(Clone)" || otherName == "4 Barrel Shotgun") {
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Data.action.AddScore (500, false);
 			Run4BShotgunMode (Data.action.weapons [3].timeBonus [Data.action.weapons [3].level]);
@@ -2096,8 +2095,8 @@ public class PlayerController : JalnovexBehavior
 				{"type","BigShotgun"}
 			});
 		}
-		else if (collider == "MultiplierPickup(Clone)" || collider == "MultiplierPickup") {
-			Debug.Log ("## PICK UP" + collider);
+		else if (otherName == "MultiplierPickup(Clone)" || otherName == "MultiplierPickup") {
+			Debug.Log ("## PICK UP" + otherName);
 
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Singleton<ComboMultiplierController>.Instance.AddComboPowerUp ();
@@ -2106,7 +2105,7 @@ public class PlayerController : JalnovexBehavior
 				{"type","Shield"}
 			});
         }
-		else if (collider == "Magnet(Clone)") {
+		else if (otherName == "Magnet(Clone)") {
 			SfxManager.action.PlaySound (SoundType.POWERUP);
 			Data.action.AddScore (500, false);
 			SetMagnet (Data.action.powerUps [2].bonus [Data.action.powerUps [2].level], 0.5f);
@@ -2114,14 +2113,14 @@ public class PlayerController : JalnovexBehavior
 			Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_POWERUPS.ToString (), new Dictionary<string,string> {
 				{"type","Magnet"}
 			});
-		} else if (collider == "LevelFinish") {
+		} else if (otherName == "LevelFinish") {
 			Destroy (other.gameObject);
 			Data.action.currentMap++;
 			
 			if (Data.action.currentMap > Data.action.highestLevel) {
 				Data.action.highestLevel = Data.action.currentMap;
 			}
-		} else if (collider == "BOSS_TEST(Clone)") {
+		} else if (otherName == "BOSS_TEST(Clone)") {
 			// Everything boss-related runs only when the introduction cutscene calls back.
 			// Disabling the collider stops the trigger from firing again.
 			BossIntroduction.instance.Init (BossManager.action.bossData [Data.action.currentMap - 1].bossType, () => {
@@ -2169,12 +2168,12 @@ public class PlayerController : JalnovexBehavior
 		GameManager.action.nukeButton.GetComponent<UIButton> ().isEnabled = true;
 	}
 	
-	public void HitByBoss(Transform baus)
+	public void HitByBoss(Transform boss)
 	{
 		Invoke("EatenByBackZombie", 0.5f);
 		CameraShake.action.EnableShake ();
-		lastObstaclePosition = baus.parent.transform;			
-		Destroy(baus.parent.gameObject);
+		lastObstaclePosition = boss.parent.transform;			
+		Destroy(boss.parent.gameObject);
 		MainGameManager.instance.OnPlayerKilled();
 		Enviroment currentEnviroment = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
 		Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TRIGGER_DEATH_LEVEL_ + Data.action.currentMap.ToString(), new Dictionary<string, string> {

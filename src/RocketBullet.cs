@@ -17,11 +17,11 @@ public class RocketBullet : JalnovexBehavior
 	/// Weapon slot used as the reference point to pick the explosion sound; Init must be called
 	/// before any hit.
 	/// </summary>
-	private Transform baseDistance;
+	private Transform shotOrigin;
 	
 	public void Init(Transform weaponSlot)
 	{
-		baseDistance = weaponSlot;
+		shotOrigin = weaponSlot;
 	}
 	
 	void FixedUpdate () 
@@ -35,7 +35,7 @@ public class RocketBullet : JalnovexBehavior
 	{
 			
 		// Blasts more than 20 units from the weapon slot play the big explosion sound.
-		if (Vector3.Distance(transform.position, baseDistance.position) > 20.0f)
+		if (Vector3.Distance(transform.position, shotOrigin.position) > 20.0f)
 		{
 			SfxManager.action.PlaySound (Sound.RocketExplodeBig);
 		}

@@ -52,7 +52,7 @@ public sealed class StartBoost : MonoBehaviour
         }
     }
 		
-	private UITweener ta;
+	private UITweener buttonTween;
 
 
 	public void Init ()
@@ -116,8 +116,8 @@ public sealed class StartBoost : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The button stays up for 0.5 s plus 5 s, then HideButton plays the tween backwards; ta is set
-	/// here, so HideButton must not run before ShowButton.
+	/// The button stays up for 0.5 s plus 5 s, then HideButton plays the tween backwards;
+	/// buttonTween is set here, so HideButton must not run before ShowButton.
 	/// </summary>
 	IEnumerator ShowButton ()
 	{
@@ -132,10 +132,10 @@ public sealed class StartBoost : MonoBehaviour
 		GameManager.action.UpdateGameGui_Boost ();
 		GameManager.action.startBoostButtonGO.SetActive (true);
 
-		ta = GameManager.action.startBoostButtonGO.GetComponent<UITweener> ();
+		buttonTween = GameManager.action.startBoostButtonGO.GetComponent<UITweener> ();
 
-		ta.ResetToBeginning ();
-		ta.PlayForward ();
+		buttonTween.ResetToBeginning ();
+		buttonTween.PlayForward ();
 
 		yield return new WaitForSeconds (5f);
 
@@ -162,7 +162,7 @@ public sealed class StartBoost : MonoBehaviour
 
 	IEnumerator HideButton ()
 	{
-		ta.PlayReverse ();
+		buttonTween.PlayReverse ();
 		
 		yield return new WaitForSeconds (1f);
 		GameManager.action.startBoostButtonGO.SetActive (false);

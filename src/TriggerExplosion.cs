@@ -2,16 +2,16 @@ using UnityEngine;
 
 public class TriggerExplosion : MonoBehaviour {
 
-    private Transform _spriteAnimator;
+    private Transform explosionPoint;
 	void Start()
 	{
 	    // Needs a child named MegaExplosion, or Start fails.
-	    _spriteAnimator = this.transform.FindChild("MegaExplosion").transform;
+	    explosionPoint = this.transform.FindChild("MegaExplosion").transform;
 	}
 
 	public void Run()
 	{
         SfxManager.action.PlaySound((int)Enums.SFX.obstacle_destroy);
-        MainGameManager.instance.environmentExplosions.InstantiatePool(_spriteAnimator.transform.position, Quaternion.identity, 4.0f);
+        MainGameManager.instance.environmentExplosions.InstantiatePool(explosionPoint.transform.position, Quaternion.identity, 4.0f);
 	}	
 }
