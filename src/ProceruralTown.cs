@@ -259,9 +259,9 @@ public class ProceruralTown : MonoBehaviour
 			}
 			break;
 		case Enviroment.night:
-			for (int j = 0; j < this.materials_Ciity.Length; j++)
+			for (int i = 0; i < this.materials_Ciity.Length; i++)
 			{
-				this.materials_Ciity[j].SetTexture("_MainTex", this.textures_night[j]);
+				this.materials_Ciity[i].SetTexture("_MainTex", this.textures_night[i]);
 			}
 			break;
 		}
@@ -929,11 +929,11 @@ public class ProceruralTown : MonoBehaviour
 				found = true;
 			}
 		}
-		for (int j = 0; j < this.textures_night.Length; j++)
+		for (int i = 0; i < this.textures_night.Length; i++)
 		{
-			if (this.textures_night[j].name == inTexture.name)
+			if (this.textures_night[i].name == inTexture.name)
 			{
-				this.textures_night[j] = (Texture2D)inTexture;
+				this.textures_night[i] = (Texture2D)inTexture;
 				found = true;
 			}
 		}

@@ -44,9 +44,9 @@ public class RandomProcedure : MonoBehaviour, IProcedure
 			if(nextID!=-1)
 			{
 				currentElement++;
-				int cceeID=nextID;
+				int pendingID=nextID;
 				nextID=-1;
-				return new CityPart(cceeID, 0);
+				return new CityPart(pendingID, 0);
 			}
 			else
 			if(Random.Range(0, 100)<50)
