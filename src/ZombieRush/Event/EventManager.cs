@@ -84,22 +84,21 @@ namespace ZombieRush.Event
 	        var eventFile = Resources.Load<TextAsset>(PATH_EVENT_JSON);
             // Each top-level key is an event ID; its value must hold every key read below, or the
             // lookup throws and no events are loaded.
-            var dictList = Json.Deserialize(eventFile.text) as Dictionary<string, object>;
-			foreach(KeyValuePair<string, object> pair in dictList){
+            var eventsJson = Json.Deserialize(eventFile.text) as Dictionary<string, object>;
+			foreach(KeyValuePair<string, object> pair in eventsJson){
 				Dictionary<string, object> current = pair.Value as Dictionary<string, object>;
-				List<object> objs = current[PARAM_KEY_EVENT_OBJ] as List<object>;
-				List<int> iarr = new List<int>();
+				List<object> objectives = current[PARAM_KEY_EVENT_OBJ] as List<object>;
+				List<int> objectiveAmounts = new List<int>();
 
-				for(int i =0 ; i < objs.Count ; i ++){
-					int parsed = int.Parse(objs[i].ToString());
-					iarr.Add(parsed);
+				for(int i =0 ; i < objectives.Count ; i ++){
+					objectiveAmounts.Add(int.Parse(objectives[i].ToString()));
 				}
 
 				// A duplicate event ID throws here, leaving isInit false and the save unloaded.
 				events.Add(pair.Key, new EventData(
 					int.Parse(current[PARAM_KEY_EVENT_HOURS].ToString()),
 					int.Parse(current[PARAM_KEY_EVENT_OBJAMOUNT].ToString()),
-					iarr.ToArray(),
+					objectiveAmounts.ToArray(),
 					pair.Key,
 					current[PARAM_KEY_EVENT_UNITID].ToString(),
 					current[PARAM_KEY_EVENT_TITLEID].ToString(),
@@ -168,22 +167,22 @@ namespace ZombieRush.Event
 			// The string is decoded once here, and the decoded JSON is what goes into PlayerPrefs.
 			saveData = Base64Encryptor.Base64Decode(saveData);
 
-			Dictionary<string, object> temp = Json.Deserialize(saveData) as Dictionary<string, object>;
+			Dictionary<string, object> saved = Json.Deserialize(saveData) as Dictionary<string, object>;
 
 			progress = new EventProgress(
-				int.Parse(temp[PARAM_PREF_EVENTINDEX].ToString()),
-				int.Parse(temp[PARAM_PREF_EVENTPROGRESS].ToString()),
-				temp[PARAM_KEY_EVENT_ID].ToString());
+				int.Parse(saved[PARAM_PREF_EVENTINDEX].ToString()),
+				int.Parse(saved[PARAM_PREF_EVENTPROGRESS].ToString()),
+				saved[PARAM_KEY_EVENT_ID].ToString());
 
-			if(temp.ContainsKey(PARAM_PREF_REVENTID)){
+			if(saved.ContainsKey(PARAM_PREF_REVENTID)){
 				rewardedProgress = new EventProgress();
-				rewardedProgress.ID = (string)temp[PARAM_PREF_REVENTID].ToString();
-				rewardedProgress.progress = int.Parse(temp[PARAM_PREF_REVENTPROGRESS].ToString());
+				rewardedProgress.ID = saved[PARAM_PREF_REVENTID].ToString();
+				rewardedProgress.progress = int.Parse(saved[PARAM_PREF_REVENTPROGRESS].ToString());
 			}
 
 			// PlayerPrefs always holds plain JSON, never Base64; Load re-encodes it so it can
 			// reuse this method.
-			PlayerPrefs.SetString(PARAM_PREF_KEY, Json.Serialize(temp));
+			PlayerPrefs.SetString(PARAM_PREF_KEY, Json.Serialize(saved));
 		}
 
 		/// <summary>
@@ -213,14 +212,14 @@ namespace ZombieRush.Event
 		/// Save the data immediately into player prefs.
 		/// </summary>
 		public static void Save(){
-			string temp = GetSaveString();
-			if(string.IsNullOrEmpty(temp)){
+			string saveString = GetSaveString();
+			if(string.IsNullOrEmpty(saveString)){
 				// Something wrong with the encodation.
 				return;
 			}
 			// Save routes through SetSaveData so the in-memory progress and the stored prefs are
 			// rebuilt from the same string.
-			SetSaveData(temp);
+			SetSaveData(saveString);
 		}
 
 		/// <summary>
@@ -247,7 +246,7 @@ namespace ZombieRush.Event
 			}
 
 			string eventID = rewardedProgress.ID;
-			List<ZombieRush.Player.Reward> reward = new List<ZombieRush.Player.Reward> ();
+			List<ZombieRush.Player.Reward> earnedRewards = new List<ZombieRush.Player.Reward> ();
 			ZombieRush.Player.Reward[] rewards = ZombieRush.Player.RewardManager.Instance.GetReward (ZombieRush.Player.RewardSource.Event, eventID);
 
 			int coinAmount = 0;
@@ -263,18 +262,17 @@ namespace ZombieRush.Event
 					coinAmount += rewards[i-1].amount;
 				}
 				else{
-					reward.Add (rewards[i-1]);
+					earnedRewards.Add (rewards[i-1]);
 				}
 			}
 
 			if(coinAmount > 0){
-				ZombieRush.Player.Reward addition = new ZombieRush.Player.Reward(coinAmount, ZombieRush.Player.RewardType.Coin);
-				reward.Add (addition);
+				earnedRewards.Add (new ZombieRush.Player.Reward(coinAmount, ZombieRush.Player.RewardType.Coin));
 			}
 
-			if(reward.Count > 0){
-				ZombieRush.UI.EventRewardPopup.Instance.Show(events[eventID].titleID, reward.ToArray());
-				ZombieRush.Player.RewardManager.AddReward(ZombieRush.Player.RewardSource.Event, reward.ToArray());
+			if(earnedRewards.Count > 0){
+				ZombieRush.UI.EventRewardPopup.Instance.Show(events[eventID].titleID, earnedRewards.ToArray());
+				ZombieRush.Player.RewardManager.AddReward(ZombieRush.Player.RewardSource.Event, earnedRewards.ToArray());
 			}
 
 			// Cleared even when nothing was earned, so an ended event is looked at once only.
@@ -302,11 +300,11 @@ namespace ZombieRush.Event
 				return;
 			}
 
-			EventData constant = events[progress.ID];
+			EventData definition = events[progress.ID];
 			// Only reports that match the event's sender, action and receiver count toward it.
-			if(!constant.sender.Equals(sender)
-				|| !constant.action.Equals(action)
-			    || !constant.reciever.Equals(reciever)){
+			if(!definition.sender.Equals(sender)
+				|| !definition.action.Equals(action)
+			    || !definition.reciever.Equals(reciever)){
 				return;
 			}
 

@@ -73,8 +73,8 @@ namespace ZombieRush.UI{
 		public void Update(){
 			// Centres the first slot's group horizontally every frame, as the number of visible
 			// slots changes its width.
-			Vector3 totalBounds = NGUIMath.CalculateRelativeWidgetBounds(rewardSlots[0].parentObject).center;
-			rewardSlots[0].parentObject.localPosition = new Vector3(-totalBounds.x, rewardSlots[0].parentObject.localPosition.y, rewardSlots[0].parentObject.localPosition.z);
+			Vector3 boundsCenter = NGUIMath.CalculateRelativeWidgetBounds(rewardSlots[0].parentObject).center;
+			rewardSlots[0].parentObject.localPosition = new Vector3(-boundsCenter.x, rewardSlots[0].parentObject.localPosition.y, rewardSlots[0].parentObject.localPosition.z);
 		}
 
 		/// <summary>
