@@ -83,21 +83,21 @@ public class RankPopup : MonoBehaviour {
 
         //Caring space
         Vector3 iconCenterPos = rankUpRewards[0].rewardIcon.transform.localPosition;
-        Vector3 reds = iconCenterPos;
+        Vector3 iconPosition = iconCenterPos;
         if (isSpaceRightSide) {
             // Worked example: two visible rewards with amounts "5" and "10" give totalChar 3, so x
             // = 180 - 20*1 = 160.
-            reds = new Vector3(180 - 20 * Mathf.Abs(totalChar - 2), iconCenterPos.y, iconCenterPos.z);
+            iconPosition = new Vector3(180 - 20 * Mathf.Abs(totalChar - 2), iconCenterPos.y, iconCenterPos.z);
         } else {
             // Worked example: one reward "25" gives totalChar 2, so x = 260 - 20*1 = 240.
-            reds = new Vector3(260 - 20 * Mathf.Abs(totalChar - 1), iconCenterPos.y, iconCenterPos.z);
+            iconPosition = new Vector3(260 - 20 * Mathf.Abs(totalChar - 1), iconCenterPos.y, iconCenterPos.z);
         }
 
         // Rewards are granted each time the popup is enabled, so re-enabling it grants them again.
         // Coins go to the run's coins, which the results screen adds to the total (as mission rewards).
         RewardManager.AddReward(RewardSource.Ranking, reward, false, true);
         
-        rankUpRewards[0].rewardIcon.transform.localPosition = reds;
+        rankUpRewards[0].rewardIcon.transform.localPosition = iconPosition;
         // The reward list stops scrolling while the popup is open.
         RewardContent.Instance.gameObject.GetComponentInChildren<UIScrollView>().enabled = false;
     }

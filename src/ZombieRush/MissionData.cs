@@ -38,10 +38,10 @@ namespace ZombieRush {
 			{
 				bool isEqual = true;
 				if(other is Attribute) {
-					Attribute quest = other as Attribute;
-					if(level != 0 && !level.Equals(quest.level)) {
+					Attribute otherAttribute = other as Attribute;
+					if(level != 0 && !level.Equals(otherAttribute.level)) {
 						isEqual = false;
-					} else if(world != World.None && !world.Equals(quest.world)) {
+					} else if(world != World.None && !world.Equals(otherAttribute.world)) {
 						isEqual = false;
 					}
 				} else {
@@ -57,12 +57,12 @@ namespace ZombieRush {
 			public bool GreaterEquals(object other) {				
 				bool isEqual = true;
 				if(other is Attribute) {
-					Attribute quest = other as Attribute;
-					if(level != 0 && !level.Equals(quest.level)) {
+					Attribute otherAttribute = other as Attribute;
+					if(level != 0 && !level.Equals(otherAttribute.level)) {
 						isEqual = false;
-					} else if(amount != 0 && !(amount >= quest.amount)) {
+					} else if(amount != 0 && !(amount >= otherAttribute.amount)) {
 						isEqual = false;
-					} else if(world != World.None && !world.Equals(quest.world)) {
+					} else if(world != World.None && !world.Equals(otherAttribute.world)) {
 						isEqual = false;
 					}
 				} else {

@@ -164,13 +164,13 @@ namespace ZombieRush.Mission{
 			foreach(KeyValuePair<string, MissionData> key in this._missionDatabase){
 					if(!term.Equals(Mission.Term.Any) && !key.Value.type.Equals(type)) continue;
 					
-					bool flagIgnore = false;
+					bool isPrerequisiteUnmet = false;
 					for(int i = 0; i < key.Value.prerequisites.Length; i++)
 						if(!this._prerequisite.CheckPrerequisite(this._missionDatabase[key.Key].prerequisites[i])){
-							flagIgnore = true;
+							isPrerequisiteUnmet = true;
 							break;
 						}
-					if(flagIgnore) continue;
+					if(isPrerequisiteUnmet) continue;
 					
 					if(this._savedQuestDatas.ContainsKey(key.Key) && this._savedQuestDatas[key.Key].IsFinished() && 
 					   !key.Value.isRepeatable && !type.Equals(Mission.Type.Temp))continue;
@@ -325,7 +325,7 @@ namespace ZombieRush.Mission{
 				Dictionary<string, object> collect = new Dictionary<string, object>();
 				
 				foreach(KeyValuePair<string, SavedMissionData> savedData in _savedQuestDatas)
-					collect.Add(savedData.Key, (object)savedData.Value.ToDictionary());
+					collect.Add(savedData.Key, savedData.Value.ToDictionary());
 								
 				PlayerPrefs.SetString(PARAM_PREF_KEY, MiniJSONDecode.Json.Serialize(collect));
 			}
@@ -410,18 +410,18 @@ namespace ZombieRush.Mission{
 		/// when the update applied.
 		/// </summary>
 		public void UpdatingStageProgress(Entity sender, Action action, Entity receiver, IMissionAttribute attribute, bool isCheckProgress = false){
-			bool IsComplete = false;
+			bool isComplete = false;
 			
 			if(_currentStageMission == null || MainGameManager.IS_PLAYER_KILLED )
 				return;
 			
-			if(_currentStageMission.UpdateProgress(sender, action, receiver, attribute, out IsComplete)){
+			if(_currentStageMission.UpdateProgress(sender, action, receiver, attribute, out isComplete)){
 				this._savedQuestDatas[this._currentStageMission.GetMissionID()].SetProgress(this._currentStageMission.GetProgress());
 				GameManager.action.missionProgressBar.UpdateProgress(this._currentStageMission.property.progress);
 				Save();
 			}
 			
-			if(IsComplete){
+			if(isComplete){
 				GameManager.action.OnEndMission();
 				// Must run before clearing the field, since ClearStageMission reads
 				// _currentStageMission.

@@ -118,10 +118,10 @@ namespace ZombieRush.Player
 					
 					for(int i = 0; i < rewardDatas.Count; i++)
 					{
-						Dictionary<string, object> rewardDataJson = rewardDatas[i] as Dictionary<string, object>;
+						Dictionary<string, object> entryData = rewardDatas[i] as Dictionary<string, object>;
 						
 
-						List<object> rewardDatasJson = rewardDataJson[PARAM_KEY_REWARD] as List<object>;
+						List<object> rewardDatasJson = entryData[PARAM_KEY_REWARD] as List<object>;
 						
 						Reward[] rewardData = null;
 						
@@ -132,11 +132,11 @@ namespace ZombieRush.Player
 							
 							for(int j = 0; j < rewardData.Length; j++)
 							{
-								Dictionary<string, object> rewardDataJson1 = rewardDatasJson[j] as Dictionary<string, object>;
+								Dictionary<string, object> rewardDataJson = rewardDatasJson[j] as Dictionary<string, object>;
 								
 								rewardData[j] = new Reward(
-									int.Parse(rewardDataJson1[PARAM_KEY_REWARD_AMOUNT].ToString()), 
-									(RewardType)Enum.Parse(typeof(RewardType), rewardDataJson1[PARAM_KEY_REWARD_TYPE].ToString(), true)
+									int.Parse(rewardDataJson[PARAM_KEY_REWARD_AMOUNT].ToString()), 
+									(RewardType)Enum.Parse(typeof(RewardType), rewardDataJson[PARAM_KEY_REWARD_TYPE].ToString(), true)
 								);
 								
 							}//for(int j = 0; j < rewardData.Length; j++)
@@ -148,11 +148,11 @@ namespace ZombieRush.Player
 						// finds nothing.
 						if(source.Equals(RewardSource.Mission))
 						{
-							srcRewards.Add(int.Parse(rewardDataJson[PARAM_KEY_REWARD_ID].ToString()), rewardData);
+							srcRewards.Add(int.Parse(entryData[PARAM_KEY_REWARD_ID].ToString()), rewardData);
 						}
 						else
 						{
-							srcRewards.Add(rewardDataJson[PARAM_KEY_REWARD_ID].ToString(), rewardData);
+							srcRewards.Add(entryData[PARAM_KEY_REWARD_ID].ToString(), rewardData);
 						}
 
 					}//for(int i = 0; i < rewardDatas.Count; i++)
@@ -244,8 +244,8 @@ namespace ZombieRush.Player
 				case RewardType.Coin:
 					Data.action.AddCoins(rewards[i].amount, updateGUI);
 
-					// When the GUI is not updated the running total is raised here instead,
-					// presumably done by AddCoins otherwise.
+					// When the GUI is not updated the coins also go straight into the total;
+					// AddCoins itself raises only the run's coins.
 					if(!updateGUI)
 					{
 						Data.action.totalCoins += rewards[i].amount;
