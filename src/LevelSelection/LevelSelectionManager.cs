@@ -128,12 +128,12 @@ namespace LevelSelection
 			});
 			
 			foreach (LSWorldSection wlSection in worldSectionsOrdered) {
-				List<LSLevelButton> LvlsButtonsOrdered = new List<LSLevelButton> (wlSection.GetComponentsInChildren <LSLevelButton> ());
-				LvlsButtonsOrdered.Sort (delegate (LSLevelButton p1, LSLevelButton p2) {
+				List<LSLevelButton> levelButtonsOrdered = new List<LSLevelButton> (wlSection.GetComponentsInChildren <LSLevelButton> ());
+				levelButtonsOrdered.Sort (delegate (LSLevelButton p1, LSLevelButton p2) {
 					return p1.levelNumber.CompareTo (p2.levelNumber);
 				});
 				
-				buttonsOrdered.AddRange (LvlsButtonsOrdered);
+				buttonsOrdered.AddRange (levelButtonsOrdered);
 			}
 			
 			return buttonsOrdered;
@@ -143,16 +143,14 @@ namespace LevelSelection
 		/// Expects lvl from 1 to Count. A value of 0 or more than the button count throws.
 		/// </summary>
 		private LSLevelButton ConvertSavedDataLevelToUILevel (int lvl) {
-			LSLevelButton lvlConverted = lvlButtonListOrdered [lvl - 1];
-			return lvlConverted;
+			return lvlButtonListOrdered [lvl - 1];
 		}
 		
 		/// <summary>
 		/// Returns 0 when the button is not in the list.
 		/// </summary>
 		private int ConvertUILevelToSavedDataLevel (LSLevelButton lvlButton) {
-			int lvlConverted = lvlButtonListOrdered.IndexOf (lvlButton) + 1;
-			return lvlConverted;
+			return lvlButtonListOrdered.IndexOf (lvlButton) + 1;
 		}
 		
 		private void InitLevelSelection () {
