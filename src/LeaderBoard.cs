@@ -110,16 +110,16 @@ public class LeaderBoard : MonoBehaviour {
 		friends = InitPlugins.friends;
 		// One extra slot is kept for the player's own id, written after the loop.
 		friendsListID = new string[friends.Count + 1];
-		int a = 0;
+		int index = 0;
 		foreach (object dict in friends) {
 			Dictionary<string, object> friendsDataDict = (Dictionary<string, object>)dict;
 			string id = friendsDataDict ["id"].ToString ();
 			
-			friendsListID [a] = id;
-			a++;
+			friendsListID [index] = id;
+			index++;
 		}
 		//update list with current fb id	
-		friendsListID [a] = FB.UserId;	
+		friendsListID [index] = FB.UserId;	
 
 		StartCoroutine (GetScoreFriends ());
 	}
@@ -141,27 +141,25 @@ public class LeaderBoard : MonoBehaviour {
     /// are appended, so callers must clear resultListFriends first.
     /// </summary>
     public IEnumerator GetScoreFriends () {
-		string[] namesS = friendsListID; 
-		int j = 1;
+		string[] friendIds = friendsListID; 
+		int rank = 1;
         // The one-second wait comes before the query. The SDK path finishes on a task
         // continuation, so it only raises show_friends for Update to act on.
         yield return new WaitForSeconds(1f);
         if (ParseBackend.USE_PARSE_SDK)
         {
-            var query = ParseObject.GetQuery("LeaderBoard").OrderByDescending("SCORE").WhereContainedIn("FB_ID", namesS).Limit(10);
+            var query = ParseObject.GetQuery("LeaderBoard").OrderByDescending("SCORE").WhereContainedIn("FB_ID", friendIds).Limit(10);
             query.FindAsync().ContinueWith(t =>
 			{
-                var temp = t.Result;
-
-                foreach (ParseObject row in temp)
+                foreach (ParseObject row in t.Result)
                 {
                     ScoreData element = new ScoreData();
                     element.score = row.Get<int>("SCORE");
                     element.name = row.Get<string>("FB_NAME");
                     element.FB_id = row.Get<string>("FB_ID");
-                    element.ranking = j;
+                    element.ranking = rank;
                     resultListFriends.Add(element);
-                    j++;
+                    rank++;
                 }
                 show_global = false;
                 show_friends = true;
@@ -176,7 +174,7 @@ public class LeaderBoard : MonoBehaviour {
             // The player's id is placed ahead of the list even though friendsListID already ends
             // with it, so it appears twice in the $in array.
             friends_list += "\"" + FB.UserId + "\"" ;
-            foreach (String element in namesS)
+            foreach (String element in friendIds)
             {
                 friends_list += ",\"" + element + "\"";
             }
@@ -208,9 +206,9 @@ public class LeaderBoard : MonoBehaviour {
                     element.score = int.Parse(ParseBackend.GetParsedString(fields["SCORE"].ToString()));
                     element.name = ParseBackend.GetParsedString(fields["FB_NAME"].ToString());
                     element.FB_id = ParseBackend.GetParsedString(fields["FB_ID"].ToString());
-                    element.ranking = j;
+                    element.ranking = rank;
                     resultListFriends.Add(element);
-                    j++;
+                    rank++;
                 }
 
                 show_global = false;
@@ -232,7 +230,7 @@ public class LeaderBoard : MonoBehaviour {
 		isPlayerTopTen = false;
 
 		yield return new WaitForEndOfFrame();
-		int j = 1;
+		int rank = 1;
 
         if (ParseBackend.USE_PARSE_SDK)
         {
@@ -240,16 +238,14 @@ public class LeaderBoard : MonoBehaviour {
 
             query.FindAsync().ContinueWith(t =>
             {
-                var temp = t.Result;
-
-                foreach (ParseObject row in temp)
+                foreach (ParseObject row in t.Result)
                 {
                     ScoreData element = new ScoreData();
                     element.score = row.Get<int>("SCORE");
                     element.name = row.Get<string>("FB_NAME");
                     element.FB_id = row.Get<string>("FB_ID");
-                    element.ranking = j;
-                    j++;
+                    element.ranking = rank;
+                    rank++;
                     resultListGlobal.Add(element);
                     if (element.FB_id == FB.UserId)
                     {
@@ -303,9 +299,9 @@ public class LeaderBoard : MonoBehaviour {
                         element.score = int.Parse(ParseBackend.GetParsedString(fields["SCORE"].ToString()));
                         element.name = ParseBackend.GetParsedString(fields["FB_NAME"].ToString());
                         element.FB_id = ParseBackend.GetParsedString(fields["FB_ID"].ToString());
-                        element.ranking = j;
+                        element.ranking = rank;
                         resultListGlobal.Add(element);
-                        j++;
+                        rank++;
                         if (element.FB_id == FB.UserId)
                         {
                             isPlayerTopTen = true;
@@ -382,12 +378,12 @@ public class LeaderBoard : MonoBehaviour {
                         i++;
                     }
 
-                    ScoreData element2 = new ScoreData();
-                    element2.score = rankingScore;
-                    element2.name = InitPlugins.action.nameFB;
-                    element2.FB_id = FB.UserId;
-                    element2.ranking = playerRanking;
-                    resultListGlobal[4] = element2;
+                    ScoreData playerRow = new ScoreData();
+                    playerRow.score = rankingScore;
+                    playerRow.name = InitPlugins.action.nameFB;
+                    playerRow.FB_id = FB.UserId;
+                    playerRow.ranking = playerRanking;
+                    resultListGlobal[4] = playerRow;
 
                     // updatedAt breaks ties between equal scores so the two neighbours below are
                     // chosen in a fixed order.
@@ -398,13 +394,13 @@ public class LeaderBoard : MonoBehaviour {
                         i = 0;
                         foreach (ParseObject row in data)
                         {
-                            ScoreData element3 = new ScoreData();
-                            element3.score = row.Get<int>("SCORE");
-                            element3.name = row.Get<string>("FB_NAME");
-                            element3.FB_id = string.Empty;
-                            element3.ranking = 0;
-                            resultListGlobal[(5 + i)] = element3;
-                            print(element3.ranking + " After " + element3.score + " " + element3.FB_id + " " + element3.name);
+                            ScoreData element = new ScoreData();
+                            element.score = row.Get<int>("SCORE");
+                            element.name = row.Get<string>("FB_NAME");
+                            element.FB_id = string.Empty;
+                            element.ranking = 0;
+                            resultListGlobal[(5 + i)] = element;
+                            print(element.ranking + " After " + element.score + " " + element.FB_id + " " + element.name);
                             i++;
                         }
                         resultListGlobal.RemoveRange(5 + i, 2 - i);
@@ -464,12 +460,12 @@ public class LeaderBoard : MonoBehaviour {
 
             // The player row is written even when the first query failed, so slots 2 and 3 may
             // still hold rows from the top-7 list.
-            ScoreData element2 = new ScoreData();
-            element2.score = int.Parse(score);
-            element2.name = ParseBackend.instance.facebookName;
-            element2.FB_id = FB.UserId;
-            element2.ranking = 0;
-            resultListGlobal[4] = element2;
+            ScoreData playerRow = new ScoreData();
+            playerRow.score = int.Parse(score);
+            playerRow.name = ParseBackend.instance.facebookName;
+            playerRow.FB_id = FB.UserId;
+            playerRow.ranking = 0;
+            resultListGlobal[4] = playerRow;
 
             string limit2 = "limit=2";
             string sort2 = "order=-SCORE";
@@ -654,7 +650,7 @@ public class LeaderBoard : MonoBehaviour {
             ParseObject post = new ParseObject(DBname);
             int score = UnityEngine.Random.Range(0, 2000);
             post["score"] = score;
-            post["user"] = ( names[UnityEngine.Random.Range(0, names.Length)]+ " " + namess[UnityEngine.Random.Range(0, namess.Length)] ).ToString();
+            post["user"] = names[UnityEngine.Random.Range(0, names.Length)]+ " " + surnames[UnityEngine.Random.Range(0, surnames.Length)];
             post["FB_id"] = (UnityEngine.Random.Range(2000000, 3000000)).ToString();
             post.SaveAsync().ContinueWith(task =>
             {
@@ -666,7 +662,7 @@ public class LeaderBoard : MonoBehaviour {
 	//random names for profiles
 
 	string[] names = {"Mike","Adam","Sara","Nati","John", "Andrew", "Bill", "Steven", "George", "Lucas", "Joan", "Sandra", "Dorothy", "Jane", "Kelly"};
-	string[] namess = {"Smith","Bukowsky","Walsh","Donovan","Spilberg", "Johnson", "Willis", "De Niro", "Jones", "Brooks", "Pitt", "Morgan", "White", "Brown", "Green"};
+	string[] surnames = {"Smith","Bukowsky","Walsh","Donovan","Spilberg", "Johnson", "Willis", "De Niro", "Jones", "Brooks", "Pitt", "Morgan", "White", "Brown", "Green"};
 }
 
 [System.Serializable]

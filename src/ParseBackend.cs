@@ -126,8 +126,8 @@ public class ParseBackend : Singleton<ParseBackend>
 
         if (USE_PARSE_SDK)
         {
-            GameObject ParseObj = Instantiate(Resources.Load<GameObject>(DEVELOPMENT_VERSION ? "Prefabs/Parse/DevelopmentParseInitializer" : "Prefabs/Parse/ProductionParseInitializer"), Vector3.zero, Quaternion.identity) as GameObject;
-            ParseObj.transform.parent = this.transform;
+            GameObject parseInitializer = Instantiate(Resources.Load<GameObject>(DEVELOPMENT_VERSION ? "Prefabs/Parse/DevelopmentParseInitializer" : "Prefabs/Parse/ProductionParseInitializer"), Vector3.zero, Quaternion.identity) as GameObject;
+            parseInitializer.transform.parent = this.transform;
         }
     }
 	private void OnApplicationPause(bool pauseStatus)
@@ -216,8 +216,8 @@ public class ParseBackend : Singleton<ParseBackend>
 
 	public void CallCloudFunction(string functionName, Action<Dictionary<string, object>> callback)
 	{
-		Dictionary<string, object> hooped = new Dictionary<string, object>();
-		ParseCloud.CallFunctionAsync<Dictionary<string, object>>(functionName, hooped).ContinueWith(t => {
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		ParseCloud.CallFunctionAsync<Dictionary<string, object>>(functionName, parameters).ContinueWith(t => {
 			if(t.IsFaulted) 
 				Debug.LogError( t.Exception.GetBaseException ().Message );
 			if(t.IsCanceled) 
@@ -475,14 +475,14 @@ public class ParseBackend : Singleton<ParseBackend>
             else
             {
                 ParseQuery<ParseUser> query = ParseUser.Query.WhereEqualTo("username", deviceID);
-                query.FindAsync().ContinueWith(user =>
+                query.FindAsync().ContinueWith(findTask =>
                 {
-                    if (user.IsCanceled || user.IsFaulted)
+                    if (findTask.IsCanceled || findTask.IsFaulted)
                     {
                         DoOnMainThread.ExecuteOnMainThread.Enqueue(() => StartCoroutine(ShowButtons()));
                         return;
                     }
-                    IEnumerable<ParseUser> users = user.Result;
+                    IEnumerable<ParseUser> users = findTask.Result;
                     if (Enumerable.Count(users) == 0)
                     {
                         //user not exist then create new one
@@ -595,7 +595,7 @@ public class ParseBackend : Singleton<ParseBackend>
 	{
         if (!USE_PARSE_SDK)
         {
-            string where = "where=" + WWW.EscapeURL("{\"FB_ID\":\"" + FB.UserId.ToString() + "\"}");
+            string where = "where=" + WWW.EscapeURL("{\"FB_ID\":\"" + FB.UserId + "\"}");
             string url = "https://api.parse.com/1/classes/LeaderBoard/";
 
             WebRequest request = WebRequest.Create(url + "?" + where);
@@ -662,7 +662,7 @@ public class ParseBackend : Singleton<ParseBackend>
                         }
                         else
                         {
-                            currentGameData = UnEscapeURLAndString(GetParsedString(fbUser.First().Get<string>("data")).ToString());
+                            currentGameData = UnEscapeURLAndString(GetParsedString(fbUser.First().Get<string>("data")));
                             FBUserID = GetParsedString(fbUser.First().ObjectId);
                             int currentScore = fbUser.First().Get<int>("SCORE");
                             isFBPlayer = true;
