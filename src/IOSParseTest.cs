@@ -91,15 +91,15 @@ public class IOSParseTest : MonoBehaviour
 			                                           {
 				
 				
-				IEnumerable<ParseObject> tempResult = t.Result;
+				IEnumerable<ParseObject> rows = t.Result;
 				// An empty query result is reported with the same text as a null result.
-				if(t.Result.Count() == 0)
+				if(rows.Count() == 0)
 				AppendText(Json.Serialize("t.Result is NULL"));
 				else
 				{
-                    string currentData     = UnEscapeURLAndString(GetParsedString(tempResult.First().Get<string>("data")));
-                    string serverUserID    = GetParsedString(tempResult.First().ObjectId);
-                    int    serverUserID2    = tempResult.First().Get<int>("SCORE");
+                    string currentData     = UnEscapeURLAndString(GetParsedString(rows.First().Get<string>("data")));
+                    string serverUserID    = GetParsedString(rows.First().ObjectId);
+                    int    score           = rows.First().Get<int>("SCORE");
 
                     AppendText("user ID: "+serverUserID);
                     AppendText("currentData: "+currentData);

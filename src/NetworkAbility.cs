@@ -22,11 +22,8 @@ public class NetworkAbility : MonoBehaviour
     {
         if(_instance == null)
         {
-            GameObject obj;
-            NetworkAbility ability;
-            obj = new GameObject("NetworkAbility");
-            ability = obj.AddComponent<NetworkAbility>();
-            _instance = ability;
+            GameObject obj = new GameObject("NetworkAbility");
+            _instance = obj.AddComponent<NetworkAbility>();
         }
         return _instance;
     }

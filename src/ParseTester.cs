@@ -16,7 +16,7 @@ public class ParseTester : MonoBehaviour
 	void Start () {
 		// The callback is added with += so it chains onto any callback already registered; a
 		// certificate is accepted only when the platform reports no policy errors at all.
-		ServicePointManager.ServerCertificateValidationCallback += (RemoteCertificateValidationCallback)delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
+		ServicePointManager.ServerCertificateValidationCallback += delegate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
 			return sslPolicyErrors == SslPolicyErrors.None;
 		};
 		// Only the two range queries run at startup; the other requests stay callable by hand and
@@ -30,10 +30,9 @@ public class ParseTester : MonoBehaviour
 		string url = "https://api.parse.com/1/classes/_User/";
 		// Only the value of each "key=value" pair is escaped, so the '=' stays and the server
 		// gets the where parameter; the same applies to every pair below.
-		string countAppend =  "where=" + WWW.EscapeURL("{\"username\":\"cooldude\"}");
-		string fullUrl = url + "?" + countAppend;
+		string where =  "where=" + WWW.EscapeURL("{\"username\":\"cooldude\"}");
 
-		WebRequest webRequest = WebRequest.Create (fullUrl); 
+		WebRequest webRequest = WebRequest.Create (url + "?" + where); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
@@ -47,13 +46,13 @@ public class ParseTester : MonoBehaviour
 		using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
 		{ 
 			string response = streamReader.ReadToEnd(); 
-			JSONObject results = JSONObject.Parse(response);
-			JSONArray ja = results.GetArray("results");
+			JSONObject json = JSONObject.Parse(response);
+			JSONArray results = json.GetArray("results");
 			
 			
 			// An empty results array means no user matched the name.
-			if(ja.Length > 0){
-				JSONObject tmp = JSONObject.Parse(ja[0].ToString());
+			if(results.Length > 0){
+				JSONObject user = JSONObject.Parse(results[0].ToString());
 			}
 			else{
 				//No Highscore
@@ -91,12 +90,12 @@ public class ParseTester : MonoBehaviour
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
 		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
 
-		using  (var streamWriter = webRequest.GetRequestStream())
+		using  (var stream = webRequest.GetRequestStream())
 		{
 			// The data field holds seven semicolon-separated zeros as the starting value for a new
 			// user.
 			string json = "{\"username\":\"cooldude\",\"password\":\"PASSWORD_PLACEHOLDER\",\"data\":\"0;0;0;0;0;0;0\"}";
-			using (var writer = new StreamWriter(streamWriter))
+			using (var writer = new StreamWriter(stream))
 			{
 				writer.Write(json);
 			}
@@ -133,9 +132,9 @@ public class ParseTester : MonoBehaviour
 			using(var streamReader = new StreamReader(httpResponse.GetResponseStream())) 
 			{ 
 				string response = streamReader.ReadToEnd(); 
-				JSONObject results = JSONObject.Parse(response);
-				token = results.GetString("sessionToken");
-				coolDudeId = results.GetString("objectId");
+				JSONObject json = JSONObject.Parse(response);
+				token = json.GetString("sessionToken");
+				coolDudeId = json.GetString("objectId");
 			}
 		}
 		catch( WebException){
@@ -153,10 +152,10 @@ public class ParseTester : MonoBehaviour
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
 		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
 		
-		using  (var streamWriter = webRequest.GetRequestStream())
+		using  (var stream = webRequest.GetRequestStream())
 		{
 			string json = "{\"FB_ID\":\"myFB_ID\",\"SCORE\":0,\"data\":\"234234234324234\"}";
-			using (var writer = new StreamWriter(streamWriter))
+			using (var writer = new StreamWriter(stream))
 			{
 				writer.Write(json);
 			}
@@ -185,10 +184,10 @@ public class ParseTester : MonoBehaviour
 		// The session token authorizes changes to this user's own record.
 		webRequest.Headers["X-Parse-Session-Token"] = token;
 		
-		using  (var streamWriter = webRequest.GetRequestStream())
+		using  (var stream = webRequest.GetRequestStream())
 		{
 			string json = "{\"data\":\"sadfasdfasdfasdf\"}";
-			using (var writer = new StreamWriter(streamWriter))
+			using (var writer = new StreamWriter(stream))
 			{
 				writer.Write(json);
 			}
@@ -214,10 +213,10 @@ public class ParseTester : MonoBehaviour
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
 		webRequest.Headers["X-Parse-REST-API-Key"] = ParseBackend.RESTAPI_KEY;
 		
-		using  (var streamWriter = webRequest.GetRequestStream())
+		using  (var stream = webRequest.GetRequestStream())
 		{
 			string json = "{\"SCORE\":696969}";
-			using (var writer = new StreamWriter(streamWriter))
+			using (var writer = new StreamWriter(stream))
 			{
 				writer.Write(json);
 			}
@@ -241,11 +240,11 @@ public class ParseTester : MonoBehaviour
 		string inArray = string.Empty;
 		inArray += "\"myFB_ID\"";
 		inArray += "," + "\"1000000000000001\"";
-		string kicker2 = "where=" + WWW.EscapeURL("{\"FB_ID\":{\"$in\":[" + inArray + "]}}");
+		string where = "where=" + WWW.EscapeURL("{\"FB_ID\":{\"$in\":[" + inArray + "]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
-		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		WebRequest webRequest = WebRequest.Create (url + "?" + where + "&" + orderby + "&" + limit); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
@@ -268,11 +267,11 @@ public class ParseTester : MonoBehaviour
 		string id = "3545345";
 		// Scores at or above value, excluding the given FB_ID, ascending, two rows: the entries
 		// just above the threshold.
-		string kicker2 = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$gte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		string where = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$gte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
-		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		WebRequest webRequest = WebRequest.Create (url + "?" + where + "&" + orderby + "&" + limit); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
@@ -295,11 +294,11 @@ public class ParseTester : MonoBehaviour
 		string id = "3545345";
 		// Mirror of GreaterThen: scores at or below value, descending, two rows, giving the
 		// entries just below the threshold.
-		string kicker2 = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$lte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
+		string where = "where=" + WWW.EscapeURL("{\"SCORE\":{\"$lte\":" + value + "},\"FB_ID\":{\"$nin\":[\"" + id + "\"]}}");
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
-		WebRequest webRequest = WebRequest.Create (url + "?" + kicker2 + "&" + orderby + "&" + limit); 
+		WebRequest webRequest = WebRequest.Create (url + "?" + where + "&" + orderby + "&" + limit); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
@@ -322,13 +321,13 @@ public class ParseTester : MonoBehaviour
 		string count = "count=1";
 		string value = "15";
 		string id = "\"1000000000000001\"";
-		string kicker = "\"SCORE\":{\"$gte\":" + value.ToString() + "}";
-		string kicker2 = "\"FB_ID\":{\"$ne\":" + id.ToString() + "}";
+		string scoreFilter = "\"SCORE\":{\"$gte\":" + value + "}";
+		string idFilter = "\"FB_ID\":{\"$ne\":" + id + "}";
 		
 		string url = "https://api.parse.com/1/classes/LeaderBoard/";
 		
 		// Both conditions go in one where parameter, which the server applies together.
-		WebRequest webRequest = WebRequest.Create (url + "?where=" + WWW.EscapeURL("{" + kicker2 + "," + kicker + "}") + "&" + orderby + "&" + count + "&" + limit); 
+		WebRequest webRequest = WebRequest.Create (url + "?where=" + WWW.EscapeURL("{" + idFilter + "," + scoreFilter + "}") + "&" + orderby + "&" + count + "&" + limit); 
 		webRequest.ContentType = "application/json";
 		webRequest.Method = "GET";
 		webRequest.Headers["X-Parse-Application-Id"] = ParseBackend.APP_ID;
