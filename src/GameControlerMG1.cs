@@ -95,8 +95,7 @@ public class GameControlerMG1 : MonoBehaviour {
 
         // Sections are cleared and both counters zeroed. Otherwise counter would stay at its cap
         // of 22 and the next run would spawn nothing.
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("Map");
-        foreach (var item in obj)
+        foreach (var item in GameObject.FindGameObjectsWithTag("Map"))
         {
             Destroy(item);
         }

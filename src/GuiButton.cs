@@ -126,7 +126,7 @@ public class GuiButton : MonoBehaviour
         {
             StartBoost.instance.EnableStartBoost(false);
             Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TAP_STARTBOOST.ToString());
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
 		}
 
         if (buttonType == ButtonType.watchVDO)
@@ -470,11 +470,7 @@ public class GuiButton : MonoBehaviour
         }
         if (this.buttonType == ButtonType.exitShop)
         {
-            GameManager.CurrentMenu currentMenu = GameManager.action.currentMenu;
-            if (currentMenu != GameManager.CurrentMenu.shop)
-            {
-            }
-            else
+            if (GameManager.action.currentMenu == GameManager.CurrentMenu.shop)
             {
                 // Logging Event
                 if (ShopManager.action.currentMenu == (int)ShopManager.ShopMenus.powerUps)
@@ -775,7 +771,7 @@ public class GuiButton : MonoBehaviour
                     GameManager.action.isFromResultsScreen = true;
                 }
                 ShopManager.action.MenuSelect(3);
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0f, false);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0f, false);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
@@ -783,15 +779,15 @@ public class GuiButton : MonoBehaviour
             // owned: both, one, or none. NGUI drag amounts are normalised from 0 to 1.
             if (Data.action.isRemoveAdds && Data.action.isDoubleCoins)
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).ResetPosition();
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().ResetPosition();
             }
             else if (Data.action.isRemoveAdds || Data.action.isDoubleCoins)
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0.17f, false);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0.17f, false);
             }
             else
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0.34f, false);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0.34f, false);
             }
         }
         if (this.buttonType == ButtonType.buyToken)
@@ -1082,7 +1078,7 @@ public class GuiButton : MonoBehaviour
         {   
             // Unity's bool conversion is false for both null and destroyed objects, so this skips
             // the call when no final boss exists.
-            if ((bool)FinalBossController.action)
+            if (FinalBossController.action)
             {
                 FinalBossController.action.StopLoughing();
             }

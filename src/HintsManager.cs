@@ -41,7 +41,7 @@ public sealed class HintsManager : MonoBehaviour
 
 	public void HideTip()
 	{
-		if ((bool)tip_label)
+		if (tip_label)
 		{
 			tip_label.gameObject.SetActive(false);
 		}

@@ -42,9 +42,7 @@ public class MapSpawnMG1 : MonoBehaviour {
                                                                  startY + (counter * mapHeight),
                                                                  0);
 
-        int obj = counter - 1;
-
-        GameObject MapObj = Instantiate(patterns[obj], mapPos, Quaternion.identity) as GameObject;
+        GameObject MapObj = Instantiate(patterns[counter - 1], mapPos, Quaternion.identity) as GameObject;
         MapObj.transform.localScale = new Vector3(MapObj.transform.localScale.x * GameControlerMG1.action.patternFlip, MapObj.transform.localScale.y, MapObj.transform.localScale.z);
         mapCount++;
     }

@@ -114,9 +114,8 @@ public class PlayerControlerMG : MonoBehaviour {
 				GameManager.action.ShowPopUp(GameManager.action.fadeScreen);
 				GameControlerMG1.action.hasFinished = true;
 				StartCoroutine(IgnoreTimeScale.InvokeIgnoreTimeScale(() => {
-					GameObject[] gos = GameObject.FindGameObjectsWithTag("explosion");
-					foreach(GameObject tmp in gos) {
-						Destroy(tmp); 
+					foreach(GameObject explosion in GameObject.FindGameObjectsWithTag("explosion")) {
+						Destroy(explosion); 
 					}
 					GameManager.action.ClosePopUp(GameManager.action.fadeScreen);
 					GameControlerMG1.action.Reset();

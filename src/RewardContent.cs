@@ -191,7 +191,7 @@ public class RewardContent : MonoBehaviour {
 		var cacheEventProgress = Singleton<ZombieRush.Event.EventManager>.Instance.GetCacheProgress ();	
 		// Shows the gained event units straight away; ShowEventCard resets this to zero and counts
 		// it back up.
-		eventCurrentProgress.text = Mathf.RoundToInt( (float)(currentEventProgress - cacheEventProgress) ).ToString("N0") + " " + Language.Get(currentEventData.unitID,"static_Guis");
+		eventCurrentProgress.text = Mathf.RoundToInt( currentEventProgress - cacheEventProgress ).ToString("N0") + " " + Language.Get(currentEventData.unitID,"static_Guis");
     }
 
     [ContextMenu("Show")]
@@ -250,11 +250,10 @@ public class RewardContent : MonoBehaviour {
                         Data.action.weapons[i].isUnlocked = true;
                 }
             }
-            int activeWeaponIndex;
             int currentMap = Data.action.currentMap;
             // Only maps 1 to 3 can show a new-weapon panel; every later map gives 4, which matches
             // no branch.
-            activeWeaponIndex = currentMap == 1 ? 1 : (currentMap == 2 ? 2 : (currentMap == 3 ? 3 : 4));
+            int activeWeaponIndex = currentMap == 1 ? 1 : (currentMap == 2 ? 2 : (currentMap == 3 ? 3 : 4));
             if (activeWeaponIndex == 1)
             {
                 if (Data.action.weaponUnlockLevel[0] >= Data.action.highestLevel)
@@ -494,10 +493,10 @@ public class RewardContent : MonoBehaviour {
 		var currentEventProgress = Singleton<ZombieRush.Event.EventManager>.Instance.GetCurrentProgress ();
 		var cacheEventProgress = Singleton<ZombieRush.Event.EventManager>.Instance.GetCacheProgress ();
 		// Bar fractions are relative to maxObjectiveAmount; a zero maximum makes them non-finite.
-		var eventCacheSliderProgress = (float)cacheEventProgress/(float)currentEventData.maxObjectiveAmount;
+		var eventCacheSliderProgress = (float)cacheEventProgress/currentEventData.maxObjectiveAmount;
 		var deltaProgress = currentEventProgress - cacheEventProgress;
-		var deltaSliderProgress = (float)deltaProgress/(float)currentEventData.maxObjectiveAmount;
-		var expectedBarValue = (float)currentEventProgress/(float)currentEventData.maxObjectiveAmount;
+		var deltaSliderProgress = (float)deltaProgress/currentEventData.maxObjectiveAmount;
+		var expectedBarValue = (float)currentEventProgress/currentEventData.maxObjectiveAmount;
 
 		// [09 Oct 2014] - set progress label
 		eventTitle.text = Language.Get(currentEventData.titleID,"static_Guis");
@@ -553,7 +552,7 @@ public class RewardContent : MonoBehaviour {
 			} while (currentTime < endTime);
 		}
 
-		eventCurrentProgress.text = Mathf.RoundToInt((float)deltaProgress).ToString("N0") + " " + Language.Get(currentEventData.unitID,"static_Guis");
+		eventCurrentProgress.text = Mathf.RoundToInt(deltaProgress).ToString("N0") + " " + Language.Get(currentEventData.unitID,"static_Guis");
 		eventProgressCounter.text = currentEventProgress.ToString("N0")+"/"+currentEventData.maxObjectiveAmount.ToString("N0");
 		eventProgressSlider.value = expectedBarValue;
         yield return new WaitForSeconds(isSkipAnimation ? 0 : delayAnimation);
@@ -815,9 +814,8 @@ public class RewardContent : MonoBehaviour {
                         Data.action.weapons[i].isUnlocked = true;
                 }
             }
-            int activeWeaponIndex;
             int currentMap = Data.action.currentMap;
-            activeWeaponIndex = currentMap == 1 ? 1 : (currentMap == 2 ? 2 : (currentMap == 3 ? 3 : 4));
+            int activeWeaponIndex = currentMap == 1 ? 1 : (currentMap == 2 ? 2 : (currentMap == 3 ? 3 : 4));
             if (activeWeaponIndex == 1)
             {
                 if (Data.action.weaponUnlockLevel[0] >= Data.action.highestLevel)

@@ -338,17 +338,17 @@ public class SlotMachinePatternList : MonoBehaviour
 		}
 
 		// An unknown name falls back to pattern 0; with duplicate names the last match wins.
-		int num = 0;
+		int patternIndex = 0;
 		for (int i = 0; i < patterns.Length; i++)
 		{
 			if (patterns[i].name == slotname)
 			{
-				num = i;
+				patternIndex = i;
 			}
 		}
-		spinStopAt = patterns[num].name;
+		spinStopAt = patterns[patternIndex].name;
 
-		StartCoroutine(StopSpin(_transform.localPosition.y, -patterns[num].transform.localPosition.y, time));
+		StartCoroutine(StopSpin(_transform.localPosition.y, -patterns[patternIndex].transform.localPosition.y, time));
 	}
 
 	public IEnumerator StopSpin(float currentPos, float targetPos, float time)

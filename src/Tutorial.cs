@@ -208,7 +208,7 @@ public class Tutorial : MonoBehaviour
 			else
 			{				
 				PlayerController.instance.rigidbody.isKinematic = false;
-				PlayerController.instance.rigidbody.AddForce(Vector3.up * ((float)PlayerController.instance.jumpPower * 1.5f), ForceMode.Impulse);
+				PlayerController.instance.rigidbody.AddForce(Vector3.up * (PlayerController.instance.jumpPower * 1.5f), ForceMode.Impulse);
 			}
 		}
 		
