@@ -61,7 +61,7 @@ public class BuyAmmoButton : MonoBehaviour {
 				// Marks the purchase as an ammo purchase so the shop flow knows the popup sent the
 				// player there.
 				GameManager.action.buyingAmmo = true;
-				ShopManager.action.MenuSelect(3); //open shop menu IAP
+				ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.goodies); //open shop menu IAP
 				// Scrolls the IAP list back to the top before it is shown.
 				ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0.0f,0.0f,false);
 				GameManager.action.currentMenu = GameManager.CurrentMenu.shop;

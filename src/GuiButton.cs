@@ -464,7 +464,7 @@ public class GuiButton : MonoBehaviour
                 GameManager.action.isFromResultsScreen = true;
             }
             // Opens on the weapons tab; openPowerUpsShop opens the power-ups tab.
-            ShopManager.action.MenuSelect(1);
+            ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.weapons);
             GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
             GameManager.action.UpdateGamePhase();
         }
@@ -770,7 +770,7 @@ public class GuiButton : MonoBehaviour
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(3);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.goodies);
                 ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0f, false);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
@@ -843,7 +843,7 @@ public class GuiButton : MonoBehaviour
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(3);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.goodies);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
@@ -897,27 +897,25 @@ public class GuiButton : MonoBehaviour
                 GameManager.action.finalPhotoFrame.gameObject.SetActive(false);
                 GameManager.action.isFromResultsScreen = true;
             }
-            // Power-up tab test: shop tab 0 is compared as a literal here, while the other
-            // branches use the ShopMenus enum.
-            if (!(GameManager.action.currentMenu == GameManager.CurrentMenu.shop) || (GameManager.action.currentMenu == GameManager.CurrentMenu.shop && ShopManager.action.currentMenu != 0))
+            if (!(GameManager.action.currentMenu == GameManager.CurrentMenu.shop) || (GameManager.action.currentMenu == GameManager.CurrentMenu.shop && ShopManager.action.currentMenu != (int)ShopManager.ShopMenus.powerUps))
             {
                 if (GameManager.action.currentMenu == GameManager.CurrentMenu.slotmachine)
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(0);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.powerUps);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
-            else if (ShopManager.action.currentMenu != 0)
+            else if (ShopManager.action.currentMenu != (int)ShopManager.ShopMenus.powerUps)
             {
-                ShopManager.action.MenuSelect(0);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.powerUps);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
             else
             {
-                // Already on tab 0 of the shop, so only the power-up list is scrolled to its end.
+                // Already on the power-ups tab, so only the power-up list is scrolled to its end.
                 ShopManager.action.pUpMenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 1f, false);
             }
         }
@@ -926,7 +924,7 @@ public class GuiButton : MonoBehaviour
             // Logging Event
             Flurry.FlurryController.instance.LogEvent(FlurryEventType.HOME_TAP_CHARACTER.ToString());
 
-            ShopManager.action.MenuSelect(2);
+            ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.character);
             GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
             GameManager.action.UpdateGamePhase();
         }

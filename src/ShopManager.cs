@@ -225,7 +225,7 @@ public class ShopManager : MonoBehaviour
 			{
 				// Not having enough coins sends the player to the store menu, scrolls it to the
 				// top and shows the warning.
-				action.MenuSelect(3);
+				action.MenuSelect((int)ShopMenus.goodies);
 				GameManager.action.ShowPopUp(GameManager.action.notEnoughMoney, 3);
 				action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0, 0, false);
 				
@@ -570,23 +570,23 @@ public class ShopManager : MonoBehaviour
 				return;
 			}
 		
-			if (currentMenu == 1)
+			if (currentMenu == (int)ShopMenus.weapons)
 			{
 				GameManager.action.ClosePopUp(wepMenu);
 			}
 		
-			if (currentMenu == 2)
+			if (currentMenu == (int)ShopMenus.character)
 			{
 				ShopCharacter.action.HideCharacter();
 				GameManager.action.ClosePopUp(charMenu);
 			}
 		
-			if (currentMenu == 3)
+			if (currentMenu == (int)ShopMenus.goodies)
 			{
 				IAPmenu.gameObject.SetActive(false);
 			}
 		
-			if (currentMenu == 0)
+			if (currentMenu == (int)ShopMenus.powerUps)
 			{
 				pUpMenu.gameObject.SetActive(false);
 			}
@@ -605,7 +605,7 @@ public class ShopManager : MonoBehaviour
 			buttonsBottomNormal[index].gameObject.SetActive(true);
 
 			// Weapons
-			if (index == 1)
+			if (index == (int)ShopMenus.weapons)
 			{
 				GameManager.action.ShowPopUp(wepMenu);
 				UpdateWepMenu();
@@ -613,7 +613,7 @@ public class ShopManager : MonoBehaviour
 			}
 		
 			//Character
-			if (index == 2)
+			if (index == (int)ShopMenus.character)
 			{
 				GameManager.action.ShowPopUp(charMenu);
 				ShopCharacter.action.ShowCharacter(Data.action.currentChar);
@@ -624,7 +624,7 @@ public class ShopManager : MonoBehaviour
 			}
 		
 			//IAP
-			if (index == 3)
+			if (index == (int)ShopMenus.goodies)
 			{
 				IAPmenu.gameObject.SetActive(true);
 				UpdateIAPmenu();
@@ -632,7 +632,7 @@ public class ShopManager : MonoBehaviour
 			}
 		
 			//PowerUps
-			if (index == 0)
+			if (index == (int)ShopMenus.powerUps)
 			{
 				pUpMenu.gameObject.SetActive(true);
 				UpdatePowerUpMenu();
@@ -647,7 +647,7 @@ public class ShopManager : MonoBehaviour
 			currentItem = itemIndex;
 			PopStatsLabel.fontSize = 54;
 		
-			if (currentMenu == 1)
+			if (currentMenu == (int)ShopMenus.weapons)
 			{
 				Weapon currentWeapon = Data.action.weapons[itemIndex];
 			
@@ -743,22 +743,22 @@ public class ShopManager : MonoBehaviour
 				}
 			}
 		
-			if (currentMenu == 0)
+			if (currentMenu == (int)ShopMenus.powerUps)
 			{
 				string type = string.Empty;
 				// Items 14 to 17 get fixed Flurry names. All others log the power-up's own name.
 				switch (currentItem)
 				{
-				case 14:
+				case (int)PowerUpTypes.ammoBelt:
 					type = "Ammo Belt";
 				               	break;
-				case 15:
+				case (int)PowerUpTypes.startBoost:
 					type = "StartBoost1";
 				               	break;
-				case 16:
+				case (int)PowerUpTypes.nukeSmall:
 					type = "Nuke1";
 				               	break;
-				case 17:
+				case (int)PowerUpTypes.nukeBig:
 					type = "Nuke10";
 				               	break;
 				default:
@@ -829,7 +829,7 @@ public class ShopManager : MonoBehaviour
 				GameManager.action.ShowPopUpGroup(GameManager.action.shopPopupGuis);
 			}
 		
-			if (currentMenu == 3)
+			if (currentMenu == (int)ShopMenus.goodies)
 			{
 				FlurryController.instance.LogEvent(FlurryEventType.GOODIES_TAP_BUYATTEMPT.ToString(), new Dictionary<string, string>() { { "type", IAP_Manager.action.buyableItems[itemIndex].name } });
 
@@ -864,7 +864,7 @@ public class ShopManager : MonoBehaviour
 			// Locked power-ups are unlocked before the isPurchase check. Consumables go to their
 			// own counters: 0 adds mounts, 1 adds head starts, 15 adds a boost, 16 and 17 add
 			// nukes, and every other item adds ammo.
-			if (currentMenu == 0)
+			if (currentMenu == (int)ShopMenus.powerUps)
 			{
 				if (Data.action.totalCoins >= Data.action.powerUps[currentItem].price)
 				{
@@ -883,17 +883,17 @@ public class ShopManager : MonoBehaviour
 						{
 							Data.action.nOfHeadStarts += 1;
 						}
-						else if (currentItem == 15)
+						else if (currentItem == (int)PowerUpTypes.startBoost)
 						{
 							Data.action.AddBoost(1);
 							FlurryController.instance.LogEvent(FlurryEventType.POWERUPS_TAP_UPGRADEATTEMPT.ToString(), new Dictionary<string, string>() {{"type", "StartBoost1"}, {"success", "true"}});
 						}
-						else if (currentItem == 16)
+						else if (currentItem == (int)PowerUpTypes.nukeSmall)
 						{
 							Data.action.AddNuke(1);
 							FlurryController.instance.LogEvent(FlurryEventType.POWERUPS_TAP_UPGRADEATTEMPT.ToString(), new Dictionary<string, string>() {{"type", "Nuke1"}, {"success", "true"}});
 						}
-						else if (currentItem == 17)
+						else if (currentItem == (int)PowerUpTypes.nukeBig)
 						{
 							Data.action.AddNuke(10);
 							FlurryController.instance.LogEvent(FlurryEventType.POWERUPS_TAP_UPGRADEATTEMPT.ToString(), new Dictionary<string, string>() {{"type", "Nuke10"}, {"success", "true"}});
@@ -936,12 +936,12 @@ public class ShopManager : MonoBehaviour
 				else{
 					FlurryController.instance.LogEvent(FlurryEventType.POWERUPS_TAP_UPGRADEATTEMPT.ToString(), new Dictionary<string, string>{{"type", "none"}, {"success","false"}});
 					GameManager.action.ClosePopUpGroup(GameManager.action.shopPopupGuis, .3f);
-					action.MenuSelect(3);
+					action.MenuSelect((int)ShopMenus.goodies);
 					IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0, 0, false);
 					GameManager.action.ShowPopUp(GameManager.action.notEnoughMoney, 3);
 				}
 			}
-			else if (currentMenu == 1)
+			else if (currentMenu == (int)ShopMenus.weapons)
 			{
 				// The weapon purchase here does not clamp coins at 0. The earlier >= check already
 				// ensures the result is not negative.
@@ -968,12 +968,12 @@ public class ShopManager : MonoBehaviour
 				{
 					FlurryController.instance.LogEvent(FlurryEventType.WEAPONS_TRIGGER_WARNINGNOCOINS.ToString());
 					GameManager.action.ClosePopUpGroup(GameManager.action.shopPopupGuis, .3f);
-					action.MenuSelect(3);
+					action.MenuSelect((int)ShopMenus.goodies);
 					action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0, 0, false);
 					GameManager.action.ShowPopUp(GameManager.action.notEnoughMoney, 3);
 				}
 			}
-			else if (currentMenu == 3)
+			else if (currentMenu == (int)ShopMenus.goodies)
 			{
 				// Goodies cost coins and add amount to totalTokens.
 				if (Data.action.totalCoins >= IAP_Manager.action.buyableItems[currentItem].price)
@@ -1011,7 +1011,7 @@ public class ShopManager : MonoBehaviour
 		//UpgradeItem
 		public void UpgradeItem()
 		{
-			if (currentMenu == 0)
+			if (currentMenu == (int)ShopMenus.powerUps)
 			{
 				// The price is read at the current level, and then level is raised. So the
 				// countdown below must use level - 1 to show the amount that was actually charged.
@@ -1034,7 +1034,7 @@ public class ShopManager : MonoBehaviour
 				
 				
 					// Upgrading item 14 raises the ammo cap and refills ammo to the new cap.
-					if (currentItem == 14)
+					if (currentItem == (int)PowerUpTypes.ammoBelt)
 					{
 						Data.action.UpdateAmmoCap();
 						Data.action.ammo = Data.action.ammoCap;
@@ -1059,7 +1059,7 @@ public class ShopManager : MonoBehaviour
 				else
 				{
 					GameManager.action.ClosePopUpGroup(GameManager.action.shopPopupGuis, .3f);
-					action.MenuSelect(3);
+					action.MenuSelect((int)ShopMenus.goodies);
 					action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0, 0, false);
 					GameManager.action.ShowPopUp(GameManager.action.notEnoughMoney, 3);
 					
@@ -1067,7 +1067,7 @@ public class ShopManager : MonoBehaviour
 
 				}
 			}
-			else if (currentMenu == 1)
+			else if (currentMenu == (int)ShopMenus.weapons)
 			{
 				if (Data.action)
 				{
@@ -1113,7 +1113,7 @@ public class ShopManager : MonoBehaviour
 					{
 						FlurryController.instance.LogEvent(FlurryEventType.WEAPONS_TRIGGER_WARNINGNOCOINS.ToString(), new Dictionary<string, string>{{"type", Data.action.weapons[currentItem].name}});
 						GameManager.action.ClosePopUpGroup(GameManager.action.shopPopupGuis, .3f);
-						action.MenuSelect(3);
+						action.MenuSelect((int)ShopMenus.goodies);
 						action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0, 0, false);
 						GameManager.action.ShowPopUp(GameManager.action.notEnoughMoney, 3);
 					}
