@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Delays on real time, so they run while the game is paused (Time.timeScale 0). The coroutines
-/// are started by the caller, or through action, the host placed in the scene.
+/// are started by the caller, or through action, the instance placed in the scene.
 /// </summary>
 public class IgnoreTimeScale : MonoBehaviour
 {

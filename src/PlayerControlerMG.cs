@@ -239,15 +239,11 @@ public class PlayerControlerMG : MonoBehaviour {
 	}
 	
 	void Gyro() {
-		Vector3 dir = transform.position;
-		dir.x = Vector3.Dot(Input.gyro.gravity,Vector3.right)*movementScale;
-		currentX = dir.x;
+		currentX = Vector3.Dot(Input.gyro.gravity,Vector3.right)*movementScale;
 	}
 	
 	void Accelero() {
-		Vector3 dir = transform.position;
-		dir.x = Vector3.Dot(Input.acceleration,Vector3.right)*movementScale;
-		currentX = dir.x;
+		currentX = Vector3.Dot(Input.acceleration,Vector3.right)*movementScale;
 	}
 	
 	

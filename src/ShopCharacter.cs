@@ -32,7 +32,7 @@ public class ShopCharacter : MonoBehaviour {
 	
 	public void HideCharacter(){
 		cam.gameObject.SetActive(false);
-		foreach(Transform a in chars)
-			a.gameObject.SetActive(false);
+		foreach(Transform character in chars)
+			character.gameObject.SetActive(false);
 	}
 }
