@@ -126,7 +126,7 @@ public class GuiButton : MonoBehaviour
         {
             StartBoost.instance.EnableStartBoost(false);
             Flurry.FlurryController.instance.LogEvent(FlurryEventType.GAMEPLAY_TAP_STARTBOOST.ToString());
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
 		}
 
         if (buttonType == ButtonType.watchVDO)
@@ -464,17 +464,13 @@ public class GuiButton : MonoBehaviour
                 GameManager.action.isFromResultsScreen = true;
             }
             // Opens on the weapons tab; openPowerUpsShop opens the power-ups tab.
-            ShopManager.action.MenuSelect(1);
+            ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.weapons);
             GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
             GameManager.action.UpdateGamePhase();
         }
         if (this.buttonType == ButtonType.exitShop)
         {
-            GameManager.CurrentMenu currentMenu = GameManager.action.currentMenu;
-            if (currentMenu != GameManager.CurrentMenu.shop)
-            {
-            }
-            else
+            if (GameManager.action.currentMenu == GameManager.CurrentMenu.shop)
             {
                 // Logging Event
                 if (ShopManager.action.currentMenu == (int)ShopManager.ShopMenus.powerUps)
@@ -774,8 +770,8 @@ public class GuiButton : MonoBehaviour
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(3);
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0f, false);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.goodies);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0f, false);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
@@ -783,15 +779,15 @@ public class GuiButton : MonoBehaviour
             // owned: both, one, or none. NGUI drag amounts are normalised from 0 to 1.
             if (Data.action.isRemoveAdds && Data.action.isDoubleCoins)
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).ResetPosition();
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().ResetPosition();
             }
             else if (Data.action.isRemoveAdds || Data.action.isDoubleCoins)
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0.17f, false);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0.17f, false);
             }
             else
             {
-                ((ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>())).SetDragAmount(0f, 0.34f, false);
+                ShopManager.action.IAPmenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 0.34f, false);
             }
         }
         if (this.buttonType == ButtonType.buyToken)
@@ -847,7 +843,7 @@ public class GuiButton : MonoBehaviour
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(3);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.goodies);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
@@ -901,27 +897,25 @@ public class GuiButton : MonoBehaviour
                 GameManager.action.finalPhotoFrame.gameObject.SetActive(false);
                 GameManager.action.isFromResultsScreen = true;
             }
-            // Power-up tab test: shop tab 0 is compared as a literal here, while the other
-            // branches use the ShopMenus enum.
-            if (!(GameManager.action.currentMenu == GameManager.CurrentMenu.shop) || (GameManager.action.currentMenu == GameManager.CurrentMenu.shop && ShopManager.action.currentMenu != 0))
+            if (!(GameManager.action.currentMenu == GameManager.CurrentMenu.shop) || (GameManager.action.currentMenu == GameManager.CurrentMenu.shop && ShopManager.action.currentMenu != (int)ShopManager.ShopMenus.powerUps))
             {
                 if (GameManager.action.currentMenu == GameManager.CurrentMenu.slotmachine)
                 {
                     GameManager.action.isFromResultsScreen = true;
                 }
-                ShopManager.action.MenuSelect(0);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.powerUps);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
-            else if (ShopManager.action.currentMenu != 0)
+            else if (ShopManager.action.currentMenu != (int)ShopManager.ShopMenus.powerUps)
             {
-                ShopManager.action.MenuSelect(0);
+                ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.powerUps);
                 GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
                 GameManager.action.UpdateGamePhase();
             }
             else
             {
-                // Already on tab 0 of the shop, so only the power-up list is scrolled to its end.
+                // Already on the power-ups tab, so only the power-up list is scrolled to its end.
                 ShopManager.action.pUpMenu.gameObject.GetComponentInChildren<UIScrollView>().SetDragAmount(0f, 1f, false);
             }
         }
@@ -930,7 +924,7 @@ public class GuiButton : MonoBehaviour
             // Logging Event
             Flurry.FlurryController.instance.LogEvent(FlurryEventType.HOME_TAP_CHARACTER.ToString());
 
-            ShopManager.action.MenuSelect(2);
+            ShopManager.action.MenuSelect((int)ShopManager.ShopMenus.character);
             GameManager.action.currentMenu = GameManager.CurrentMenu.shop;
             GameManager.action.UpdateGamePhase();
         }
@@ -1082,7 +1076,7 @@ public class GuiButton : MonoBehaviour
         {   
             // Unity's bool conversion is false for both null and destroyed objects, so this skips
             // the call when no final boss exists.
-            if ((bool)FinalBossController.action)
+            if (FinalBossController.action)
             {
                 FinalBossController.action.StopLoughing();
             }

@@ -114,9 +114,8 @@ public class PlayerControlerMG : MonoBehaviour {
 				GameManager.action.ShowPopUp(GameManager.action.fadeScreen);
 				GameControlerMG1.action.hasFinished = true;
 				StartCoroutine(IgnoreTimeScale.InvokeIgnoreTimeScale(() => {
-					GameObject[] gos = GameObject.FindGameObjectsWithTag("explosion");
-					foreach(GameObject tmp in gos) {
-						Destroy(tmp); 
+					foreach(GameObject explosion in GameObject.FindGameObjectsWithTag("explosion")) {
+						Destroy(explosion); 
 					}
 					GameManager.action.ClosePopUp(GameManager.action.fadeScreen);
 					GameControlerMG1.action.Reset();
@@ -240,15 +239,11 @@ public class PlayerControlerMG : MonoBehaviour {
 	}
 	
 	void Gyro() {
-		Vector3 dir = transform.position;
-		dir.x = Vector3.Dot(Input.gyro.gravity,Vector3.right)*movementScale;
-		currentX = dir.x;
+		currentX = Vector3.Dot(Input.gyro.gravity,Vector3.right)*movementScale;
 	}
 	
 	void Accelero() {
-		Vector3 dir = transform.position;
-		dir.x = Vector3.Dot(Input.acceleration,Vector3.right)*movementScale;
-		currentX = dir.x;
+		currentX = Vector3.Dot(Input.acceleration,Vector3.right)*movementScale;
 	}
 	
 	
