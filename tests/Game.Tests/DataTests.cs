@@ -1,6 +1,6 @@
 using Xunit;
 
-// The rules of the game's state that the jobs rest on, on the Data of a started game.
+// The rules of the game's state that the menus and the runs rest on, on the Data of a started game.
 [NoExceptionLogged]
 public class DataTests
 {

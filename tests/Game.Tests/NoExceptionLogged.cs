@@ -8,7 +8,7 @@ using Xunit.Sdk;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>A test fails when its run logged an exception: the engine stand-in logs one and goes on, as
-/// the engine does, so a job that threw half-way could otherwise still pass its checks.</summary>
+/// the engine does, so a step that threw half-way could otherwise still pass its checks.</summary>
 public class NoExceptionLoggedAttribute : BeforeAfterTestAttribute
 {
 	TextWriter error;

@@ -6,7 +6,7 @@ using Parse;
 using UnityEngine;
 using Xunit;
 
-// The online jobs: logins, cloud saves, rankings and Facebook, with the back-end and sign-in stand-ins
+// What the game does online: logins, cloud saves, rankings and Facebook, with the back-end and sign-in stand-ins
 // set up through their settings, which each test puts back at its end.
 [NoExceptionLogged]
 public class OnlineTests : IDisposable

@@ -3,7 +3,8 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The shop's jobs driven by taps, as a guest (offline) unless a test says otherwise.
+// The shop driven by taps: buying, upgrading, characters, ammo and the in-app goodies, as a guest (offline)
+// unless a test says otherwise.
 [NoExceptionLogged]
 public class ShopTests
 {

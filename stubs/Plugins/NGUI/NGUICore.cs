@@ -1,4 +1,4 @@
-// Stand-in for NGUI 3.x helpers (EventDelegate, NGUIMath, Localization). Written from the game's
+// Stand-in for NGUI 3.x helpers (EventDelegate, NGUIMath, Localization). Only what the game
 // calls. EventDelegate really calls a callback, or a parameterless method found by name on a
 // target; NGUIMath really computes the bounds of the widgets under a transform; Localization only
 // keeps the language set on it (the game translates with its own Language class, not this one).

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI 3.x interaction components (UIButtonColor, UIButton, UIProgressBar,
-// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid). Written from the game's calls.
+// UISlider, UIPopupList, UIInput, UIScrollView, SpringPanel, UIGrid). Only what the game calls.
 // Nothing is drawn and no input is read: a button runs its onClick delegates when its object gets the
 // OnClick message (the host sends it on a tap); bars, lists and inputs keep the values set on them;
 // scroll views keep their positions, SpringPanel eases a panel to a target position over time, and

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI 3.x tweens (UITweener, TweenAlpha, TweenScale, TweenPosition, TweenWidth,
-// TweenHeight). Written from the game's calls. A tween runs in its Update while enabled: after
+// TweenHeight). Only what the game calls. A tween runs in its Update while enabled: after
 // its delay it moves a factor linearly between 0 and 1 over its duration (Time.deltaTime, or
 // Time.unscaledDeltaTime when ignoreTimeScale is set), applies from..to at that factor to its
 // object, and with style Once stops at the end and runs its onFinished delegates; Loop wraps

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI 3.x widgets (UIRect, UIWidget, UILabel, UISprite, UITexture, UI2DSprite,
-// UIFont). Written from the game's calls. Nothing is drawn: each widget only keeps what the game sets
+// UIFont). Only what the game calls. Nothing is drawn: each widget only keeps what the game sets
 // (text, sprite name, fill, colour, alpha, depth, size, texture, font) so that the screen can be read
 // back; taps reach the buttons as the OnClick message sent by the host.
 using UnityEngine;
