@@ -95,17 +95,17 @@ public class HaleluyaTools : MonoBehaviour
 				
 				sprite2DList = new List<UI2DSprite>();
 
-				UI2DSprite[] Sprites = (UI2DSprite[])FindObjectsOfType(typeof(UI2DSprite));
+				UI2DSprite[] uiSprites = (UI2DSprite[])FindObjectsOfType(typeof(UI2DSprite));
 
                 // Sized to every UI2DSprite found, not just the matches, so indices beyond
                 // sprite2DList.Count stay unused.
-                newSprite2D = new Sprite[Sprites.Length];
+                newSprite2D = new Sprite[uiSprites.Length];
 
-				foreach (UI2DSprite Sprite in Sprites)
+				foreach (UI2DSprite uiSprite in uiSprites)
 				{
-					if (Sprite.name.Contains(inputName))
+					if (uiSprite.name.Contains(inputName))
 					{	
-                        sprite2DList.Add(Sprite);
+                        sprite2DList.Add(uiSprite);
 					}
 				}
                     
@@ -120,23 +120,23 @@ public class HaleluyaTools : MonoBehaviour
 
 				// Unlike the other cases, this one does not reset gameObjectsList, so results
 				// accumulate across runs.
-				var Transforms = FindObjectsOfType(typeof(GameObject));
+				var sceneObjects = FindObjectsOfType(typeof(GameObject));
 
-				foreach (GameObject Transform in Transforms)
+				foreach (GameObject sceneObject in sceneObjects)
 				{					
 					if(isGetLayerDefault)
 					{
 						// Layer 0 is Unity's Default layer.
-						if(Transform.name == inputName && Transform.gameObject.layer == 0)
+						if(sceneObject.name == inputName && sceneObject.gameObject.layer == 0)
 						{	
-							gameObjectsList.Add(Transform);	
+							gameObjectsList.Add(sceneObject);	
 						}
 					}
 					else
 					{
-						if(Transform.name == inputName)
+						if(sceneObject.name == inputName)
 						{								
-							gameObjectsList.Add(Transform);	
+							gameObjectsList.Add(sceneObject);	
 						}
 					}
 				}
@@ -242,45 +242,45 @@ public class HaleluyaTools : MonoBehaviour
 	[ContextMenu("Set Layer")]
 	public void SetLayer()
 	{
-		foreach(var transform in gameObjectsList)
+		foreach(var listedObject in gameObjectsList)
 		{
 			// NameToLayer returns -1 for an unknown layer name.
-			transform.layer = LayerMask.NameToLayer(inputLayer);;
+			listedObject.layer = LayerMask.NameToLayer(inputLayer);;
 		}
 	}
 
 	[ContextMenu("Delete Instantiate Object")]
 	public void DeleteInstantiateObject()
 	{	
-		foreach(var gameObjects in instantiateObejcts)
+		foreach(var clone in instantiateObejcts)
 		{	
 			if(instantiateObejcts == null)
 			{
 				return;
 			}
 				
-			DestroyImmediate(gameObjects.gameObject);
+			DestroyImmediate(clone.gameObject);
 		}
 	}
 
 	[ContextMenu("Delete Temp Object")]
 	public void DeleteTempObject()
 	{
-		foreach(var gameObject in gameObjectsList)
+		foreach(var listedObject in gameObjectsList)
 		{	
 			if(gameObjectsList == null)
 			{
 				return;
 			}
 
-			DestroyImmediate(gameObject.gameObject);
+			DestroyImmediate(listedObject.gameObject);
 		}
 	}
 
 	[ContextMenu("Set Rotation")]
 	public void SetRotationToDefault()
 	{
-		foreach(var gameObject in gameObjectsList)
+		foreach(var listedObject in gameObjectsList)
 		{
 			if(gameObjectsList == null)
 			{
@@ -289,7 +289,7 @@ public class HaleluyaTools : MonoBehaviour
 
 			// Resets the parent's rotation, not the object's own, so each listed object needs a
 			// parent.
-			gameObject.transform.parent.rotation = Quaternion.Euler(0f, 0f, 0f);
+			listedObject.transform.parent.rotation = Quaternion.Euler(0f, 0f, 0f);
 		}
 	}
 

@@ -19,19 +19,19 @@ public class Test1 : MonoBehaviour
 	
 	public IEnumerator InstantiatePrefs()
 	{
-		int oop = 0;
+		int sinceLastWait = 0;
 		// Creates data1*data2 cubes (10,000 by default), waiting for end of frame after every
-		// 2,001, as oop is checked after it increments.
+		// 2,001, as sinceLastWait is checked after it increments.
 		for(int i = 0; i < (data1*data2); i ++)
 		{
-			oop ++;
-			Transform temp = Instantiate(cube, this.transform.position , Quaternion.identity) as Transform;
-			objects.Add(temp);
+			sinceLastWait ++;
+			Transform clone = Instantiate(cube, this.transform.position , Quaternion.identity) as Transform;
+			objects.Add(clone);
 			
-			if(oop > 2000)
+			if(sinceLastWait > 2000)
 			{
 				yield return new WaitForEndOfFrame();
-				oop = 0;
+				sinceLastWait = 0;
 			}
 		}
 	}
@@ -67,11 +67,11 @@ public class Test1 : MonoBehaviour
 	
 	public void Clear()
 	{
-		GameObject[] o = GameObject.FindGameObjectsWithTag("Cube");
+		GameObject[] cubes = GameObject.FindGameObjectsWithTag("Cube");
 		
-		foreach(GameObject cu in o)
+		foreach(GameObject taggedCube in cubes)
 		{
-			DestroyImmediate(cu);
+			DestroyImmediate(taggedCube);
 		}
 		
 		objects.Clear();
@@ -84,19 +84,19 @@ public class Test1 : MonoBehaviour
 	/// </summary>
 	public IEnumerator GridEm()
 	{
-		int oop = 0;
-		GameObject[] go = GameObject.FindGameObjectsWithTag("Cube");
-		foreach(GameObject gog in go)
+		int sinceLastWait = 0;
+		GameObject[] cubes = GameObject.FindGameObjectsWithTag("Cube");
+		foreach(GameObject taggedCube in cubes)
 		{
-			oop++;
+			sinceLastWait++;
 			
-			int newY = Mathf.RoundToInt(gog.transform.position.y);
-			gog.transform.position = new Vector3(gog.transform.position.x, newY, gog.transform.position.z);
+			int newY = Mathf.RoundToInt(taggedCube.transform.position.y);
+			taggedCube.transform.position = new Vector3(taggedCube.transform.position.x, newY, taggedCube.transform.position.z);
 			
-			if(oop > 50)
+			if(sinceLastWait > 50)
 			{
 				yield return new WaitForEndOfFrame();
-				oop = 0;
+				sinceLastWait = 0;
 			}
 			else
 			{

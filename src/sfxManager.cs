@@ -124,25 +124,25 @@ public class SfxManager : MonoBehaviour
 	{
 		if(Data.action.isMusic)
 		{
-			Enviroment temp = Enviroment.none;
+			Enviroment world = Enviroment.none;
 			int index = 0;
 			musicAudioSrc.Stop();
 
-			temp = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
+			world = Data.action.GetEnviromentByGlobalLevelNumber(Data.action.currentMap);
 
-			if(temp.Equals(Enviroment.day))
+			if(world.Equals(Enviroment.day))
 			{
 				index = isGamePlay ? 0 : 4;
 			}
-			else if(temp.Equals(Enviroment.night))
+			else if(world.Equals(Enviroment.night))
 			{
 				index = isGamePlay ? 1 : 5;
 			}
-			else if(temp.Equals(Enviroment.beach))
+			else if(world.Equals(Enviroment.beach))
 			{
 				index = isGamePlay ? 2 : 6;
 			}
-			else if(temp.Equals(Enviroment.forest))
+			else if(world.Equals(Enviroment.forest))
 			{
 				index = isGamePlay ? 3 : 7;
 			}
