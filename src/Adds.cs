@@ -300,8 +300,7 @@ public sealed class Adds : MonoBehaviour
     public void RandomAdmobBanner()
     {
         // Values 0 to 4 only, so the default branch is never reached.
-        int randomValue = UnityEngine.Random.Range(0, 5);
-        switch (randomValue)
+        switch (UnityEngine.Random.Range(0, 5))
         {
             case 0:
                 admobAdsSize = AdSize.Banner;
@@ -327,8 +326,7 @@ public sealed class Adds : MonoBehaviour
     {
         // Range with int arguments excludes the upper bound, so every index is valid; an empty
         // array would throw.
-        int randomValue = UnityEngine.Random.Range(0, adsize.Length);
-        admobAdsSize = adsize[randomValue];
+        admobAdsSize = adsize[UnityEngine.Random.Range(0, adsize.Length)];
     }
 
     /// <summary>
